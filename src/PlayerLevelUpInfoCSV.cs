@@ -1,0 +1,7 @@
+ 
+public class PlayerLevelUpInfoCSV
+{
+    public int Level;
+    public int NeedExp;
+    public string LevelUpReward_Json;
+}
