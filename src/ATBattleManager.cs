@@ -53,7 +53,7 @@ public class ATBattleManager : BattleManager {
 	int changeDayAndNightCount = 1;
 	bool isday = true;
 
-	GenericPool<Tuple<string, int>, InGameObject.Parameter> m_paramPool = new GenericPool<Tuple<string, int>, InGameObject.Parameter>();
+	GenericPool<System.Tuple<string, int>, InGameObject.Parameter> m_paramPool = new GenericPool<System.Tuple<string, int>, InGameObject.Parameter>();
 	Dictionary<MODE, ATModeWave> m_ModeWave = new Dictionary<MODE, ATModeWave>();
 	List<TomInGameObject.TYPE> m_portalPool = new List<TomInGameObject.TYPE>();
 
@@ -132,7 +132,7 @@ public class ATBattleManager : BattleManager {
 	{
 		// Parameters are cached per name and level pair, so the level scaling and table lookups
 		// run once per pair.
-		Tuple<string, int> key = new Tuple<string, int>(name, level );
+		System.Tuple<string, int> key = new System.Tuple<string, int>(name, level );
 		InGameObject.Parameter val = m_paramPool.Find( key );
 		if ( val != null) {
 			return val;
@@ -336,9 +336,9 @@ public class ATBattleManager : BattleManager {
 		if(m != MODE.NORMAL && m_gameMode == MODE.NORMAL || ingameStart)
 			GetMain().RememberCurPosbyEnterPortal(ingameStart);
 
-		// Clears every reserved slot from PORTAL up to MAXNUM, so stale portals and food do not
+		// Clears every reserved slot from PORTAL up to NONE, so stale portals and food do not
 		// appear in the new mode.
-		for(PlatformBuilder.RESERVEED_TYPE type = PlatformBuilder.RESERVEED_TYPE.PORTAL; type < PlatformBuilder.RESERVEED_TYPE.MAXNUM; type++)
+		for(PlatformBuilder.RESERVEED_TYPE type = PlatformBuilder.RESERVEED_TYPE.PORTAL; type < PlatformBuilder.RESERVEED_TYPE.NONE; type++)
 			DynamicPlatform.Instance.m_builder.CancelReservedItem(type);
 
 		DeleteAllEnemies();

@@ -200,7 +200,7 @@ public class ATBattleModeWave : ATModeWave
 		else
 		{
 			// Also sets m_endwaveIndex, which decides how many waves this entry has.
-			MonoSingleton<PatternsTableMgr>.instance.SetEnemyPatternData(modeNumber, largePortal, out curWaveName, out m_endwaveIndex);
+			MonoSingleton<PatternsTableMgr>.instance.SetEnemyPatternData(modeNumber, largePortal, ref curWaveName, ref m_endwaveIndex);
 		}
 
 		string sendingName = curWaveName;

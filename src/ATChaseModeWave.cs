@@ -90,7 +90,7 @@ public class ATChaseModeWave : ATModeWave
 		}
 		else
 		{
-			MonoSingleton<PatternsTableMgr>.instance.SetPatternData(PatternsTableMgr.PatternModeSettingType.ChasePatternSetting, modeNumber, largePortal, out curWaveName);
+			MonoSingleton<PatternsTableMgr>.instance.SetPatternData(PatternsTableMgr.PatternModeSettingType.ChasePatternSetting, modeNumber, largePortal, ref curWaveName);
 		}
 
 		string sendingName = curWaveName;

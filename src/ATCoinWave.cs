@@ -97,7 +97,7 @@ public class ATCoinWave : ATModeWave
 	{
 		pos.z += 70.0f;
 
-		MonoSingleton<PatternsTableMgr>.instance.SetCoinPatternData(RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID, out curWaveName);
+		MonoSingleton<PatternsTableMgr>.instance.SetCoinPatternData(RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID, ref curWaveName);
 
 		DynamicPlatform.Instance.SetupPlatformBuilder(pos);
 

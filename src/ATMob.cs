@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using ZenvoMex;
 using RennoTro;
-using Tangent.Gui;
 using Tangent.Game;
 
 public class ATMob : ATCharacter

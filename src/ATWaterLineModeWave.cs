@@ -2,6 +2,7 @@ using System;
 using Tangent.Game;
 using ZenvoMex;
 using UnityEngine;
+using RennoTro;
 using UnityEngine.UI;
 
 public class ATWaterLineModeWave : ATModeWave

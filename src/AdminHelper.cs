@@ -1,6 +1,5 @@
 using UnityEngine;
 using RennoTro;
-using RennoTro.UI;
 
 /// <summary>
 /// Debug overlay. isValid shows the helper button, and isInfoShown shows the user id and fps label.

@@ -1,10 +1,7 @@
 using UnityEngine;
 using RennoTro;
 using Tangent;
-using Tangent.MiniJSON;
-using ZenvoMex.HttpNetwork;
-using ZenvoMex.Collections.Generic;
-using ZenvoMex.AudioSystem.VGM65;
+using static ZenvoMex.HttpNetwork;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using RennoTro;
 using ZenvoMex;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using System.Collections.Generic;
 using System;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 
 using ZenvoMex;
-using CustomNetwork;
+using static CustomNetwork;
 
 public class ExtendInvenCSV
 {

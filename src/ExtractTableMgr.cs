@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using ZenvoMex;
-using CustomNetwork;
+using static CustomNetwork;
 
 /// <summary>
 /// Extract csv.

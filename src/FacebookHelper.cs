@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Facebook.Unity;
 using RennoTro;
 using ZenvoMex;
-using CustomNetwork;
+using static CustomNetwork;
 using UnityEngine.UI;
 
 public class FacebookHelper : MonoBehaviour

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using RennoTro;
 using UnityEngine.UI;
 
 public class GAHelper : MonoBehaviour {

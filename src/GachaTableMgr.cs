@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System;
 
 using ZenvoMex;
-using CustomNetwork;
+using static CustomNetwork;
 
 /// <summary>
 /// Gacha CSV 구조.

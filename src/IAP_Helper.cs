@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
-using CustomNetwork;
+using static CustomNetwork;
 using RennoTro;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using DG.Tweening;
 
 public class IAP_Helper : MonoBehaviour, IStoreListener

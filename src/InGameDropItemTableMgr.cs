@@ -142,7 +142,7 @@ public class InGameDropItemTableMgr : RennoTro.MonoSingleton<InGameDropItemTable
 		{
 			// Only these two items get a level-scaled amount. The returned object is the shared
 			// table entry, so the amount set here stays on it until the next call.
-			if(dropItemInfo.DropItemId == 200001 || dropItemInfo.DropItemId == (int)InGameItemTableMgr.InGameItem.Bomb)
+			if(dropItemInfo.DropItemId == 200001 || dropItemInfo.DropItemId == (int)ItemTableMgr.ItemInfo_ItemID.Bomb)
 				dropItemInfo.calcDropValue(level);
 		}
 

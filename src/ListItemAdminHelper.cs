@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using RennoTro;
 
 /// <summary>

@@ -338,12 +338,12 @@ public class ListItemInGameSwitch : ListItem
     }
 
     /// <summary>
-    /// Waiting heal only runs in SINGLE mode, below full HP, with a live runner, and until the
+    /// Waiting heal only runs in NORMAL mode, below full HP, with a live runner, and until the
     /// recorded tag-heal total reaches tagHealRecoveryMax.
     /// </summary>
     bool checkTagHeal()
     {
-        if(((ATBattleManager)Tangent.Game.BattleManager.Instance).GetMode() != ATBattleManager.TomMode.SINGLE)
+        if(((ATBattleManager)Tangent.Game.BattleManager.Instance).GetMode() != ATBattleManager.MODE.NORMAL)
         {
             return false;
         }

@@ -9,7 +9,7 @@ using ZenvoMex;
 
 using DG.Tweening;
 
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 using Random = UnityEngine.Random;
 using FileStream = System.IO.FileStream;

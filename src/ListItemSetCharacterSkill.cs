@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using RennoTro;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// List entry for one character skill: draws the skill icon, a gauge of MaxLevel pips with the

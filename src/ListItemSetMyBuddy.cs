@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using RennoTro;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// List entry for one pet: shows its icon, its equipped, evolve, soulmate and master marks, and its

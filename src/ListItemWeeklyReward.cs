@@ -31,7 +31,7 @@ public class ListItemWeeklyReward : ListItem
 		// next activation.
 		if (sp_txt_Place != null)
         {
-			if(m_info.Type == RankingMgr.RankingRewardLogType.Friendship)
+			if(m_info.Type == RankingTableMgr.RankingType.Friend)
 			{
 				string msg = string.Empty;
                 int msgCode = 0;
@@ -40,7 +40,7 @@ public class ListItemWeeklyReward : ListItem
 
                 // Friendship bands. Absolute bounds use rank message 10919. Other bounds use
                 // 10929, or 10931 when the value is whole, so 5.0 uses 10931 and 2.5 uses 10929.
-                if (m_info.MinValueCalcMethod == RankingMgr.CalcMethod.Absolute)
+                if (m_info.MinValueCalcMethod == RankingTableMgr.RankMethod.Absolute)
 				{
 					msgCode = 10919;
 				}
@@ -55,7 +55,7 @@ public class ListItemWeeklyReward : ListItem
 
                 // msgCode is reused for the upper bound, since the lower bound text is already in
                 // msg.
-                if (m_info.MaxValueCalcMethod == RankingMgr.CalcMethod.Absolute)
+                if (m_info.MaxValueCalcMethod == RankingTableMgr.RankMethod.Absolute)
 				{
 					msgCode = 10919;
 				}

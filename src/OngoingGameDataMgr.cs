@@ -3,8 +3,8 @@ using ZenvoMex;
 using RennoTro;
 using System.Collections.Generic;
 using UnityEngine;
-using CustomNetwork;
-using ZenvoMex.HttpNetwork;
+using static CustomNetwork;
+using static ZenvoMex.HttpNetwork;
 
 public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
 {
@@ -983,7 +983,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         }
         catch
         {
-            if (GameDefine.RELEASE == MonoSingleton<PlayerData>.instance.ServerType)
+            if (GamePath.EnumServerType.Release == MonoSingleton<PlayerData>.instance.ServerType)
             {
                 ongoingGameData = new OngoingGameData();
                 saveData();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using RennoTro;
 using ZenvoMex;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -7,7 +7,6 @@ using System;
 using System.Reflection;
 
 using RennoTro;
-using TWUtil;
 using ZenvoMex;
 
 public class Server_PlayerDataStream : AbstractPlayerDataStream
@@ -917,7 +916,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                             if (RandomDailyQuestId.Length > 0)
                             {
                                 QuestInfo QuestData = QuestTableMgr.instance.GetQuestInfo(RefreshQuestList[i].QuestId);
-                                if (QuestData.Type == QuestTableMgr.QuestType.Daily)
+                                if (QuestData.Type == QuestTableMgr.Quest_Type.RandomDaily)
                                 {
                                     // The loop has no break, so the last random id that is not
                                     // already in the list wins. Because QuestId is changed inside

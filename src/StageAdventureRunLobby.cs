@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using System.Linq;
 using DG.Tweening;
-using Ricimi;
 using RennoTro;
 
 public class StageAdventureRunLobby : RennoTro.Stage, IListener

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine;
-using CustomNetwork;
-using ZenvoMex.HttpNetwork;
+using static CustomNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// Ranking reward popup: Total and Friend tabs, each with Daily and Weekly sub-tabs, showing
@@ -512,7 +512,7 @@ public class StageAllRankingReward : Stage
 
             // Tiers whose MinValueCalcMethod is Relative skip the lower bound, so the first such
             // tier with MaxValue at least the rank wins; list order therefore matters.
-            if (rankinginfo.Find(items => (items.MinValueCalcMethod == RankingTableMgr.MinValueCalcMethod.Relative || items.MinValue <= prevRank) && items.MaxValue >= prevRank) == null)
+            if (rankinginfo.Find(items => (items.MinValueCalcMethod == RankingTableMgr.RankMethod.Relative || items.MinValue <= prevRank) && items.MaxValue >= prevRank) == null)
             {
                 CLog.Log("StagePopUpRankingReward - RankingRewardInfo == NULL");
             }
@@ -520,7 +520,7 @@ public class StageAllRankingReward : Stage
             {
                 rewardinfolist =
                     rankinginfo.Find(
-                        items => (items.MinValueCalcMethod == RankingTableMgr.MinValueCalcMethod.Relative || items.MinValue <= prevRank) && items.MaxValue >= prevRank ).
+                        items => (items.MinValueCalcMethod == RankingTableMgr.RankMethod.Relative || items.MinValue <= prevRank) && items.MaxValue >= prevRank ).
                     ListRankingReward;
             }
 

@@ -1,4 +1,4 @@
-using CustomNetwork;
+using static CustomNetwork;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using RennoTro;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using ZenvoMex;
 
 public class StageBuddyEvolve : Stage

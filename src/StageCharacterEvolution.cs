@@ -1,13 +1,10 @@
 using RennoTro;
-using PureJsonSerializer;
-using Requests;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using AssemblyCSharp;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 public class StageCharacterEvolution : Stage
 {

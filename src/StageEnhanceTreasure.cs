@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using CustomNetwork;
+using static CustomNetwork;
 using RennoTro;
 using System;
 

@@ -1,4 +1,4 @@
-using CustomNetwork;
+using static CustomNetwork;
 using System.Collections;
 
 [GooglePlayLogScreen.ViewName("Stage.StageEvolveCompleteBuddy")]

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using JsonFx.Json;
 using DG.Tweening;
 
 using RennoTro;
-using RennoTro.DanceMgrDefine;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
-using GameDefine;
+using static GameDefine;
 
 /// <summary>
 /// Lobby popup for evolving one selected treasure. It shows the treasure and up to three material

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 #endregion
 
-using CustomNetwork;
+using static CustomNetwork;
 using RennoTro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,8 +6,6 @@ using DG.Tweening;
 using TextFx;
 using ZenvoMex;
 using UnityEngine.UI;
-using Tangent.Networking.Handlers;
-using Tangent.Networking;
 using UnityEngine.EventSystems;
 using Tangent.Game;
 

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using RennoTro;
 using Tangent.Game;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// Continue screen shown after a run ends, offering revival for premium currency or through a

@@ -4,9 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Tangent;
-using Stats = Tangent.Stats;
 
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using RennoTro;
 using System;
 using DG.Tweening;

@@ -6,10 +6,9 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
-using Candlelight;
 
 using RennoTro;
-using CustomNetwork;
+using static CustomNetwork;
 
 using UserItem = PlayerData.UserItem;
 using UserBuddyItem = PlayerData.UserBuddyItem;

@@ -3,8 +3,6 @@ using UnityEngine;
 using RennoTro;
 using Tangent;
 
-using Stats = Tangent.Stats;
-using Semver;
 
 public class StageLoadingIndicator : Stage {
     public enum LoadingType { None = 0, BMO, Blank }

@@ -6,10 +6,10 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using CustomNetwork;
+using static CustomNetwork;
 using DG.Tweening;
 using ZenvoMex;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 public class StageLobby : Stage, IListener
 {

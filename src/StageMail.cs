@@ -5,8 +5,6 @@ using System;
 
 #if UNITY_5_3 || UNITY_5_3_OR_NEWER
 using UnityEngine.SceneManagement;
-using RennoTro.EventSystems;
-using RennoTro.Animations;
 using RennoTro;
 using UnityEngine.UI;
 

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using RennoTro;
 using System;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 public class StageMedalShop : Stage
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using SimpleJSON;
 using RennoTro;
 using UnityEngine.SceneManagement;
 
@@ -774,7 +773,7 @@ public class StageOption : Stage, IListener
     /// </summary>
     void clickBtnForAdminHelper() 
     {
-        if (MonoSingleton<PlayerData>.instance.UserCode < (int)PlayerData.UserCode.PG) 
+        if (MonoSingleton<PlayerData>.instance.UserCode < (int)NetRepo.USER_TYPE.PG) 
         {
     	    return;
         }

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using RennoTro;
 using UnityEngine.UI;
-using MenuEnum;
-using ZenvoMex.TableData;
 using ZenvoMex;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// Level-up popup. It plays a sound and effect, then shows up to three rewards for the current

@@ -2,9 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using RennoTro;
-using MenuEnum;
-using ZenvoMex.TableData;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using ZenvoMex;
 using UnityEngine.UI;
 

@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using RennoTro;
-using CustomNetwork;
-using ZenvoMex.HttpNetwork;
+using static CustomNetwork;
+using static ZenvoMex.HttpNetwork;
 using System;
 
 /// <summary>

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using RennoTro;
-using CustomNetwork;
-using ZenvoMex.HttpNetwork;
+using static CustomNetwork;
+using static ZenvoMex.HttpNetwork;
 using System;
 /// <summary>
 /// Popup for buying the missing amount of an upgrade material with diamonds or crystal pieces.

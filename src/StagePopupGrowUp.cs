@@ -1,6 +1,4 @@
-using CustomNetwork;
-using com.ootii.Messages;
-using GlobalDefine;
+using static CustomNetwork;
 using System;
 using System.Collections;
 using UnityEngine;

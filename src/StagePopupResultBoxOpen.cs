@@ -1,4 +1,4 @@
-using CustomNetwork;
+using static CustomNetwork;
 using RennoTro;
 using System;
 using System.Collections;

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using RennoTro;
 using System;
 using System.Linq;
-using GameData;
 
 /// <summary>
 /// Popup for choosing one owned treasure to enhance or evolve; the pick is handed to the enhance or

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using RennoTro;
-using GameData;
 
 
 /// <summary>

@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using RennoTro;
 using ZenvoMex;
-using Schedulers;
 using System;
-using BestHTTP;
 
 public class StagePopupTotalRankDetail : Stage
 {

@@ -1,4 +1,3 @@
-using Foundation;
 using RennoTro;
 using System;
 using System.Collections;

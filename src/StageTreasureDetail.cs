@@ -1,7 +1,7 @@
 using RennoTro;
 using System.Collections;
 using System.Collections.Generic;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -2,7 +2,7 @@ using RennoTro;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 
 /// <summary>
 /// Popup for buying more treasure inventory slots with cash, showing the current and new capacity

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Tangent.Game;
-using Tangent.Math;
 using UnityStandardAssets.ImageEffects;
 
 public class TomInGameCamera : Actor
@@ -114,7 +113,7 @@ public class TomInGameCamera : Actor
 						currentCharY = charPos.y;
 					}
 					// 날고 있을 때.
-					else if (m_tom.m_movingType == TomRunnerController.MOVINGTYPE.FLY)
+					else if (m_tom.m_movingType == TomRunnerController.MOVING_TYPE.JETPACK)
 					{
 						cameraSpeed = 100f;
 						currentCharY = charPos.y - TomRunnerController.sphereRadius;
@@ -158,7 +157,7 @@ public class TomInGameCamera : Actor
 				{
 					bool istunnelMini = pfNode.GetPlatformName().Equals("tunnel_mini");
 
-					bool flyState = m_tom.m_movingType == TomRunnerController.MOVINGTYPE.FLY || m_tom.IsPogo();
+					bool flyState = m_tom.m_movingType == TomRunnerController.MOVING_TYPE.JETPACK || m_tom.IsPogo();
 
 					// True only if some object name at one unit ahead of the character contains
 					// "Fence"; null arrays or null names count as no fence.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Tangent;
 using Tangent.Game;
-using Tangent.Game.Buff;
+using static Tangent.Game.Buff;
 using RennoTro;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TableHandle;
 using RennoTro;
 using ZenvoMex;
 

@@ -1,10 +1,8 @@
 using System.Collections;
 using UnityEngine;
 using RennoTro;
-using SimpleJSON;
 using DG.Tweening;
 using Tangent.Game;
-using LevelTableHandle;
 
 public class UIBuilderInGame : UIBuilder, IListener
 {

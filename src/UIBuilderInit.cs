@@ -1,6 +1,5 @@
 using UnityEngine;
 using RennoTro;
-using TableHandle;
 
 public class UIBuilderInit : UIBuilder, IListener
 {

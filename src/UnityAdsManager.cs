@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using RennoTro;
-using ZenvoMex.HttpNetwork;
+using static ZenvoMex.HttpNetwork;
 using Tangent.Game;
 using System.Reflection;
 

@@ -185,7 +185,7 @@ namespace RennoTro
                 dicData.Add(strName, dtTemp);
 
                 bool isLoadFromEditorForder = false;
-                if (strName == GameDefine.Name_OfPatchFile[(int)GameDefine.EnumPatchFile.Data])
+                if (strName == GameDefine.Name_OfPatchFile[(int)GameDefine.EnumPatchFile.GoogleDataTable])
                     isLoadFromEditorForder = UTIL.DownloadGoogleDocsDirectly();
                 else
                     isLoadFromEditorForder = UTIL.IsEditorDEVLOGIN();

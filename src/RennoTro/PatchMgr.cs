@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZenvoMex;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace RennoTro
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using ZenvoMex;
-using Elsarix;
 
 namespace RennoTro {
 
@@ -475,6 +474,14 @@ namespace RennoTro {
             open_co = StartCoroutine ( openPopup ( stageName, hash, callback, _isNotAbleToClosePopupBeforeHandling ) );
         }
 
+        public void OpenPopup ( string stageName, System.Collections.Hashtable hash ) {
+            this.OpenPopup ( stageName, hash, null );
+        }
+
+        public void CloseCurPopup ( bool bEnablePrevPopupTouch = true ) {
+            this.CloseCurPopup ( bEnablePrevPopupTouch, true );
+        }
+
         /// <summary>
         /// Throws when the stack is empty, because of Peek. With justWantToClosePopup false, the
         /// popup beneath is popped and opened again through OpenPopup, which pushes it back. That
@@ -540,6 +547,10 @@ namespace RennoTro {
             setBlind ( false );
         }
 
+
+        public void CloseAllPopup () {
+            this.CloseAllPopup ( true );
+        }
 
         public GameObject GetStageObj ( string name ) {
             GameObject result = null;

@@ -31,6 +31,11 @@ namespace RennoTro
             return null;
         }
 
+        public static T GetUIBuilder<T>(string key) where T : UIBuilder
+        {
+            return GetUIBuilder(key) as T;
+        }
+
         public static void SetActive(string key, bool active)
         {
             if (DicUIBuilders.ContainsKey(key) == true)

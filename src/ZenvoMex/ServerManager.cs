@@ -494,7 +494,8 @@ namespace ZenvoMex
                     Debug.Log(string.Format(STR_RESPONSE_LOG_FORMAT, packet.url, m_strResponse));
                 }
 
-                JsonMapper.ToObject(packet, m_strResponse);
+                object parsed = JsonMapper.ToObject(m_strResponse, packet.GetType());
+                foreach (System.Reflection.FieldInfo field in packet.GetType().GetFields()) field.SetValue(packet, field.GetValue(parsed));
 
                 return packet;
             }

@@ -1,0 +1,9 @@
+namespace RennoTro
+{
+    public enum ESOUND_TYPE
+    {
+        Effect,
+        UI,
+        Narration,
+    }
+}

@@ -1,0 +1,7 @@
+namespace RennoTro
+{
+    public interface IListener
+    {
+        bool HandleEvent(string eventName, object data);
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Google Play Games plugin (GooglePlayGames.PlayGamesPlatform): signs in the local player RUNNER_PLAYER_ID.
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : ISocialPlatform, ILocalUser
+    {
+        static readonly PlayGamesPlatform instance = new PlayGamesPlatform();
+
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = instance;
+            return instance;
+        }
+
+        public ILocalUser localUser { get { return this; } }
+
+        public bool authenticated { get; private set; }
+
+        public string id
+        {
+            get
+            {
+                string playerId = Environment.GetEnvironmentVariable("RUNNER_PLAYER_ID");
+                return string.IsNullOrEmpty(playerId) ? "local-player" : playerId;
+            }
+        }
+
+        public string userName { get { return id; } }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            authenticated = true;
+            callback(true);
+        }
+
+        public void SignOut() { authenticated = false; }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(authenticated); }
+
+        public void ShowAchievementsUI() { }
+    }
+}

@@ -1,0 +1,45 @@
+// Stand-in for the Unity engine (UnityEngine.RectTransform): plain, runs the game's code headless.
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
+        [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
+
+        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
+        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
+        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+
+        public Vector2 anchoredPosition
+        {
+            get { return localPosition; }
+            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
+        }
+
+        public Vector2 offsetMin
+        {
+            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
+            set
+            {
+                Vector2 d = value - offsetMin;
+                m_SizeDelta -= d;
+                anchoredPosition += Vector2.Scale(d, Vector2.one - m_Pivot);
+            }
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                var p = parent as RectTransform;
+                Vector2 ps = (object)p != null ? p.rect.size : Vector2.zero;
+                float w = ps.x * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x;
+                float h = ps.y * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y;
+                return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
+            }
+        }
+    }
+}
