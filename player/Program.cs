@@ -1,11 +1,78 @@
 using System;
+using System.IO;
+using RennoTro;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
-// The start: what Unity does at launch. It runs the frame loop, driven by the console.
+// The start: what Unity does at launch. It registers the scenes the game loads by name, each placing
+// the objects its scene holds, loads SplashScene and runs the frame loop, driven by the console.
 public static class Program
 {
+	static readonly string[] SplashStages = { "StageCI", "StageBI", "StageBlind", "StageLoadingIndicator" };
+	static readonly string[] SplashPopups = { "StageBasicPopup", "StageTermsOfUse", "StageAgePopup", "StageToast", "StageWebView" };
+
 	public static void Main()
 	{
+		Start();
 		EngineConsole.Run(Console.In);
+	}
+
+	public static void Start()
+	{
+		SceneManager.RegisterScene("SplashScene", BuildSplashScene);
+		SceneManager.RegisterScene("ReLoginScene", () => new GameObject("ReLogin").AddComponent<ReLogin>());
+		SceneManager.LoadScene("SplashScene");
+		EngineLoop.Step();
+	}
+
+	static void BuildSplashScene()
+	{
+		if (GameObject.Find("Singleton") == null)
+		{
+			new GameObject("Singleton").AddComponent<DontDestroyOnLoadComp>();
+		}
+		Camera main = new GameObject("Main Camera").AddComponent<Camera>();
+		main.tag = "MainCamera";
+		Camera subUI = new GameObject("d3_SubUICamera").AddComponent<Camera>();
+		new GameObject("CharacterCamera").AddComponent<Camera>();
+		new GameObject("CharacterParent");
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+
+		Transform stages = NewCanvas("Canvas", main, 0);
+		Transform popups = NewCanvas("d11_SubUIPopupCanvas", subUI, 11);
+		NewCanvas("d10_SubUIPopupCanvas", subUI, 10);
+		foreach (string name in SplashStages)
+		{
+			PlaceView(name, stages);
+		}
+		foreach (string name in SplashPopups)
+		{
+			PlaceView(name, popups);
+		}
+
+		GameObject builders = new GameObject("UIBuilder");
+		builders.SetActive(false);
+		builders.AddComponent<UIBuilderInit>();
+		builders.AddComponent<UIBuilderOutGame>().enabled = false;
+		builders.AddComponent<UIBuilderInGame>().enabled = false;
+		builders.SetActive(true);
+	}
+
+	static Transform NewCanvas(string name, Camera camera, int sortingOrder)
+	{
+		Canvas canvas = new GameObject(name).AddComponent<Canvas>();
+		canvas.renderMode = RenderMode.ScreenSpaceCamera;
+		canvas.worldCamera = camera;
+		canvas.sortingOrder = sortingOrder;
+		return canvas.transform;
+	}
+
+	static void PlaceView(string name, Transform parent)
+	{
+		string path = Path.Combine(Application.streamingAssetsPath, "ui.unity3d", name + ".prefab.json");
+		GameObject view = ViewLoader.Build(File.ReadAllText(path));
+		view.transform.SetParent(parent, false);
 	}
 }

@@ -760,7 +760,7 @@ public class ATBattleManager : BattleManager {
 		friend.InitModel(ingameManager.GetPrefabName(characterID));
 		friend.CancelAbility();
 
-		if(PlayerData.instance.ServerType == PlayerData.DataServerType.TestGLP)
+		if(PlayerData.instance.ServerType == GamePath.EnumServerType.Dev)
 		{
 			ListenerManager.instance.SendDirectEvent("InGameDevView", friend);
 		}

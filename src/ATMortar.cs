@@ -1,3 +1,4 @@
+using Tangent.Game;
 using UnityEngine;
 
 public class ATMortar : ATInGameObject

@@ -84,7 +84,7 @@ public class GAHelper : MonoBehaviour {
     }
 
     // GAEventCategory category 종류에 따른 ga 이벤트 선언
-    public static void GALogEvent(GAEventCategory eventCategory, string action, string label, long value)
+    public static void GALogEvent(GAEventCategory eventCategory, string action, string label = "", long value = 0)
     {
         if (ga != null)
         {

@@ -208,7 +208,7 @@ public class ListItemAdminHelper : ListItem
                                         {
                                             // Only runs on the DEV_LIVE server type; on any other
                                             // server the button does nothing.
-                                            if (MonoSingleton<PlayerData>.instance.ServerType == AppConstants.eServerType.DEV_LIVE)
+                                            if (MonoSingleton<PlayerData>.instance.ServerType == GamePath.EnumServerType.Dev)
                                             {
                                                 // Adds 10,000,000 coin and 100,000,000 cash. The
                                                 // cash sum is cast to int, so a cash value that is

@@ -76,7 +76,7 @@ public class ListItemInGameRelay : ListItem
     {
         return OnPlayedCharacter;
     }
-    public void SetOnPlayedCharacter(bool IsOn)
+    public void SetOnPlayedCharacter(bool IsOn = true)
     {
         OnPlayedCharacter = IsOn;
         // Only setting the flag redraws; clearing it keeps the "dis" sprite until the next

@@ -436,7 +436,7 @@ public class ListItemMail : ListItem
 
         if (remainTime == DateTime.MinValue)
         {
-            remainTime = DateTime.UtcNow.AddSeconds(itemData.ReceiveLimit);
+            remainTime = itemData.ReceiveLimit;
         }
 
         if (remainTime < MonoSingleton<PlayerData>.instance.m_ServerDateTime)

@@ -1203,7 +1203,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
     }
 
     //아이템획득에 따른 유저행동의 결과가 도출이 가능함.
-    public void AddUserBehavior(QuestTableMgr.PostconditionType type, long number, int itemid = 0)
+    public void AddUserBehavior(QuestTableMgr.PostconditionType type, long number = 1, int itemid = 0)
     {
         // Entries are keyed by the pair of behavior type and item id. A repeated pair adds to the
         // existing count rather than adding a second entry.

@@ -8,6 +8,7 @@ public class StageAdminHelper : Stage
 {
     public enum HelperType
     {
+        Null = -1,
         God_Mode = 0,
         GodMod_ButHP_Reduced,
         ClearEpisodeQuest,

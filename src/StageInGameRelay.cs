@@ -67,7 +67,7 @@ public class StageInGameRelay : Stage
                     MonoSingleton<ListenerManager>.instance.SendDirectEvent("SelectRelayCharacter");
                 }//캐릭터 선택을 안하였을 시 
                 else
-                    MonoSingleton<StageMgr>.instance.OpenPopup<Hashtable>("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text",LocalizationMgr.GetMessage(50051)),
+                    MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text",LocalizationMgr.GetMessage(50051)),
                      (str) => {
                          return;
                      });
@@ -77,7 +77,7 @@ public class StageInGameRelay : Stage
                 //이어달리기 종료
                
                 ClearUI();
-                MonoSingleton<StageMgr>.instance.SetCurStage<Stage>("StageResult");
+                MonoSingleton<StageMgr>.instance.SetCurStage("StageResult");
                 MonoSingleton<ListenerManager>.instance.SendDirectEvent("OpenUI_StageGameResult");
                 break;
            
@@ -143,7 +143,7 @@ public class StageInGameRelay : Stage
         }
         else
         {
-            MonoSingleton<StageMgr>.instance.OpenPopup<Hashtable>("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50047)),
+            MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50047)),
                        (str) =>
                        {
                            if(str == "No")

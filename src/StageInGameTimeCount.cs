@@ -93,7 +93,7 @@ public class StageInGameTimeCount : Stage
 
         if(type == pauseType.InGame_UnPause)
         {
-            MonoSingleton<StageMgr>.instance.SetCurStage<Stage>("StageInGame");
+            MonoSingleton<StageMgr>.instance.SetCurStage("StageInGame");
             MonoSingleton<ListenerManager>.instance.SendDirectEvent("InGame_UnPause");
         }
 
@@ -101,7 +101,7 @@ public class StageInGameTimeCount : Stage
         {
             // Only the revival path restores time scale here.
             Time.timeScale = 1f;
-            MonoSingleton<StageMgr>.instance.SetCurStage<Stage>("StageInGame");
+            MonoSingleton<StageMgr>.instance.SetCurStage("StageInGame");
         }
 
     }

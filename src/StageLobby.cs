@@ -923,7 +923,7 @@ public class StageLobby : Stage, IListener
                 break;
             case "sp_obj_InviteBtn":
                 OpenUserBevaior("StageFriend");
-                MonoSingleton<StageMgr>.instance.OpenPopup("StageFriend", Hash("Type", GameDefine.bUseFaceBook ? StageFriend.FriendsItemType.FBFriends : StageFriend.FriendsItemType.Invite), (string str) => { });
+                MonoSingleton<StageMgr>.instance.OpenPopup("StageFriend", Hash("Type", GameDefine.bUseFaceBook ? StageFriend.FriendsItemType.FaceBookInvte : StageFriend.FriendsItemType.KaKaoInvite), (string str) => { });
                 break;
             case "Button_Episode":
                 OpenUserBevaior("StageEpisodeMapAdv");
@@ -1452,7 +1452,7 @@ public class StageLobby : Stage, IListener
         m_FowardUI.SetActive(IsOn);
     }
 
-    public void SetIcon_ItemIconColorSet_Handler(int Grade, Image frame, Text iconname)
+    public void SetIcon_ItemIconColorSet_Handler(int Grade, Image frame, Text iconname = null)
     {
         switch (Grade)
         {

@@ -43,7 +43,7 @@ public class StagePopupSelectTreasure : RennoTro.Stage
 
     public static SelectTreasure selecttreasure = null;
 
-    public delegate void SelectTreasure(ListItemTreasure treasure, bool tabEvolve);
+    public delegate void SelectTreasure(ListItemTreasure treasure, bool tabEvolve = false);
 
     public enum TreasureType
     {

@@ -1,0 +1,5 @@
+public enum HASH_ALGORITHM
+{
+    MD5,
+    SHA256,
+}

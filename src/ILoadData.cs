@@ -1,0 +1,8 @@
+public interface ILoadData
+{
+	void LoadData();
+	void BeforehandTranslate();
+	void SetInCludeData();
+	void SetGameEvent(CustomNetwork.GameEventInfo info);
+	void ClearData();
+}

@@ -1,0 +1,4 @@
+// A mob AI that charges at the runner instead of shooting (ATMob sets rush for it).
+public class RushAI : ATAttackAI
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Sits on the camera that draws the run's skybox; rendering only, nothing to do headless.
+public class SkyboxCamera : MonoBehaviour
+{
+}

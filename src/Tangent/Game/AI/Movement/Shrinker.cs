@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace Tangent.Game.AI.Movement
+{
+    // Scales its owner down to nothing over the execution time.
+    public class Shrinker : IGOAction
+    {
+        private Vector3 m_scale;
+
+        protected override void OnExecution()
+        {
+            m_scale = GetOwner().transform.localScale;
+        }
+
+        protected override void OnUpdate()
+        {
+            GetOwner().transform.localScale = m_scale * (1 - GetNormalizedExecutionTime());
+        }
+    }
+}
