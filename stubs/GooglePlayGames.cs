@@ -30,10 +30,17 @@ namespace GooglePlayGames
 
         public string userName { get { return id; } }
 
+        // Sign-in answers on the next frame, as the real sign-in is asynchronous.
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
-            callback(true);
+            Action answer = null;
+            answer = () =>
+            {
+                EngineLoop.FrameDone -= answer;
+                authenticated = true;
+                callback(true);
+            };
+            EngineLoop.FrameDone += answer;
         }
 
         public void SignOut() { authenticated = false; }

@@ -9,7 +9,7 @@ public class RennoTroTests
 {
 	public RennoTroTests()
 	{
-		EngineLoop.Reset();
+		TestEnv.Reset();
 	}
 
 	[Fact]

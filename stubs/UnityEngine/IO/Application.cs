@@ -48,7 +48,15 @@ namespace UnityEngine
 
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
 
-        internal static void CallLogCallback(string condition, string stackTrace, LogType type) =>
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+        static bool inLogCallback;
+
+        // As in Unity, a log written inside a handler does not reach the handlers again.
+        internal static void CallLogCallback(string condition, string stackTrace, LogType type)
+        {
+            if (inLogCallback) return;
+            inLogCallback = true;
+            try { logMessageReceived?.Invoke(condition, stackTrace, type); }
+            finally { inLogCallback = false; }
+        }
     }
 }
