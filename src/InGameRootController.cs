@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Sits on the InGameRoot object of the resource scene; the run's objects are shown only in game.
+// Sits on the InGameRoot object of the resource scene and hides it at load; the run's objects are shown only in game.
 public class InGameRootController : MonoBehaviour
 {
     private static InGameRootController root;
@@ -8,6 +8,7 @@ public class InGameRootController : MonoBehaviour
     private void Awake()
     {
         root = this;
+        gameObject.SetActive(false);
     }
 
     public static void SetActiveRoot(bool active)

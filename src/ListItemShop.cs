@@ -148,13 +148,12 @@ public class ListItemShop : ListItem
                 }
                 Refresh();
                 CustomNetwork.ExtractGetItemInfo got = ((CustomNetwork.ExtractTreasureData)p).getitemlist;
-                int[] ids = ZenvoMex.Utils.ConvertToIntList(string.IsNullOrEmpty(got.i) ? got.g : got.i);
-                int[] counts = ZenvoMex.Utils.ConvertToIntList(got.c);
+                int[] ids = ZenvoMex.Utils.ConvertToIntList(got.g + got.i + got.c);
                 if (ids.Length > 0)
                 {
                     MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaAndUnLockResult", UTIL.Hash(
                         "Type", MonoSingleton<ItemTableMgr>.instance.GetItemData(ids[0]),
-                        "Count", counts.Length > 0 ? counts[0] : 1,
+                        "Count", got.n,
                         "ResultType", StageGachaAndUnLockResult.ResultType.Gacha.ToString()), str => { });
                 }
             });

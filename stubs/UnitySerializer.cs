@@ -1,10 +1,6 @@
 // Stand-in for UnitySerializer (Serialization.UnitySerializer) and its companion Radical: JSON of an object's public fields, and hierarchy helpers.
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Reflection;
-using System.Text;
 using System.Text.Json;
 using UnityEngine;
 
@@ -12,55 +8,11 @@ namespace Serialization
 {
     public static class UnitySerializer
     {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+
         public static string JSONSerialize(object item)
         {
-            StringBuilder json = new StringBuilder();
-            Write(json, item);
-            return json.ToString();
-        }
-
-        static void Write(StringBuilder json, object value)
-        {
-            if (value == null) json.Append("null");
-            else if (value is string || value is char || value is Enum || value is DateTime) json.Append(JsonSerializer.Serialize(value.ToString()));
-            else if (value is bool flag) json.Append(flag ? "true" : "false");
-            else if (value.GetType().IsPrimitive || value is decimal) json.Append(Convert.ToString(value, CultureInfo.InvariantCulture));
-            else if (value is IDictionary dictionary)
-            {
-                string separator = "";
-                json.Append('{');
-                foreach (DictionaryEntry entry in dictionary)
-                {
-                    json.Append(separator).Append(JsonSerializer.Serialize(entry.Key.ToString())).Append(':');
-                    Write(json, entry.Value);
-                    separator = ",";
-                }
-                json.Append('}');
-            }
-            else if (value is IEnumerable list)
-            {
-                string separator = "";
-                json.Append('[');
-                foreach (object element in list)
-                {
-                    json.Append(separator);
-                    Write(json, element);
-                    separator = ",";
-                }
-                json.Append(']');
-            }
-            else
-            {
-                string separator = "";
-                json.Append('{');
-                foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    json.Append(separator).Append(JsonSerializer.Serialize(field.Name)).Append(':');
-                    Write(json, field.GetValue(value));
-                    separator = ",";
-                }
-                json.Append('}');
-            }
+            return JsonSerializer.Serialize(item, options);
         }
     }
 }

@@ -183,9 +183,18 @@ namespace ZenvoMex
             return Regex.Replace(text, "[\uD800-\uDFFF\u2600-\u27BF\uFE0F\u200D]", string.Empty);
         }
 
+        // Saves the public fields, the ones LoadWithDecrypt restores; properties are not read.
         public static void SaveWithEncrypt<T>(T data, string key)
         {
-            UTIL.PreSetStringWithEncrypt(key, JsonMapper.ToJson(data));
+            JsonWriter writer = new JsonWriter();
+            writer.WriteObjectStart();
+            foreach (FieldInfo field in typeof(T).GetFields())
+            {
+                writer.WritePropertyName(field.Name);
+                JsonMapper.ToJson(field.GetValue(data), writer);
+            }
+            writer.WriteObjectEnd();
+            UTIL.PreSetStringWithEncrypt(key, writer.ToString());
         }
 
         // Overwrites the public fields of target with the saved copy; throws when none can be read.

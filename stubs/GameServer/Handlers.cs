@@ -138,9 +138,7 @@ public static partial class Handlers
 		Account a = c.S.Accounts.Find(x => platform.Length > 0 ? x.PlatformId == platform : x.PlatformId.Length == 0 && x.ClientId == client);
 		if (a == null)
 		{
-			int userCode;
-			int.TryParse(Environment.GetEnvironmentVariable("GAME_SERVER_USERCODE"), out userCode);
-			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname"), UserCode = userCode };
+			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname") };
 			c.S.Accounts.Add(a);
 		}
 		c.A = a;

@@ -88,7 +88,7 @@ public static partial class Handlers
 		return new CN.MailList
 		{
 			socialofday = c.A.SocialToday, maillist = c.A.Mails.ToArray(), playerlevel = c.A.Level, playerexp = c.A.Exp,
-			getitemlist = new CN.ExtractGetItemInfo { g = "", c = "", i = string.Join(",", gifts.Select(g => g.i)), n = gifts.Sum(g => g.n) },
+			getitemlist = new CN.ExtractGetItemInfo { g = "", c = string.Join(",", gifts.Select(g => g.n)), i = string.Join(",", gifts.Select(g => g.i)), n = gifts.Sum(g => g.n) },
 		};
 	}
 

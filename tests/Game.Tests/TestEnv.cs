@@ -8,7 +8,9 @@ using UnityEngine;
 // Puts the engine, the player's saved data and the game's static state back to a fresh start.
 public static class TestEnv
 {
-	static GameServer server;
+	public const string FirstLaunch = "wait 8\ntap Button_OK\nwait 1\ntype sp_obj_InputField 20\ntap sp_btn_Confirm\n";
+
+	public static GameServer Server { get; private set; }
 
 	public static void Reset()
 	{
@@ -23,16 +25,28 @@ public static class TestEnv
 	// Starts the stand-in game server in this process, once, on a free loopback port.
 	public static void StartServer()
 	{
-		if (server == null)
+		if (Server == null)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			server = new GameServer();
-			server.Start(port);
+			Server = new GameServer();
+			Server.Start(port);
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", "http://127.0.0.1:" + port + "/");
 		}
+	}
+
+	// Starts the game as player/Program.cs does, signed in as playerId, and answers the terms and age popups
+	// as a player does, until the lobby is up with the popups it opens on entry.
+	public static void BootToLobby(string playerId)
+	{
+		StartServer();
+		Environment.SetEnvironmentVariable("RUNNER_PLAYER_ID", playerId);
+		Program.Start();
+		EngineConsole.Run(new StringReader(FirstLaunch));
+		RunUntil(() => StageMgr.instance.CurStageName == "StageLobby", 30f);
+		EngineLoop.RunFor(1f);
 	}
 
 	public static void RunUntil(Func<bool> done, float maxSeconds)

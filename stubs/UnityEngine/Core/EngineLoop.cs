@@ -73,7 +73,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray()) Lifecycle.DestroyNow(go);
+            while (roots.Count > 0)
+                foreach (GameObject go in roots.ToArray()) Lifecycle.DestroyNow(go);
             components.Clear();
             roots.Clear();
             Lifecycle.ClearQueue();

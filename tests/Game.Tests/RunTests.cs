@@ -1,0 +1,88 @@
+using System.IO;
+using RennoTro;
+using Tangent.Game;
+using UnityEngine;
+using Xunit;
+
+public class RunTests
+{
+	static TomRunnerController Runner { get { return InGameManager.Instance.GetMainCharacter(); } }
+
+	[Fact]
+	public void RunnerStartsOnTheBuiltTrackAndRunsForward()
+	{
+		StartRun(null);
+		Vector3 start = Runner.GetPosition();
+		Assert.NotNull(DynamicPlatform.Instance.GetNode(start));
+
+		TestEnv.RunUntil(() => false, 3f);
+		Vector3 now = Runner.GetPosition();
+		Assert.True(now.z > start.z + 10f, start + " -> " + now);
+		Assert.Equal(0f, now.y);
+		Assert.NotNull(DynamicPlatform.Instance.GetNode(now + Vector3.forward * (InGameLightManager.cameraFar - 1f)));
+	}
+
+	[Fact]
+	public void SwipesMoveTheRunnerOneLane()
+	{
+		StartRun(null);
+		EngineConsole.Run(new StringReader("swipe left\nwait 0.5\n"));
+		Assert.Equal(-DynamicPlatform.widthPerLine, Runner.GetPosition().x);
+
+		EngineConsole.Run(new StringReader("swipe right\nwait 0.5\nswipe right\nwait 0.5\n"));
+		Assert.Equal(DynamicPlatform.widthPerLine, Runner.GetPosition().x);
+	}
+
+	[Fact]
+	public void RunningThroughACoinAddsItToTheRun()
+	{
+		StartRun(null);
+		OngoingGameData run = OngoingGameDataMgr.instance.GetOnGoingGameData();
+		TestEnv.RunUntil(() => run.Coin > 0, 10f);
+		Assert.True(run.Coin > 0);
+	}
+
+	[Fact]
+	public void HittingAnObstacleTakesItsAttackLessTheArmourFromHp()
+	{
+		StartRun("Sign");
+		float hit = 0f;
+		TestEnv.RunUntil(() =>
+		{
+			float hp = Runner.GetHP();
+			EngineLoop.Step();
+			hit = hp - Runner.GetHP();
+			return hit > 1f;
+		}, 10f);
+		Assert.InRange(hit, 15f, 15.5f);
+	}
+
+	[Fact]
+	public void BattlePortalSwitchesToBattleModeAndTheExitPortalBack()
+	{
+		StartRun("Portal");
+		ATBattleManager battle = BattleManager.Instance;
+		TestEnv.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.BATTLE, 10f);
+		Assert.Equal(ATBattleManager.MODE.BATTLE, battle.GetMode());
+
+		TestEnv.RunUntil(() => battle.GetMode() == ATBattleManager.MODE.NORMAL, 15f);
+		Assert.Equal(ATBattleManager.MODE.NORMAL, battle.GetMode());
+		float z = Runner.GetPosition().z;
+		TestEnv.RunUntil(() => false, 5f);
+		Assert.True(Runner.GetPosition().z > z + 10f);
+	}
+
+	// Boots to the lobby as player/Program.cs does, then starts a run the way the lobby's run button
+	// does once its loading stage has shown; startPattern, when set, overrides the patterns placed.
+	static void StartRun(string startPattern)
+	{
+		TestEnv.Reset();
+		TestEnv.BootToLobby("run-" + System.Guid.NewGuid().ToString("N"));
+
+		TomInGameManager.SetStartPattern(startPattern);
+		StageInGameLoading.Get_SetTipTextTime = true;
+		OngoingGameDataMgr.instance.StartGame(PlayerData.Gamemode.AdventureRun);
+		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying, 10f);
+		Assert.True(InGameManager.Instance.isPlaying);
+	}
+}
