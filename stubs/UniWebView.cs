@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-public enum UniWebViewTransitionEdge { None, Top, Left, Bottom, Right }
+public enum UniWebViewTransitionEdge { None }
 
 public struct UniWebViewEdgeInsets
 {

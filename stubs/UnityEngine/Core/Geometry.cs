@@ -33,8 +33,8 @@ namespace UnityEngine
 
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
 
-        public Vector3 origin { get { return o; } set { o = value; } }
-        public Vector3 direction { get { return d; } set { d = value.normalized; } }
+        public Vector3 origin { get { return o; } }
+        public Vector3 direction { get { return d; } }
         public Vector3 GetPoint(float distance) { return o + d * distance; }
     }
 

@@ -31,26 +31,5 @@ namespace UnityEngine
             this.alphaKeys = alphaKeys;
         }
 
-        public Color Evaluate(float time)
-        {
-            Color c = Color.white;
-            var ck = m_ColorKeys;
-            if (ck.Length > 0)
-            {
-                int i = 0;
-                while (i < ck.Length - 1 && time > ck[i + 1].time) i++;
-                c = i == ck.Length - 1 || time <= ck[i].time ? ck[i].color
-                    : Color.Lerp(ck[i].color, ck[i + 1].color, (time - ck[i].time) / (ck[i + 1].time - ck[i].time));
-            }
-            var ak = m_AlphaKeys;
-            if (ak.Length > 0)
-            {
-                int i = 0;
-                while (i < ak.Length - 1 && time > ak[i + 1].time) i++;
-                c.a = i == ak.Length - 1 || time <= ak[i].time ? ak[i].alpha
-                    : Mathf.Lerp(ak[i].alpha, ak[i + 1].alpha, (time - ak[i].time) / (ak[i + 1].time - ak[i].time));
-            }
-            return c;
-        }
     }
 }

@@ -25,11 +25,7 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.method == methodName); }
         public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, 0f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
+        public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time); }
         public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
     }
 }

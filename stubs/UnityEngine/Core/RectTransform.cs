@@ -3,15 +3,11 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { m_AnchorMin = value; } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { m_AnchorMax = value; } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-        public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
+        public Vector2 pivot { get { return m_Pivot; } }
 
         public Vector2 anchoredPosition
         {
@@ -32,14 +28,7 @@ namespace UnityEngine
 
         public Rect rect
         {
-            get
-            {
-                var p = parent as RectTransform;
-                Vector2 ps = (object)p != null ? p.rect.size : Vector2.zero;
-                float w = ps.x * (m_AnchorMax.x - m_AnchorMin.x) + m_SizeDelta.x;
-                float h = ps.y * (m_AnchorMax.y - m_AnchorMin.y) + m_SizeDelta.y;
-                return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
-            }
+            get { return new Rect(-m_Pivot.x * m_SizeDelta.x, -m_Pivot.y * m_SizeDelta.y, m_SizeDelta.x, m_SizeDelta.y); }
         }
     }
 }

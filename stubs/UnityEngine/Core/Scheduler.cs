@@ -14,7 +14,6 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public string method;
             public double time;
-            public float repeat;
             public bool cancelled;
         }
 
@@ -100,9 +99,9 @@ namespace UnityEngine
                 if (c.owner == (object)owner && !c.done && match(c)) c.done = true;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float time)
         {
-            invokes.Add(new Invocation { owner = owner, method = method, time = Time.now + time, repeat = repeat });
+            invokes.Add(new Invocation { owner = owner, method = method, time = Time.now + time });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
@@ -111,12 +110,6 @@ namespace UnityEngine
                 if (v.owner == (object)owner && (method == null || v.method == method)) v.cancelled = true;
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            foreach (Invocation v in invokes)
-                if (!v.cancelled && v.owner == (object)owner && (method == null || v.method == method)) return true;
-            return false;
-        }
 
         internal static void RunInvokes()
         {
@@ -125,7 +118,7 @@ namespace UnityEngine
             {
                 Invocation v = invokes[i];
                 if (v.cancelled || v.owner.destroyed || Time.now + 1e-6 < v.time) continue;
-                if (v.repeat > 0f) v.time += v.repeat; else v.cancelled = true;
+                v.cancelled = true;
                 var m = Lifecycle.Find(v.owner.GetType(), v.method, false);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + v.owner.GetType().Name + "." + v.method + " couldn't be called.");
                 else Lifecycle.Call(v.owner, m);

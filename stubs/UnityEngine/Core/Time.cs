@@ -11,12 +11,10 @@ namespace UnityEngine
 
         public static float time { get { return inFixed ? (float)fixedNow : (float)now; } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : delta; } }
-        public static float unscaledTime { get { return (float)unscaledNow; } }
         public static float unscaledDeltaTime { get { return FrameStep; } }
         public static float smoothDeltaTime { get { return smoothDelta; } }
         public static float realtimeSinceStartup { get { return (float)unscaledNow; } }
         public static float fixedDeltaTime { get; set; } = FrameStep;
-        public static float fixedTime { get { return (float)fixedNow; } }
         public static int frameCount { get; internal set; }
         public static float timeScale { get { return scale; } set { scale = value < 0f ? 0f : value; } }
 

@@ -59,8 +59,7 @@ namespace UnityEngine
                 {
                     m00 = x.x, m01 = y.x, m02 = z.x, m03 = o.x,
                     m10 = x.y, m11 = y.y, m12 = z.y, m13 = o.y,
-                    m20 = x.z, m21 = y.z, m22 = z.z, m23 = o.z,
-                    m33 = 1f
+                    m20 = x.z, m21 = y.z, m22 = z.z, m23 = o.z
                 };
             }
         }

@@ -1,8 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.UnityException): plain, runs the game's code headless.
 namespace UnityEngine
 {
-    public class UnityException : System.Exception
-    {
-        public UnityException(string message) : base(message) { }
-    }
+    public class UnityException : System.Exception { }
 }

@@ -32,12 +32,6 @@ namespace UnityEngine
         public abstract bool keepWaiting { get; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
 
     public sealed class WaitUntil : CustomYieldInstruction
     {
@@ -46,17 +40,10 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !predicate(); } }
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
 
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; protected internal set; }
         public virtual float progress { get; protected internal set; }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

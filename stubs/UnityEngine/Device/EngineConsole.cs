@@ -70,7 +70,7 @@ namespace UnityEngine
                 Console.WriteLine("error: no active Button, Toggle or pointer handler named " + name);
                 return;
             }
-            var data = new PointerEventData(EventSystem.current) { position = Centre };
+            var data = new PointerEventData(EventSystem.current);
             Input.SetTouch(Centre, TouchPhase.Began);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
             EngineLoop.Step();

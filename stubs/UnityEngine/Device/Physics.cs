@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
     public struct RaycastHit
     {
         public Collider collider;
         public Vector3 point, normal;
         public float distance;
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics

@@ -7,14 +7,11 @@ namespace UnityEngine.Audio
     {
         readonly AudioMixerGroup[] groups;
 
-        public AudioMixer() { groups = new[] { new AudioMixerGroup { name = "Master", audioMixer = this } }; }
+        public AudioMixer() { groups = new[] { new AudioMixerGroup { name = "Master" } }; }
 
         public AudioMixerGroup[] FindMatchingGroups(string subPath) =>
             Array.FindAll(groups, g => g.name.IndexOf(subPath, StringComparison.OrdinalIgnoreCase) >= 0);
     }
 
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; internal set; }
-    }
+    public class AudioMixerGroup : Object { }
 }

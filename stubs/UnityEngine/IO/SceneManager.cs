@@ -4,8 +4,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
-
     public struct Scene
     {
         public string name { get; internal set; }
@@ -32,33 +30,22 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => active;
 
-        public static void LoadScene(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadSceneAsync(sceneName, mode);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        public static void LoadScene(string sceneName)
         {
             int index = names.IndexOf(sceneName);
             if (index < 0)
             {
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
-                return null;
+                return;
             }
-            var operation = new AsyncOperation();
             pending.Add(() =>
             {
-                if (mode == LoadSceneMode.Single)
-                {
-                    EngineLoop.DestroySceneObjects();
-                    active = new Scene { name = sceneName };
-                }
+                EngineLoop.DestroySceneObjects();
+                active = new Scene { name = sceneName };
                 builders[index]();
-                operation.progress = 1f;
-                operation.isDone = true;
             });
             EngineLoop.FrameDone -= LoadPending;
             EngineLoop.FrameDone += LoadPending;
-            return operation;
         }
 
         static void LoadPending()

@@ -1,30 +1,20 @@
-// Stand-in for the Unity engine (UnityEngine.Canvas, CanvasGroup, CanvasRenderer, RenderMode, RectTransformUtility): plain, runs the game's code headless.
+// Stand-in for the Unity engine (UnityEngine.Canvas, CanvasRenderer, RenderMode, RectTransformUtility): plain, runs the game's code headless.
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
-        public bool overrideSorting;
         public float scaleFactor = 1f;
-    }
-
-    public sealed class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
     }
 
     public sealed class CanvasRenderer : Component
     {
         Color color = Color.white;
 
-        public Color GetColor() { return color; }
         public void SetColor(Color c) { color = c; }
         public float GetAlpha() { return color.a; }
         public void SetAlpha(float alpha) { color.a = alpha; }

@@ -12,8 +12,6 @@ namespace UnityEngine.Events
         UnityAction calls;
 
         public void AddListener(UnityAction call) { calls += call; }
-        public void RemoveListener(UnityAction call) { calls -= call; }
-        public void RemoveAllListeners() { calls = null; }
         public void Invoke() { calls?.Invoke(); }
     }
 
@@ -23,8 +21,6 @@ namespace UnityEngine.Events
         UnityAction<T0> calls;
 
         public void AddListener(UnityAction<T0> call) { calls += call; }
-        public void RemoveListener(UnityAction<T0> call) { calls -= call; }
-        public void RemoveAllListeners() { calls = null; }
         public void Invoke(T0 arg0) { calls?.Invoke(arg0); }
     }
 }

@@ -44,7 +44,7 @@ namespace UnityEngine.UI
 
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
         public Font font { get => m_Font; set => m_Font = value; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
+        public int fontSize => m_FontSize;
         public int resizeTextMaxSize { get => m_MaxSize; set => m_MaxSize = value; }
 
         public virtual float preferredWidth

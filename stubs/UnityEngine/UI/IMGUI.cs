@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine.GUI, GUIStyle, GUIStyleState, GUIContent, TextAnchor): plain, draws nothing headless.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIContent
     {

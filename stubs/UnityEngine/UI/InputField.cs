@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 {
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Pin, Custom }
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
 
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
@@ -19,17 +19,15 @@ namespace UnityEngine.UI
 
         [SerializeField] Text m_TextComponent;
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_CharacterLimit;
         [SerializeField] ContentType m_ContentType;
         [SerializeField] CharacterValidation m_CharacterValidation;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public OnValidateInput onValidateInput { get; set; }
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public OnChangeEvent onValueChanged => m_OnValueChanged;
+        public SubmitEvent onEndEdit => m_OnEndEdit;
         public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public int characterLimit { get => m_CharacterLimit; set => m_CharacterLimit = value; }
         public CharacterValidation characterValidation { get => m_CharacterValidation; set => m_CharacterValidation = value; }
 
         public ContentType contentType
@@ -55,7 +53,6 @@ namespace UnityEngine.UI
                 string s = "";
                 foreach (char c in value ?? "")
                 {
-                    if (m_CharacterLimit > 0 && s.Length >= m_CharacterLimit) break;
                     char v = onValidateInput != null ? onValidateInput(s, s.Length, c) : Validate(s, c);
                     if (v != '\0') s += v;
                 }
@@ -97,25 +94,10 @@ namespace UnityEngine.UI
         [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] Text m_CaptionText;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
-        [SerializeField] int m_Value;
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public List<OptionData> options { get => m_Options; set => m_Options = value; }
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public int value
-        {
-            get => m_Value;
-            set
-            {
-                int v = Mathf.Clamp(value, 0, m_Options.Count - 1);
-                if (m_Value == v) return;
-                m_Value = v;
-                if (m_CaptionText != null) m_CaptionText.text = m_Options.Count > 0 ? m_Options[v].text : "";
-                m_OnValueChanged.Invoke(v);
-            }
-        }
+        public List<OptionData> options => m_Options;
+        public DropdownEvent onValueChanged => m_OnValueChanged;
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int left;
     }
 }
 
@@ -15,33 +15,29 @@ namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        [SerializeField] RectTransform m_Content;
         [SerializeField] Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
-        public RectTransform content { get => m_Content; set => m_Content = value; }
-        public Vector2 normalizedPosition { get => m_NormalizedPosition; set => m_NormalizedPosition = value; }
         public float horizontalNormalizedPosition { get => m_NormalizedPosition.x; set => m_NormalizedPosition.x = value; }
-        public float verticalNormalizedPosition { get => m_NormalizedPosition.y; set => m_NormalizedPosition.y = value; }
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
         [SerializeField] protected RectOffset m_Padding = new RectOffset();
 
-        public RectOffset padding { get => m_Padding; set => m_Padding = value; }
+        public RectOffset padding => m_Padding;
     }
 
     public class GridLayoutGroup : LayoutGroup
     {
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+        public enum Constraint { Flexible, FixedColumnCount }
 
         [SerializeField] Vector2 m_CellSize = new Vector2(100f, 100f);
         [SerializeField] Vector2 m_Spacing;
         [SerializeField] Constraint m_Constraint;
 
-        public Vector2 cellSize { get => m_CellSize; set => m_CellSize = value; }
-        public Vector2 spacing { get => m_Spacing; set => m_Spacing = value; }
-        public Constraint constraint { get => m_Constraint; set => m_Constraint = value; }
+        public Vector2 cellSize => m_CellSize;
+        public Vector2 spacing => m_Spacing;
+        public Constraint constraint => m_Constraint;
     }
 
     public class LayoutElement : UIBehaviour
@@ -54,17 +50,15 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(Canvas))]
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize }
         public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
 
         [SerializeField] ScaleMode m_UiScaleMode;
-        [SerializeField] float m_ScaleFactor = 1f;
         [SerializeField] Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
         [SerializeField] ScreenMatchMode m_ScreenMatchMode;
         [SerializeField] float m_MatchWidthOrHeight;
 
         public ScaleMode uiScaleMode { get => m_UiScaleMode; set => m_UiScaleMode = value; }
-        public float scaleFactor { get => m_ScaleFactor; set => m_ScaleFactor = value; }
         public Vector2 referenceResolution { get => m_ReferenceResolution; set => m_ReferenceResolution = value; }
         public ScreenMatchMode screenMatchMode { get => m_ScreenMatchMode; set => m_ScreenMatchMode = value; }
         public float matchWidthOrHeight { get => m_MatchWidthOrHeight; set => m_MatchWidthOrHeight = value; }
@@ -75,7 +69,7 @@ namespace UnityEngine.UI
         {
             var canvas = GetComponent<Canvas>();
             if (canvas == null) return;
-            float f = m_ScaleFactor;
+            float f = 1f;
             if (m_UiScaleMode == ScaleMode.ScaleWithScreenSize)
             {
                 float w = Screen.width / m_ReferenceResolution.x, h = Screen.height / m_ReferenceResolution.y;

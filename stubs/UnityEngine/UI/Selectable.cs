@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.UI.Selectable, ColorBlock, Button, Toggle, ToggleGroup, Slider): plain, runs the game's code headless.
+// Stand-in for the Unity engine (UnityEngine.UI.Selectable, ColorBlock, Button, Toggle, Slider): plain, runs the game's code headless.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -29,7 +28,7 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
         [SerializeField] bool m_Interactable = true;
@@ -37,9 +36,9 @@ namespace UnityEngine.UI
         [SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
         [SerializeField] Graphic m_TargetGraphic;
 
-        public Transition transition { get => m_Transition; set => m_Transition = value; }
-        public ColorBlock colors { get => m_Colors; set => m_Colors = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
+        public Transition transition => m_Transition;
+        public ColorBlock colors => m_Colors;
+        public Graphic targetGraphic => m_TargetGraphic;
 
         public bool interactable
         {
@@ -54,18 +53,7 @@ namespace UnityEngine.UI
 
         SelectionState currentState => IsInteractable() ? SelectionState.Normal : SelectionState.Disabled;
 
-        public virtual bool IsInteractable()
-        {
-            if (!m_Interactable) return false;
-            for (var t = transform; t != null; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>())
-                {
-                    if (!g.enabled) continue;
-                    if (!g.interactable) return false;
-                    if (g.ignoreParentGroups) return true;
-                }
-            return true;
-        }
+        public virtual bool IsInteractable() { return m_Interactable; }
 
         protected override void Awake()
         {
@@ -91,7 +79,7 @@ namespace UnityEngine.UI
 
         [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
-        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public ButtonClickedEvent onClick => m_OnClick;
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -105,25 +93,9 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public ToggleGroup group
-        {
-            get => m_Group;
-            set
-            {
-                if (m_Group != null) m_Group.toggles.Remove(this);
-                m_Group = value;
-                if (m_Group != null && IsActive())
-                {
-                    m_Group.toggles.Add(this);
-                    if (m_IsOn) m_Group.NotifyToggleOn(this);
-                }
-            }
-        }
+        public ToggleEvent onValueChanged => m_OnValueChanged;
 
         public bool isOn
         {
@@ -132,24 +104,8 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                if (m_Group != null && IsActive() && (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff)))
-                {
-                    m_IsOn = true;
-                    m_Group.NotifyToggleOn(this);
-                }
                 m_OnValueChanged.Invoke(m_IsOn);
             }
-        }
-
-        protected override void OnEnable()
-        {
-            base.OnEnable();
-            if (m_Group != null) m_Group.toggles.Add(this);
-        }
-
-        protected override void OnDisable()
-        {
-            if (m_Group != null) m_Group.toggles.Remove(this);
         }
 
         public virtual void OnPointerClick(PointerEventData eventData)
@@ -158,50 +114,10 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        [SerializeField] bool m_AllowSwitchOff;
-
-        internal readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get => m_AllowSwitchOff; set => m_AllowSwitchOff = value; }
-
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (var t in toggles.ToArray())
-                if (t != toggle) t.isOn = false;
-        }
-
-        public bool AnyTogglesOn() { return toggles.Exists(t => t.isOn); }
-    }
-
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float> { }
-
-        [SerializeField] float m_MinValue;
-        [SerializeField] float m_MaxValue = 1f;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] float m_Value;
-        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
-        public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
-        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-
-        public float value
-        {
-            get => m_Value;
-            set
-            {
-                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
-                if (m_WholeNumbers) v = Mathf.Round(v);
-                if (m_Value == v) return;
-                m_Value = v;
-                m_OnValueChanged.Invoke(v);
-            }
-        }
+        public float value { get => m_Value; set => m_Value = Mathf.Clamp01(value); }
     }
 }
