@@ -4,7 +4,6 @@ using Tangent.Game;
 // A bus of a linked line of buses: it drives along its direction at its speed (static buses have none).
 public class BusAI : IGOAction
 {
-	Bus m_prev;
 	Bus m_next;
 
 	protected override void OnInit()
@@ -39,12 +38,10 @@ public class BusAI : IGOAction
 
 	public void SetPrev(Bus b)
 	{
-		m_prev = b;
 	}
 
 	public void Link(Bus prev)
 	{
-		SetPrev(prev);
 		prev.SetNext((Bus)GetOwner());
 	}
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Holds the run's lighting: ambient, point light and skybox colours (blended over a duration), fog and the point light.
+// Holds the run's lighting colours: ambient, point light and skybox (blended over a duration).
 public class InGameLightManager : MonoBehaviour
 {
 	public static InGameLightManager Instance;
@@ -9,11 +9,6 @@ public class InGameLightManager : MonoBehaviour
 
 	public float normalNightLightIntensity = 0.5f;
 	public bool Light;
-	public float fogStart = cameraFogStart;
-	public bool fogEnabled;
-	public Vector3 lightPosition;
-	public float lightRange;
-	public float lightIntensity;
 
 	Color[] m_from = { Color.white, Color.white, Color.white };
 	Color[] m_to = { Color.white, Color.white, Color.white };
@@ -31,7 +26,6 @@ public class InGameLightManager : MonoBehaviour
 		if (Instance != null)
 		{
 			Instance.SetColor(Color.white, Color.white, Color.white, 0f);
-			Instance.SetFog(cameraFogStart, 0f);
 		}
 	}
 
@@ -51,19 +45,14 @@ public class InGameLightManager : MonoBehaviour
 
 	public void SetFog(float start, float duration)
 	{
-		fogStart = start;
 	}
 
 	public void Fog(bool on)
 	{
-		fogEnabled = on;
 	}
 
 	public void SetLight(Vector3 pos, float range, float intensity)
 	{
-		lightPosition = pos;
-		lightRange = range;
-		lightIntensity = intensity;
 	}
 
 	public float GetNormalNightLightIntensity()

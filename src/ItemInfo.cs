@@ -211,21 +211,15 @@ public class ItemAbilityValueInfo
 
 public class TreasureEvolveResultInfo
 {
-	public int ItemId;
 	public int ItemAbilityId;
 	public ItemTableMgr.TreasureEvolveResult_ValueType ValueType;
 	public int Value;
-	public int Chance;
-	public string ItemEvolveDescription;
 
 	public TreasureEvolveResultInfo(TreasureEvolveResultCSV csv)
 	{
-		ItemId = csv.ItemId;
 		ItemAbilityId = csv.ItemAbilityId;
 		ValueType = ItemTableMgr.ParseEnum(csv.ValueType, ItemTableMgr.TreasureEvolveResult_ValueType.Value);
 		Value = csv.Value;
-		Chance = csv.Chance;
-		ItemEvolveDescription = csv.ItemEvolveDescription;
 	}
 }
 
@@ -251,16 +245,10 @@ public class ChanceOfGreatSuccessInfo
 {
 	public ItemTableMgr.ItemInfo_ItemType ItemType;
 	public int Grade;
-	public int Level;
-	public int ChanceFromCoin;
-	public int ChanceFromCash;
 
 	public ChanceOfGreatSuccessInfo(ChanceOfGreatSuccessCSV csv)
 	{
 		ItemType = ItemTableMgr.ParseEnum(csv.ItemType, ItemTableMgr.ItemInfo_ItemType.None);
 		Grade = csv.Grade;
-		Level = csv.Level;
-		ChanceFromCoin = csv.ChanceFromCoin;
-		ChanceFromCash = csv.ChanceFromCash;
 	}
 }

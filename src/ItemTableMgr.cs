@@ -33,9 +33,6 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 
 	public enum ItemInfo_ItemID
 	{
-		ShopGold = 1,
-		ShopDiamond = 2,
-		ShopCrystalPiece = 12,
 		Coin1 = 200001,
 		Coin2 = 200002,
 		Score = 200003,
@@ -56,7 +53,6 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 
 	public enum Ability_Target
 	{
-		None,
 	}
 
 	public enum Ability_Effect
@@ -114,7 +110,6 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 		Flame,
 		LemonGrab,
 		Fionna,
-		None,
 	}
 
 	public enum OriginalCharacter

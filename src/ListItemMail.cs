@@ -436,7 +436,7 @@ public class ListItemMail : ListItem
 
         if (remainTime == DateTime.MinValue)
         {
-            remainTime = itemData.ReceiveLimit;
+            remainTime = DateTime.UtcNow.AddSeconds(itemData.ReceiveLimit);
         }
 
         if (remainTime < MonoSingleton<PlayerData>.instance.m_ServerDateTime)

@@ -140,7 +140,7 @@ public class ListItemMedalShop : ListItem
             sp_img_Shelf.sprite = MonoSingleton<DataMgr>.instance.GetSprite(MonoSingleton<StringConfigTableMgr>.instance.GetStringConfigData("ShelfLImage"));
         }
 
-        if (!medalinfo.ItemAvailable)
+        if (medalinfo.ItemAvailable == 0)
         {
             sp_obj_SoldOut.SetActive(true);
             sp_btn_ItemBuy.interactable = false;

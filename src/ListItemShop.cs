@@ -15,7 +15,6 @@ public class ListItemShop : ListItem
     public GameObject sp_obj_New { get; set; }
     public GameObject sp_obj_Free { get; set; }
     public Text sp_txt_FreeTime { get; set; }
-    public Button sp_btn_ItemBuy { get; set; }
 
     private StageShop.TabState m_State;
     private ShopInfo m_ShopInfo;

@@ -1,30 +1,14 @@
-// Localization keys, the same ones other screens pass to LocalizationMgr.GetMessage as numbers.
+// Localization keys, the same ones the ranking boast popup and the basic popups use.
 public enum MsgID
 {
     OKButton = 10000,
-    MSG_TIME_DAY = 10619,
-    MSG_TIME_HOUR = 10620,
-    MSG_TIME_SEC = 10621,
     CancelButton = 10804,
-    MSG_TEXT_WEEKLY_RANKING = 10913,
-    MSG_TEXT_ALLRANKING = 10927,
-    MSG_TEXT_MYRANKING = 10928,
-    MSG_RUNKING_TITLE_1 = 10929,
-    MSG_RUNKING_TITLE_2 = 10930,
-    MSG_RUNKING_TITLE_3 = 10931,
-    MSG_RUNKING_TITLE_4 = 10932,
-    MSG_RANKING_DAILY = 10945,
-    MSG_RANKING_WEEKLY = 10946,
-    MSG_RANKING_RESET_TIME = 10958,
-    MSG_TEXT_REFRESH = 10959,
     boast_title = 11202,
     boast_explain2 = 11204,
     boast_explain3 = 11205,
     boast_cancel = 11206,
     boast_send = 11207,
     boast_explain = 11213,
-    MSG_PURCHASE_INFO_TITLE = 11737,
-    MSG_PURCHASE_INFO_STAT = 11738,
-    MSG_PURCHASE_INFO_END = 11739,
     BoastLack = 50063,
 }
+

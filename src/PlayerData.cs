@@ -79,7 +79,6 @@ public class PlayerData : MonoSingleton<PlayerData>
         public int EnhanceLevel;
         public int Exp;
         public int NumberBreakLimit;
-        public bool OnOffSelect;
         public List<UserItemSkill> CharacterSkillList = new List<UserItemSkill>();
 
         public UserCharacterItem(CustomNetwork.ServerItemInfo info) : base(info.i, info.u)
@@ -93,11 +92,6 @@ public class PlayerData : MonoSingleton<PlayerData>
             {
                 CharacterSkillList = info.sk.Select(skill => new UserItemSkill(skill)).ToList();
             }
-        }
-
-        public int GetItemIndex()
-        {
-            return MonoSingleton<PlayerData>.instance.m_CharacterList.IndexOf(this);
         }
     }
 
@@ -118,17 +112,6 @@ public class PlayerData : MonoSingleton<PlayerData>
                 TreasureSkillList = info.sk.Select(skill => new UserItemSkill(skill)).ToList();
             }
         }
-
-        public ItemInfo GetTreasureInfo()
-        {
-            return MonoSingleton<ItemTableMgr>.instance.GetItemData(ItemId);
-        }
-
-        public int Grade { get { return GetTreasureInfo().Grade; } }
-        public string Icon { get { return GetTreasureInfo().Icon; } }
-        public string EvloveIcon { get { return GetTreasureInfo().EvloveIcon; } }
-        public int LevelLimit { get { return GetTreasureInfo().LevelLimit; } }
-        public int Step { get { return IsEvolve; } }
     }
 
     public class UserBuddyItem
@@ -178,7 +161,7 @@ public class PlayerData : MonoSingleton<PlayerData>
         public int Rank;
         public int[] EquipItems;
         public int[] EquipItems_Level;
-        public bool[] EquipItems_Evolve;
+        public int[] EquipItems_Evolve;
         public string RelayBuddy;
         public string CountryCode;
         public bool AllowToReceiveKakaoMsg;
@@ -195,7 +178,7 @@ public class PlayerData : MonoSingleton<PlayerData>
             Rank = info.r;
             EquipItems = ZenvoMex.Utils.ConvertToIntList(info.ei);
             EquipItems_Level = ZenvoMex.Utils.ConvertToIntList(info.el);
-            EquipItems_Evolve = ZenvoMex.Utils.ConvertToStrList(info.ev).Select(s => s == "1" || s == "True").ToArray();
+            EquipItems_Evolve = ZenvoMex.Utils.ConvertToStrList(info.ev).Select(s => s == "1" || s == "True" ? 1 : 0).ToArray();
             RelayBuddy = info.b;
             CountryCode = info.cc;
             AllowToReceiveKakaoMsg = info.k != 0;
@@ -245,7 +228,7 @@ public class PlayerData : MonoSingleton<PlayerData>
         public string NickName;
         public string Text;
         public int TextId;
-        public DateTime ReceiveLimit;
+        public double ReceiveLimit;
         public List<UserItem> giftList;
 
         public UserMail(CustomNetwork.MailInfo info)
@@ -254,7 +237,7 @@ public class PlayerData : MonoSingleton<PlayerData>
             NickName = info.n;
             Text = info.t;
             TextId = info.i;
-            ReceiveLimit = info.c;
+            ReceiveLimit = (info.c - DateTime.UtcNow).TotalSeconds;
             giftList = info.g == null ? new List<UserItem>() : info.g.Select(g => new UserItem(g.i, g.n) { UID = g.u }).ToList();
         }
     }
@@ -269,7 +252,7 @@ public class PlayerData : MonoSingleton<PlayerData>
     public class UserMedalShop
     {
         public int MedalshopId;
-        public bool ItemAvailable;
+        public int ItemAvailable;
     }
 
     public class EpisodeBestScore
@@ -357,7 +340,6 @@ public class PlayerData : MonoSingleton<PlayerData>
     private List<UserItem> m_ConsumableList = new List<UserItem>();
     private List<UserBuddyItem> m_BuddyList = new List<UserBuddyItem>();
     private List<UserQuest> m_QuestList = new List<UserQuest>();
-    private List<CustomNetwork.QuestEventUserInfo> m_QuestEvents = new List<CustomNetwork.QuestEventUserInfo>();
     private Dictionary<long, CustomNetwork.QuestEventInfo> m_QuestEventInfos = new Dictionary<long, CustomNetwork.QuestEventInfo>();
     private List<UserMail> m_MailList = new List<UserMail>();
     private List<UserMail> m_GachaMailList = new List<UserMail>();
@@ -367,7 +349,6 @@ public class PlayerData : MonoSingleton<PlayerData>
     private List<UserFriend> m_WaitingFriends = new List<UserFriend>();
     private List<UserFriend> m_TotalRanks = new List<UserFriend>();
     private List<UserFriend> m_FriendRanks = new List<UserFriend>();
-    private List<UserFriend> m_PrevFriendRanks = new List<UserFriend>();
     private List<UserPrevRankinfInfo> m_PrevRankingAll = new List<UserPrevRankinfInfo>();
     private List<CustomNetwork.InviteFriendInfo> m_SendedInviteFriends = new List<CustomNetwork.InviteFriendInfo>();
     private Dictionary<PlatformHelper.KakaoFriendsType, List<KakaoFriendInfo>> m_KakaoFriends = new Dictionary<PlatformHelper.KakaoFriendsType, List<KakaoFriendInfo>>();
@@ -685,10 +666,6 @@ public class PlayerData : MonoSingleton<PlayerData>
 
     public void AddQuestEvents(CustomNetwork.QuestEventUserInfo[] events)
     {
-        if (events != null)
-        {
-            m_QuestEvents = events.ToList();
-        }
     }
 
     public void AddQuestEventInfos(CustomNetwork.QuestEventInfo[] infos)
@@ -899,7 +876,6 @@ public class PlayerData : MonoSingleton<PlayerData>
 
     public void AddPrevFriendRanks(CustomNetwork.FriendInfo[] infos)
     {
-        m_PrevFriendRanks = ToFriends(infos);
     }
 
     public void AddPrevAllRank(CustomNetwork.RankingRewardAllData data)
@@ -1038,7 +1014,7 @@ public class PlayerData : MonoSingleton<PlayerData>
     {
         int[] ids = ZenvoMex.Utils.ConvertToIntList(data.shopitemid);
         string[] available = ZenvoMex.Utils.ConvertToStrList(data.itemAvailable);
-        m_MedalShops = ids.Select((id, i) => new UserMedalShop { MedalshopId = id, ItemAvailable = i >= available.Length || available[i] != "0" }).ToList();
+        m_MedalShops = ids.Select((id, i) => new UserMedalShop { MedalshopId = id, ItemAvailable = i >= available.Length || available[i] != "0" ? 1 : 0 }).ToList();
     }
 
     public List<UserMedalShop> GetUserMedalShopList()

@@ -193,7 +193,7 @@ public class StagePopupBooster : Stage
         {
             // Not enough coins: offers the gold shop. Yes closes every popup before opening the
             // shop.
-            StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, ItemTableMgr.instance.GetItemData((int)ItemTableMgr.ItemInfo_ItemID.ShopGold).Name)), (string str) =>
+            StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, ItemTableMgr.instance.GetItemData((int)ConsumableEnum.ShopGold).Name)), (string str) =>
             {
                 if (str == "Yes")
                 {

@@ -99,7 +99,7 @@ public class StagePopupBuyMaterials : Stage
         sp_txt_BuyInfo.text = LocalizationMgr.GetMessage(10367, MaterialData.Name); // 재료 이름 신비의 파편 부족 ,
         // Both displayed costs are unit price times NeedtoNumber, e.g. 30 * 6 = 180.
         sp_txt_CashCost.text = (MaterialData.CashPrices * NeedtoNumber).ToString();
-        PlayerData.UserItem UserData = UserItemList.Find(item => item.ItemId == (int)ItemTableMgr.ItemInfo_ItemID.ShopCrystalPiece);
+        PlayerData.UserItem UserData = UserItemList.Find(item => item.ItemId == (int)ConsumableEnum.ShopCrystalPiece);
         int ItemNumber = null == UserData ? 0 : UserData.Number;
         // The owned crystal count turns blue when it covers the full cost and red otherwise.
         string ColorText = ItemNumber >= MaterialData.ExtractsPrices * NeedtoNumber ? "<color=blue>" : "<color=red>";
@@ -127,14 +127,14 @@ public class StagePopupBuyMaterials : Stage
         List<PlayerData.UserItem> UserItemList = PlayerData.instance.GetUserMaterialList();
         if (IsCash)
         {
-            priceId = (int)ItemTableMgr.ItemInfo_ItemID.ShopDiamond;
+            priceId = (int)ConsumableEnum.ShopDiamond;
             cost = MaterialData.CashPrices;
             hasCash = PlayerData.instance.Cash;
         }
         // 신비의 파편으로 구매
         else
         {
-            priceId = (int)ItemTableMgr.ItemInfo_ItemID.ShopCrystalPiece;
+            priceId = (int)ConsumableEnum.ShopCrystalPiece;
             cost = MaterialData.ExtractsPrices;
             if (UserItemList.Find(item => item.ItemId == priceId) != null)
             {
@@ -153,7 +153,7 @@ public class StagePopupBuyMaterials : Stage
             {
                 // Short of diamonds: Yes closes every popup and opens the diamond shop. Short of
                 // crystal pieces: a one-button notice only.
-                StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, ItemTableMgr.instance.GetItemData((int)ItemTableMgr.ItemInfo_ItemID.ShopDiamond).Name)), (string str) =>
+                StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, ItemTableMgr.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name)), (string str) =>
                 {
                     if (str == "Yes")
                     {
@@ -166,7 +166,7 @@ public class StagePopupBuyMaterials : Stage
             }
             else
             {
-                StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50044, ItemTableMgr.instance.GetItemData((int)ItemTableMgr.ItemInfo_ItemID.ShopCrystalPiece).Name)), (string str) =>
+                StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50044, ItemTableMgr.instance.GetItemData((int)ConsumableEnum.ShopCrystalPiece).Name)), (string str) =>
                 {
                 });
             }

@@ -165,15 +165,15 @@ public class StagePopupWeeklyRankingInfo : Stage
 
     private void LocalInit()
     {
-        sp_txt_Title.text = LocalizationMgr.GetMessage((int)MsgID.MSG_TEXT_WEEKLY_RANKING);
+        sp_txt_Title.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TEXT_WEEKLY_RANKING);
 
         // Chained assignment: all four daily labels and all four weekly labels get the same
         // localized string, whether on or off.
-        sp_txt_FDailyOnTitle.text = sp_txt_TDailyOffTitle.text = sp_txt_TDailyOnTitle.text =  sp_txt_FDailyOffTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RANKING_DAILY);
-        sp_txt_FWeeklyOnTitle.text = sp_txt_TWeeklyOffTitle.text =  sp_txt_TWeeklyOnTitle.text = sp_txt_FWeeklyOffTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RANKING_WEEKLY);
+        sp_txt_FDailyOnTitle.text = sp_txt_TDailyOffTitle.text = sp_txt_TDailyOnTitle.text =  sp_txt_FDailyOffTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RANKING_DAILY);
+        sp_txt_FWeeklyOnTitle.text = sp_txt_TWeeklyOffTitle.text =  sp_txt_TWeeklyOnTitle.text = sp_txt_FWeeklyOffTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RANKING_WEEKLY);
 
-        sp_txt_TotalRankingOffTitle.text = sp_txt_TotalRankingOnTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_TEXT_ALLRANKING);
-        sp_txt_FriendRankingOffTitle.text = sp_txt_FriendRankingOnTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_TEXT_MYRANKING);
+        sp_txt_TotalRankingOffTitle.text = sp_txt_TotalRankingOnTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TEXT_ALLRANKING);
+        sp_txt_FriendRankingOffTitle.text = sp_txt_FriendRankingOnTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TEXT_MYRANKING);
 
     }
 
@@ -206,12 +206,12 @@ public class StagePopupWeeklyRankingInfo : Stage
             // The message id differs between daily and weekly, but both receive the formatted
             // remaining time as their argument.
             time = remainTime_d;
-            sp_txt_Info.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RANKING_RESET_TIME, GetRemainTime());
+            sp_txt_Info.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RANKING_RESET_TIME, GetRemainTime());
         }
         else
         {
             time = remainTime_w;
-            sp_txt_Info.text = LocalizationMgr.GetMessage((int)MsgID.MSG_TEXT_REFRESH, GetRemainTime());
+            sp_txt_Info.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TEXT_REFRESH, GetRemainTime());
         }
 
 
@@ -247,11 +247,11 @@ public class StagePopupWeeklyRankingInfo : Stage
             // shown. Otherwise days and hours are shown. For example, 1 day 3 h 20 m gives days 1,
             // hours 3.
             if (_remainTime.TotalMinutes < 1)
-                return LocalizationMgr.GetMessage((int)MsgID.MSG_TIME_SEC, seconds);
+                return LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TIME_SEC, seconds);
             else if (_remainTime.TotalDays < 1)
-                return LocalizationMgr.GetMessage((int)MsgID.MSG_TIME_HOUR, hours, minutes);
+                return LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TIME_HOUR, hours, minutes);
             else
-                return LocalizationMgr.GetMessage((int)MsgID.MSG_TIME_DAY, days, hours);
+                return LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TIME_DAY, days, hours);
 
         }
 
@@ -268,13 +268,13 @@ public class StagePopupWeeklyRankingInfo : Stage
 
         if (Type == RankingTableMgr.RankingType.Total)
         {
-            sp_txt_RankingNumberTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RUNKING_TITLE_1);
-            sp_txt_RankingRewardTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RUNKING_TITLE_2);
+            sp_txt_RankingNumberTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RUNKING_TITLE_1);
+            sp_txt_RankingRewardTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RUNKING_TITLE_2);
         }
         else
         {
-            sp_txt_RankingNumberTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RUNKING_TITLE_3);
-            sp_txt_RankingRewardTitle.text = LocalizationMgr.GetMessage((int)MsgID.MSG_RUNKING_TITLE_4);
+            sp_txt_RankingNumberTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RUNKING_TITLE_3);
+            sp_txt_RankingRewardTitle.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_RUNKING_TITLE_4);
         }
 
 

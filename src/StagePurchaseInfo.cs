@@ -47,14 +47,14 @@ public class StagePurchaseInfo : Stage
     /////////////////////////////////////////////////////////////////////
     public override void init()
     {
-        sp_txt_Ok.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
-        sp_txt_Title.text = LocalizationMgr.GetMessage((int)MsgID.MSG_PURCHASE_INFO_TITLE);
+        sp_txt_Ok.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_TEXT_BTN_OK);
+        sp_txt_Title.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_PURCHASE_INFO_TITLE);
         // The paid labels use the STAT message and the free labels use the END message, for both
         // gems and coins.
-        sp_txt_dia_Pald.text = LocalizationMgr.GetMessage((int)MsgID.MSG_PURCHASE_INFO_STAT);
-        sp_txt_dia_Free.text = LocalizationMgr.GetMessage((int)MsgID.MSG_PURCHASE_INFO_END);
-        sp_txt_coin_Pald.text = LocalizationMgr.GetMessage((int)MsgID.MSG_PURCHASE_INFO_STAT);
-        sp_txt_coin_Free.text = LocalizationMgr.GetMessage((int)MsgID.MSG_PURCHASE_INFO_END);
+        sp_txt_dia_Pald.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_PURCHASE_INFO_STAT);
+        sp_txt_dia_Free.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_PURCHASE_INFO_END);
+        sp_txt_coin_Pald.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_PURCHASE_INFO_STAT);
+        sp_txt_coin_Free.text = LocalizationMgr.GetMessage((int)MessageData.MSG.MSG_PURCHASE_INFO_END);
     }
 
     public override void OnPopupOpened(Hashtable hash, Action<string> callback)

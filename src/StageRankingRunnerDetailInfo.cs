@@ -321,12 +321,12 @@ public class StageRankingRunnerDetailInfo :Stage
 					if(TreasureItem == null)		TreasureItem = MonoSingleton<ItemTableMgr>.instance.GetItemData( 10001 );
 					
 					StageLobby.instance.SetIcon_ItemIconColorSet_Handler( TreasureItem.Grade, CommonTreasure_Frame[i], null );
-					CommonTreasure_EvolveMark[i].SetActive(FriendInfo.EquipItems_Evolve != null && FriendInfo.EquipItems_Evolve[i]);
+					CommonTreasure_EvolveMark[i].SetActive(FriendInfo.EquipItems_Evolve != null && FriendInfo.EquipItems_Evolve[i] == 1);
 					// Level 3 shows "+3"; level 0 or no level array gives an empty string, which
 					// also hides the label on the next line.
 					CommonTreasure_Enhance[i].text = FriendInfo.EquipItems_Level != null && FriendInfo.EquipItems_Level[i] > 0 ? "+" + FriendInfo.EquipItems_Level[i] : string.Empty;
 					CommonTreasure_Enhance[i].gameObject.SetActive( !string.IsNullOrEmpty(CommonTreasure_Enhance[i].text) );
-					if(FriendInfo.EquipItems_Evolve != null && FriendInfo.EquipItems_Evolve[i])
+					if(FriendInfo.EquipItems_Evolve != null && FriendInfo.EquipItems_Evolve[i] == 1)
 					{
 						//	진화 보물의 경우 진화 아이콘 표기
 						CommonTreasure_Icon[i].sprite = MonoSingleton<DataMgr> .instance.GetSprite (TreasureItem.EvloveIcon);

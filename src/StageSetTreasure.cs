@@ -760,7 +760,7 @@ public class StageSetTreasure : Stage
 				this.m_InvenList.GetList()[this.m_InvenList.GetList().Count - 1].SetExpandEnable(false);
 				this.m_ExtractTreasure.Clear();
 				this.sp_obj_MultiExtact.SetActive(true);
-				if (GameDefine.Version_Client >= 3)
+				if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
 				{
 					this.SelectTreasureJakeBG_Active(true, true);
 				}
@@ -800,7 +800,7 @@ public class StageSetTreasure : Stage
 	{
 		if (isMultyExtrect)
 		{
-			if (GameDefine.Version_Client >= 3)
+			if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
 			{
 				this.sp_txt_SelectInfoText.text = LocalizationMgr.GetMessage(10389);
 			}
@@ -809,7 +809,7 @@ public class StageSetTreasure : Stage
 		{
 			this.sp_txt_SelectInfoText.text = LocalizationMgr.GetMessage(10341);
 		}
-		if (GameDefine.Version_Client >= 3)
+		if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
 		{
 			this.sp_obj_SelectBG.SetActive(IsOn);
 			this.sp_obj_SelectBGClose.SetActive(!isMultyExtrect);

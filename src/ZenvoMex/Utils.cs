@@ -206,12 +206,5 @@ namespace ZenvoMex
                 field.SetValue(target, field.GetValue(saved));
             }
         }
-
-        public static long ConvertToLong(this string text)
-        {
-            long value;
-            long.TryParse(text, out value);
-            return value;
-        }
     }
 }

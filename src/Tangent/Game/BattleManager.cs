@@ -33,7 +33,6 @@ namespace Tangent.Game
         public static ATBattleManager Instance { get; private set; }
 
         protected TeamManager m_teamManager = new TeamManager();
-        private State m_state;
         private bool m_actorInitialized;
         private bool m_battleInitialized;
         private bool m_running;
@@ -65,7 +64,6 @@ namespace Tangent.Game
             if (s != State.Initialization && !m_battleInitialized)
                 SetState(State.Initialization);
 
-            m_state = s;
             switch (s)
             {
                 case State.Initialization:
@@ -85,11 +83,6 @@ namespace Tangent.Game
                     OnBattleFinish();
                     break;
             }
-        }
-
-        public State GetState()
-        {
-            return m_state;
         }
 
         protected override void OnUpdate()

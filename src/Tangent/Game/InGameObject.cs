@@ -18,13 +18,11 @@ namespace Tangent.Game
             private string m_ai;
             private CharacterEquipmentInfoTableMgr.MoveType m_enemyMoveType;
             private float m_maxHP;
-            private int m_level;
             private float m_attack;
             private float m_defense;
             private float m_minCoolTime;
             private float m_maxCoolTime;
             private float m_duration;
-            private float m_executionChance;
             private float m_moveSpeed;
             private float m_attackRange;
             private float m_criticalChance;
@@ -50,7 +48,7 @@ namespace Tangent.Game
             public CharacterEquipmentInfoTableMgr.MoveType GetEnemyMoveType() { return m_enemyMoveType; }
             public void InitHP(float hp) { m_maxHP = hp; }
             public float GetMaxHP() { return m_maxHP; }
-            public void SetLevel(int level) { m_level = level; }
+            public void SetLevel(int level) { }
             public void SetAttack(float v) { m_attack = v; }
             public int GetAttack() { return (int)m_attack; }
             public void SetDefense(float v) { m_defense = v; }
@@ -66,7 +64,7 @@ namespace Tangent.Game
             public float GetCoolTime() { return Random.Range(m_minCoolTime, m_maxCoolTime); }
             public void SetDuration(float t) { m_duration = t; }
             public float GetDuration() { return m_duration; }
-            public void SetExecutionChance(float c) { m_executionChance = c; }
+            public void SetExecutionChance(float c) { }
             public void SetMoveSpeed(float s) { m_moveSpeed = s; }
             public float GetMoveSpeed() { return m_moveSpeed; }
             public void SetAttackRange(float r) { m_attackRange = r; }
