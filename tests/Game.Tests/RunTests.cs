@@ -72,16 +72,16 @@ public class RunTests
 		Assert.True(Runner.GetPosition().z > z + 10f);
 	}
 
-	// Boots to the lobby as player/Program.cs does, then starts a run the way the lobby's run button
-	// does once its loading stage has shown; startPattern, when set, overrides the patterns placed.
+	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
+	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
+	// startPattern, when set, overrides the patterns placed.
 	static void StartRun(string startPattern)
 	{
 		TestEnv.Reset();
 		TestEnv.BootToLobby("run-" + System.Guid.NewGuid().ToString("N"));
 
 		TomInGameManager.SetStartPattern(startPattern);
-		StageInGameLoading.Get_SetTipTextTime = true;
-		OngoingGameDataMgr.instance.StartGame(PlayerData.Gamemode.AdventureRun);
+		EngineConsole.Run(new StringReader("tap Close\nwait 1\ntap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
 		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying, 10f);
 		Assert.True(InGameManager.Instance.isPlaying);
 	}
