@@ -152,23 +152,9 @@ public class ItemAbilityInfo
 	}
 }
 
-public class ItemAbilityValueInfo
+// A sheet row of ItemAbilityValue, with the item it belongs to and, for an owned treasure, its UID.
+public class ItemAbilityValueInfo : ItemAbilityValueCSV
 {
-	public int ItemAbilityId;
-	public int EnhanceLevel;
-	public int TriggerConditionValue1;
-	public int TriggerConditionValue2;
-	public int Value1;
-	public int Value2;
-	public int UseAblePercent;
-	public int AvailableNumber;
-	public int ExecuteChance;
-	public int MinCoolTime;
-	public int MaxCoolTime;
-	public int EffectiveTime;
-	public int AbilityMaxTime;
-
-	// The item the row belongs to and, for an owned treasure, its UID.
 	public int itemid;
 	public long UID;
 
@@ -189,21 +175,8 @@ public class ItemAbilityValueInfo
 		AbilityMaxTime = csv.AbilityMaxTime;
 	}
 
-	public ItemAbilityValueInfo(ItemAbilityValueInfo other)
+	public ItemAbilityValueInfo(ItemAbilityValueInfo other) : this((ItemAbilityValueCSV)other)
 	{
-		ItemAbilityId = other.ItemAbilityId;
-		EnhanceLevel = other.EnhanceLevel;
-		TriggerConditionValue1 = other.TriggerConditionValue1;
-		TriggerConditionValue2 = other.TriggerConditionValue2;
-		Value1 = other.Value1;
-		Value2 = other.Value2;
-		UseAblePercent = other.UseAblePercent;
-		AvailableNumber = other.AvailableNumber;
-		ExecuteChance = other.ExecuteChance;
-		MinCoolTime = other.MinCoolTime;
-		MaxCoolTime = other.MaxCoolTime;
-		EffectiveTime = other.EffectiveTime;
-		AbilityMaxTime = other.AbilityMaxTime;
 		itemid = other.itemid;
 		UID = other.UID;
 	}
