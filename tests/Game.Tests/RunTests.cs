@@ -2,6 +2,7 @@ using System.IO;
 using RennoTro;
 using Tangent.Game;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class RunTests
@@ -70,6 +71,22 @@ public class RunTests
 		float z = Runner.GetPosition().z;
 		TestEnv.RunUntil(() => false, 5f);
 		Assert.True(Runner.GetPosition().z > z + 10f);
+	}
+
+	[Fact]
+	public void ReachingTheEndShowsTheResultWithTheRunsScoreAndGoesBackToTheLobby()
+	{
+		StartRun(null);
+		StageMgr stages = MonoSingleton<StageMgr>.instance;
+		TestEnv.RunUntil(() => stages.CurStageName == "StageResult", 60f);
+		Assert.Equal("StageResult", stages.CurStageName);
+		string score = (OngoingGameDataMgr.instance.GetScore() + OngoingGameDataMgr.instance.GetHpBunus()).ToString("#,##0");
+		Text shown = null;
+		TestEnv.RunUntil(() => (shown = Object.FindObjectOfType<StageResult>().sp_txt_ScoreDigit) != null && shown.text == score, 10f);
+		Assert.Equal(score, shown.text);
+
+		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\n"));
+		Assert.Equal("StageLobby", stages.CurStageName);
 	}
 
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
