@@ -39,6 +39,7 @@ public static class Program
 		new GameObject("CharacterCamera").AddComponent<Camera>();
 		new GameObject("CharacterParent");
 		new GameObject("EventSystem").AddComponent<EventSystem>();
+		new GameObject("UINotificationMgr").AddComponent<UINotificationMgr>();
 
 		Transform stages = NewCanvas("Canvas", main, 0);
 		Transform popups = NewCanvas("d11_SubUIPopupCanvas", subUI, 11);

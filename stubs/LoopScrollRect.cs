@@ -163,6 +163,7 @@ namespace UnityEngine.UI
         RectTransform Take(int index)
         {
             RectTransform cell = pool.Count > 0 ? pool.Pop() : makeCell();
+            cell.SetParent(content, false);
             cell.gameObject.SetActive(true);
             setData(cell.gameObject, index);
             return cell;

@@ -17,7 +17,7 @@ public class Account
 
 	public int UserId, UserCode, NextSeq, NumChangeNickName, Level = 1, Exp, Stamina, SocialPoint, Medal, RandomBooster;
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
-	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "", FacebookId = "";
+	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
 	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
