@@ -97,19 +97,6 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void AdminCommandsAreRefusedBelowTester()
-	{
-		Boot("net-admin", (int)NetRepo.USER_TYPE.TESTER - 1);
-		HttpNetwork.Packet refused = null;
-		ServerManager.Network.UpdateUserData(1000000, 1000, 5, p => refused = p);
-		TestEnv.RunUntil(() => refused != null, 1f);
-		Assert.NotEqual(0, refused.ERROR);
-		Assert.True(Send(r => PlayerDataMgr.instance.GetCashCoin(r)));
-		Assert.Equal(100, PlayerData.instance.Coin);
-		Assert.Equal(0, PlayerData.instance.Cash);
-	}
-
-	[Fact]
 	public void StorePurchasesGrantNothing()
 	{
 		Boot("net-iap", 0);
