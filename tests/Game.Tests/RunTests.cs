@@ -89,6 +89,35 @@ public class RunTests
 		Assert.Equal("StageLobby", stages.CurStageName);
 	}
 
+	[Fact]
+	public void PauseHoldsTheRunnerAndContinueResumesTheRunAfterTheCountdown()
+	{
+		StartRun(null);
+		StageMgr stages = MonoSingleton<StageMgr>.instance;
+		EngineConsole.Run(new StringReader("tap Button_Pause\nwait 1\n"));
+		Assert.Equal("StageInGamePause", stages.CurStageName);
+		float z = Runner.GetPosition().z;
+
+		EngineConsole.Run(new StringReader("wait 1\ntap Button_Continue\nwait 1\n"));
+		Assert.Equal("StageInGameTimeCount", stages.CurStageName);
+		Assert.Equal(z, Runner.GetPosition().z);
+		TestEnv.RunUntil(() => stages.CurStageName == "StageInGame", 10f);
+		TestEnv.RunUntil(() => false, 2f);
+		Assert.True(Runner.GetPosition().z > z + 10f);
+	}
+
+	[Fact]
+	public void BattleWaveSpawnsAMobThatTheRunnersShotsKill()
+	{
+		StartRun("Portal");
+		ATBattleManager battle = BattleManager.Instance;
+		InGameObject mob = null;
+		TestEnv.RunUntil(() => (mob = battle.GetAllEnemies().Find(e => e is ATMob)) != null, 15f);
+		Assert.NotNull(mob);
+		TestEnv.RunUntil(() => mob.IsDead(), 15f);
+		Assert.True(mob.IsDead());
+	}
+
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
 	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
 	// startPattern, when set, overrides the patterns placed.
