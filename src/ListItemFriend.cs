@@ -12,6 +12,7 @@ public class ListItemFriend : ListItem
     public Text sp_txt_NickName { get; set; }
     public Text sp_txt_Score { get; set; }
     public Button sp_btn_Send { get; set; }
+    public Button sp_btn_Delete { get; set; }
     public Button sp_btn_Accept { get; set; }
     public Button sp_btn_Deny { get; set; }
     public Button sp_btn_Request { get; set; }
@@ -36,6 +37,7 @@ public class ListItemFriend : ListItem
         gameObject.SetActive(true);
         bool friend = type == StageFriend.FriendsItemType.Nomal;
         sp_btn_Send.gameObject.SetActive(friend);
+        sp_btn_Delete.gameObject.SetActive(friend);
         sp_btn_Accept.gameObject.SetActive(type == StageFriend.FriendsItemType.Waiting);
         sp_btn_Deny.gameObject.SetActive(type == StageFriend.FriendsItemType.Waiting);
         sp_btn_Request.gameObject.SetActive(type == StageFriend.FriendsItemType.AddFrends);
@@ -103,6 +105,21 @@ public class ListItemFriend : ListItem
                     SendBtnActiveUpdate(false);
                     MonoSingleton<UserBehaviorMgr>.instance.OnOutGameUserBehavior(QuestTableMgr.PostconditionType.ReachCount_Gift, 1);
                 }, StageFriend.Instance.GetCurPage());
+                break;
+            case "sp_btn_Delete":
+                MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50037, info.NickName)), str =>
+                {
+                    if (str == "Yes")
+                    {
+                        MonoSingleton<PlayerDataMgr>.instance.DeleteGameFriend(info.UserId, (p, success) =>
+                        {
+                            if (success && StageFriend.ScrollRefresh != null)
+                            {
+                                StageFriend.ScrollRefresh(null, "sp_obj_FriendsOn");
+                            }
+                        });
+                    }
+                });
                 break;
             case "sp_btn_Accept":
                 if (MonoSingleton<PlayerData>.instance.GetGameFriendList().Count >= MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MaxGameFriendNumber"))

@@ -136,7 +136,6 @@ public static partial class Handlers
 		foreach (Account f in userIds.Select(id => ById(c, id)).Where(f => f != null))
 		{
 			CN.FriendInfo info = f.Info(0, f.Scores.Count == 0 ? 0 : f.Scores.Max(s => s.Value));
-			info.ui = c.A.UserId;
 			DateTime sent;
 			if (c.A.SocialSent.TryGetValue(f.UserId, out sent))
 				info.st = sent;

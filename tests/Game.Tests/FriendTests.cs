@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using RennoTro;
+using UnityEngine;
+using Xunit;
+
+// The friend screen as a player drives it from the lobby, with a second account on the same server.
+public class FriendTests
+{
+	[Fact]
+	public void RequestAcceptedThroughTheScreenLetsTheFriendsSendSocialPointsOncePerCoolDown()
+	{
+		Account a = NewAccount("friend-a"), b = NewAccount("friend-b");
+		BootAs(b);
+		Tap("Button_AddFriend", "Btn_RecommendedTab");
+		ListItemFriend row = UnityEngine.Object.FindObjectsOfType<ListItemFriend>().First(r => r.m_FriendsInfo != null && r.m_FriendsInfo.UserId == a.UserId);
+		row.sp_btn_Request.onClick.Invoke();
+		TestEnv.RunUntil(() => a.Requests.Contains(b.UserId), 2f);
+		Assert.Contains(b.UserId, a.Requests);
+
+		BootAs(a);
+		Tap("Button_AddFriend", "Btn_RecommendedTab", "sp_btn_Accept", "Btn_FriendsTab");
+		Assert.Contains(a.UserId, b.Friends);
+		Assert.Contains(b.UserId, a.Friends);
+		Assert.Equal(b.UserId, PlayerData.instance.GetAllFriendList().Single().UserId);
+
+		int points = b.SocialPoint;
+		Tap("sp_btn_Send");
+		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), b.SocialPoint);
+		Assert.False(UnityEngine.Object.FindObjectOfType<ListItemFriend>().sp_btn_Send.interactable);
+		Tap("Button_SendToAll");
+		Assert.Equal("StageBasicPopup", StageMgr.instance.CurStageOrPopup);
+		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), b.SocialPoint);
+	}
+
+	[Fact]
+	public void DeletingAFriendAfterTheConfirmationRemovesItOnBothSides()
+	{
+		Account a = NewAccount("friend-del-a"), b = NewAccount("friend-del-b");
+		a.Friends.Add(b.UserId);
+		b.Friends.Add(a.UserId);
+		BootAs(a);
+		Tap("Button_AddFriend", "Btn_FriendsTab", "sp_btn_Delete");
+		Assert.Equal("StageBasicPopup", StageMgr.instance.CurStageOrPopup);
+		Assert.Contains(b.UserId, a.Friends);
+
+		Tap("Button_OK");
+		Assert.DoesNotContain(b.UserId, a.Friends);
+		Assert.DoesNotContain(a.UserId, b.Friends);
+		Assert.Empty(PlayerData.instance.GetAllFriendList());
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ListItemFriend>(), r => r.gameObject.activeInHierarchy && r.m_FriendsInfo != null);
+	}
+
+	// An account placed first on the server, so that the other one finds it among its first recommendations.
+	static Account NewAccount(string name)
+	{
+		TestEnv.StartServer();
+		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = name + "-" + Guid.NewGuid().ToString("N"), NickName = name };
+		lock (TestEnv.Server.Accounts)
+			TestEnv.Server.Accounts.Insert(0, account);
+		return account;
+	}
+
+	static void BootAs(Account account)
+	{
+		TestEnv.Reset();
+		TestEnv.BootToLobby(account.PlatformId);
+		Tap("Close");
+	}
+
+	static void Tap(params string[] names)
+	{
+		EngineConsole.Run(new StringReader(string.Concat(names.Select(n => "tap " + n + "\nwait 1\n"))));
+	}
+}
