@@ -46,8 +46,10 @@ namespace UnityEngine.UI
 
         public void ChangeTotalCount(int count) { totalCount = count; }
 
+        // Leaves no cell until the list is given a count again.
         public void ClearCells()
         {
+            totalCount = 0;
             RecycleAll();
             moveTarget = null;
             content.localPosition = origin;
@@ -166,6 +168,7 @@ namespace UnityEngine.UI
             cell.SetParent(content, false);
             cell.gameObject.SetActive(true);
             setData(cell.gameObject, index);
+            cell.gameObject.SendMessage("ScrollCellIndex", index, SendMessageOptions.DontRequireReceiver);
             return cell;
         }
 

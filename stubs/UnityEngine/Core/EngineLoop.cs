@@ -42,6 +42,8 @@ namespace UnityEngine
             Scheduler.Run(Scheduler.UpdatePhase);
             Scheduler.RunInvokes();
             CallAll("LateUpdate");
+            GUI.NewFrame();
+            CallAll("OnGUI");
             Scheduler.Run(Scheduler.EndPhase);
             Lifecycle.RunDestroyQueue();
             components.RemoveAll(c => c.destroyed);

@@ -19,33 +19,64 @@ namespace UnityEngine
                 line = line.Trim();
                 if (line.Length == 0) continue;
                 Console.WriteLine("> " + line);
-                string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-                string arg = words.Length > 1 ? words[1] : "";
-                switch (words[0])
-                {
-                    case "tap": Tap(arg); break;
-                    case "type": Type(arg, words.Length > 2 ? words[2] : ""); break;
-                    case "swipe": Swipe(arg); break;
-                    case "key": Key(arg); break;
-                    case "wait":
-                        float seconds;
-                        if (float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)) EngineLoop.RunFor(seconds);
-                        else Console.WriteLine("error: wait needs seconds");
-                        break;
-                    case "screen": PrintScreen(); break;
-                    case "quit": return;
-                    default: Console.WriteLine("error: unknown command " + words[0]); break;
-                }
+                string[] words = Words(line, 2);
+                if (words[0] == "quit") return;
+                // As in Unity, what a handler throws is logged and the next frame goes on.
+                try { Apply(words[0], words.Length > 1 ? words[1] : ""); }
+                catch (Exception e) { Debug.LogException(e); }
                 EngineLoop.Step();
             }
         }
 
+        static string[] Words(string text, int count) { return text.Split(new[] { ' ' }, count, StringSplitOptions.RemoveEmptyEntries); }
+
+        static void Apply(string command, string rest)
+        {
+            string[] args = Words(rest, 2);
+            float seconds;
+            switch (command)
+            {
+                case "tap": Press(rest, 0f); break;
+                case "hold":
+                    int last = rest.LastIndexOf(' ');
+                    if (last > 0 && Seconds(rest.Substring(last + 1), out seconds)) Press(rest.Substring(0, last), seconds);
+                    else Console.WriteLine("error: hold NAME SECONDS");
+                    break;
+                case "type": Type(args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : ""); break;
+                case "swipe": Swipe(args.Length > 0 ? args[0] : "", args.Length > 1 ? args[1] : null); break;
+                case "key": Key(rest); break;
+                case "wait":
+                    if (Seconds(rest, out seconds)) EngineLoop.RunFor(seconds);
+                    else Console.WriteLine("error: wait needs seconds");
+                    break;
+                case "screen": PrintScreen(); break;
+                default: Console.WriteLine("error: unknown command " + command); break;
+            }
+        }
+
+        static bool Seconds(string text, out float seconds)
+        {
+            return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
+        }
+
+        // The active objects named name, in the order the hierarchy (and `screen`) lists them;
+        // "name#N" is only the Nth of them.
         static List<GameObject> Named(string name)
         {
+            int hash = name.LastIndexOf('#'), nth;
+            if (hash > 0 && int.TryParse(name.Substring(hash + 1), out nth)) name = name.Substring(0, hash);
+            else nth = 0;
             var found = new List<GameObject>();
-            foreach (Transform t in Object.FindObjectsOfType<Transform>())
-                if (t.name == name && t.gameObject.activeInHierarchy) found.Add(t.gameObject);
-            return found;
+            foreach (GameObject root in EngineLoop.roots.ToArray()) Collect(root.transform, name, found);
+            if (nth == 0) return found;
+            return nth >= 1 && nth <= found.Count ? found.GetRange(nth - 1, 1) : new List<GameObject>();
+        }
+
+        static void Collect(Transform t, string name, List<GameObject> found)
+        {
+            if (t.destroyed || !t.gameObject.activeSelf) return;
+            if (t.name == name) found.Add(t.gameObject);
+            foreach (Transform child in t) Collect(child, name, found);
         }
 
         static T Pick<T>(List<GameObject> objects, Func<T, bool> usable) where T : Component
@@ -58,7 +89,9 @@ namespace UnityEngine
             return null;
         }
 
-        static void Tap(string name)
+        // Presses the object, holds it for seconds (one frame for a tap) and releases it, as a finger does;
+        // a name that no object has may be the label of a GUI.Button drawn in the last OnGUI.
+        static void Press(string name, float seconds)
         {
             List<GameObject> objects = Named(name);
             Button button = Pick<Button>(objects, b => b.IsActive() && b.interactable);
@@ -67,18 +100,18 @@ namespace UnityEngine
                 : objects.Find(go => go.GetComponent<IPointerDownHandler>() != null || go.GetComponent<IPointerUpHandler>() != null || go.GetComponent<IPointerClickHandler>() != null);
             if (target == null)
             {
-                Console.WriteLine("error: no active Button, Toggle or pointer handler named " + name);
+                if (!GUI.Press(name)) Console.WriteLine("error: no active Button, Toggle, pointer handler or GUI button named " + name);
                 return;
             }
-            var data = new PointerEventData(EventSystem.current);
+            var data = new PointerEventData(EventSystem.current) { position = Centre };
             Input.SetTouch(Centre, TouchPhase.Began);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerDownHandler);
             EngineLoop.Step();
+            Input.SetTouch(Centre, TouchPhase.Stationary);
+            EngineLoop.RunFor(seconds);
             Input.SetTouch(Centre, TouchPhase.Ended);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
-            if (button != null) button.onClick.Invoke();
-            else if (toggle != null) toggle.isOn = !toggle.isOn;
-            else ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
             EngineLoop.Step();
             Input.Clear();
         }
@@ -95,7 +128,9 @@ namespace UnityEngine
             field.onEndEdit.Invoke(text);
         }
 
-        static void Swipe(string direction)
+        // A swipe from the centre of the screen: touches for the runner's input, and the drag events for the
+        // drag handler on the object named (or the frontmost screen) or the nearest one above it, as Unity's EventSystem sends them.
+        static void Swipe(string direction, string name)
         {
             Vector2 d;
             switch (direction)
@@ -104,14 +139,44 @@ namespace UnityEngine
                 case "right": d = new Vector2(1f, 0f); break;
                 case "up": d = new Vector2(0f, 1f); break;
                 case "down": d = new Vector2(0f, -1f); break;
-                default: Console.WriteLine("error: swipe left|right|up|down"); return;
+                default: Console.WriteLine("error: swipe left|right|up|down [NAME]"); return;
             }
+            List<GameObject> named = name == null ? null : Named(name);
+            Transform under = name == null ? FrontScreen() : named.Count > 0 ? named[0].transform : null;
+            while (under != null && under.GetComponent<IDragHandler>() == null) under = under.parent;
+            GameObject dragged = under != null ? under.gameObject : null;
+            var data = new PointerEventData(EventSystem.current) { position = Centre };
             for (int i = 0; i <= 4; i++)
             {
-                Input.SetTouch(Centre + d * (50f * i), i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved);
+                Vector2 position = Centre + d * (50f * i);
+                data.delta = position - data.position;
+                data.position = position;
+                Input.SetTouch(position, i == 0 ? TouchPhase.Began : i == 4 ? TouchPhase.Ended : TouchPhase.Moved);
+                if (i == 1) ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
+                if (i > 0) ExecuteEvents.Execute(dragged, data, ExecuteEvents.dragHandler);
+                if (i == 4) ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
                 EngineLoop.Step();
             }
             Input.Clear();
+        }
+
+        // The screen drawn on top: the last active stage or popup of the highest-sorted canvas that shows one.
+        static Transform FrontScreen()
+        {
+            Transform front = null;
+            int order = int.MinValue;
+            foreach (Canvas canvas in Object.FindObjectsOfType<Canvas>())
+            {
+                Transform parent = canvas.transform.parent;
+                if (!canvas.isActiveAndEnabled || canvas.sortingOrder < order || (parent != null && parent.GetComponentInParent<Canvas>() != null)) continue;
+                foreach (Transform child in canvas.transform)
+                {
+                    if (!child.gameObject.activeInHierarchy) continue;
+                    front = child;
+                    order = canvas.sortingOrder;
+                }
+            }
+            return front;
         }
 
         static void Key(string name)
@@ -144,6 +209,7 @@ namespace UnityEngine
                         if (b.enabled) Console.WriteLine("    button: " + b.name);
                 }
             }
+            foreach (string label in GUI.Drawn) Console.WriteLine("GUI button: " + label);
         }
     }
 }

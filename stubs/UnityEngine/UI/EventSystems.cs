@@ -36,6 +36,7 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public Vector2 delta;
+        public Vector2 position;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
@@ -55,6 +56,9 @@ namespace UnityEngine.EventSystems
         public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown((PointerEventData)d);
         public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp((PointerEventData)d);
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick((PointerEventData)d);
+        public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag((PointerEventData)d);
+        public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag((PointerEventData)d);
+        public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag((PointerEventData)d);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -64,7 +68,9 @@ namespace UnityEngine.EventSystems
             {
                 if (c is T handler && (!(c is Behaviour b) || b.isActiveAndEnabled))
                 {
-                    functor(handler, eventData);
+                    // As in Unity, what a handler throws is logged and the other handlers still run.
+                    try { functor(handler, eventData); }
+                    catch (Exception e) { Debug.LogException(e); }
                     handled = true;
                 }
             }

@@ -1,4 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.GUI, GUIStyle, GUIStyleState, GUIContent, TextAnchor): plain, draws nothing headless.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft }
@@ -33,7 +35,31 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        static readonly HashSet<string> drawn = new HashSet<string>();
+        static string pressed;
+
+        // True once, at the OnGUI after the console tapped the button's label (its line breaks typed as spaces).
+        public static bool Button(Rect position, string text)
+        {
+            text = text.Replace('\n', ' ');
+            drawn.Add(text);
+            if (text != pressed) return false;
+            pressed = null;
+            return true;
+        }
+
+        // A console tap on a label: taken when a button with that label was drawn in the last OnGUI.
+        internal static bool Press(string text)
+        {
+            if (!drawn.Contains(text)) return false;
+            pressed = text;
+            return true;
+        }
+
+        internal static IEnumerable<string> Drawn => drawn;
+
+        internal static void NewFrame() { drawn.Clear(); }
+
         public static void Label(Rect position, string text, GUIStyle style) { }
     }
 }
