@@ -317,7 +317,7 @@ public static partial class Handlers
 		return type + period.ToString("yyyyMMdd");
 	}
 
-	// The reward of the previous day (td, fd) or week (tw, fw) of the total (t) or friend (f) ranking.
+	// The reward of the previous day (td, fd) or week (tw, fw) of the total (t) or friend (f) ranking; a claim mails it, once.
 	static List<long[]> RankReward(Ctx c, string type, int episode, bool claim)
 	{
 		List<long[]> items = new List<long[]>();
@@ -328,11 +328,10 @@ public static partial class Handlers
 			if (Tables.S(r, "Type") == (type[0] == 't' ? "Total" : "Friend") && Tables.S(r, "RankType") == (type[1] == 'w' ? "Weekly" : "Daily") && rank >= Tables.I(r, "MinValue") && rank <= Tables.I(r, "MaxValue"))
 				foreach (JsonData reward in c.T.Where("RankingReward", "RankingId", Tables.I(r, "RankingId")))
 					items.Add(new long[] { Tables.I(reward, "ItemId"), Tables.I(reward, "Number") });
-		if (claim)
+		if (claim && items.Count > 0)
 		{
 			c.A.Claimed.Add(RewardKey(type));
-			foreach (long[] item in items)
-				c.A.Grant((int)item[0], item[1]);
+			c.A.Mails.Add(new CN.MailInfo { u = c.A.Uid(), t = "Ranking reward", n = "GM", c = DateTime.Now.AddDays(7), g = items.Select(i => new OngoingGameData.ItemInfo { u = c.A.Uid(), i = (int)i[0], n = (int)i[1] }).ToArray() });
 		}
 		return items;
 	}
@@ -343,7 +342,7 @@ public static partial class Handlers
 		bool weekly = c.Str("rankmode") == "w";
 		List<KeyValuePair<Account, long>> ranking = Ranking(among, episode, weekly, false);
 		int mine = RankOf(c.A, ranking);
-		Func<string, string> flag = t => RankReward(c, t, episode, false).Count > 0 ? "Y" : "N";
+		Func<string, string> flag = t => RankReward(c, t, episode, false).Count > 0 ? "N" : "Y";
 		return new CN.RankData
 		{
 			ranklist = ranking.Skip((page - 1) * PageSize).Take(PageSize).Select((e, k) => e.Key.Info((page - 1) * PageSize + k + 1, e.Value)).ToArray(),

@@ -38,8 +38,7 @@ public class FriendTests
 	public void DeletingAFriendAfterTheConfirmationRemovesItOnBothSides()
 	{
 		Account a = NewAccount("friend-del-a"), b = NewAccount("friend-del-b");
-		a.Friends.Add(b.UserId);
-		b.Friends.Add(a.UserId);
+		MakeFriends(a, b);
 		BootAs(a);
 		Tap("Button_AddFriend", "Btn_FriendsTab", "sp_btn_Delete");
 		Assert.Equal("StageBasicPopup", StageMgr.instance.CurStageOrPopup);
@@ -53,7 +52,7 @@ public class FriendTests
 	}
 
 	// An account placed first on the server, so that the other one finds it among its first recommendations.
-	static Account NewAccount(string name)
+	internal static Account NewAccount(string name)
 	{
 		TestEnv.StartServer();
 		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = name + "-" + Guid.NewGuid().ToString("N"), NickName = name };
@@ -62,14 +61,20 @@ public class FriendTests
 		return account;
 	}
 
-	static void BootAs(Account account)
+	internal static void MakeFriends(Account a, Account b)
+	{
+		a.Friends.Add(b.UserId);
+		b.Friends.Add(a.UserId);
+	}
+
+	internal static void BootAs(Account account)
 	{
 		TestEnv.Reset();
 		TestEnv.BootToLobby(account.PlatformId);
 		Tap("Close");
 	}
 
-	static void Tap(params string[] names)
+	internal static void Tap(params string[] names)
 	{
 		EngineConsole.Run(new StringReader(string.Concat(names.Select(n => "tap " + n + "\nwait 1\n"))));
 	}
