@@ -36,7 +36,7 @@ public static class Program
 		Camera main = new GameObject("Main Camera").AddComponent<Camera>();
 		main.tag = "MainCamera";
 		Camera subUI = new GameObject("d3_SubUICamera").AddComponent<Camera>();
-		new GameObject("CharacterCamera").AddComponent<Camera>();
+		new GameObject("Camera").AddComponent<Camera>().transform.SetParent(new GameObject("CharacterCamera").transform, false);
 		new GameObject("CharacterParent");
 		new GameObject("EventSystem").AddComponent<EventSystem>();
 		new GameObject("UINotificationMgr").AddComponent<UINotificationMgr>();

@@ -998,13 +998,14 @@ public class PlayerData : MonoSingleton<PlayerData>
         return string.Join(",", treasures.Select(item => item.ItemId.ToString()).ToArray());
     }
 
-    // {item ids, item uids}, each comma separated.
+    // {item ids, item uids}, each comma separated; an item without a uid (a material) stands once for each piece of its Number.
     public string[] ConvertItemIdToStringList(List<UserItem> items)
     {
+        List<UserItem> pieces = items.SelectMany(item => Enumerable.Repeat(item, item.UID == 0 ? item.Number : 1)).ToList();
         return new[]
         {
-            string.Join(",", items.Select(item => item.ItemId.ToString()).ToArray()),
-            string.Join(",", items.Select(item => item.UID.ToString()).ToArray()),
+            string.Join(",", pieces.Select(item => item.ItemId.ToString()).ToArray()),
+            string.Join(",", pieces.Select(item => item.UID.ToString()).ToArray()),
         };
     }
     #endregion

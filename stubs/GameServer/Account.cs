@@ -160,7 +160,7 @@ public class Account
 				break;
 			case "Treasure":
 				for (int k = 0; k < number; k++)
-					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] });
+					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, n = 1, sk = new CN.ItemSkill[0] });
 				break;
 			case "Buddy":
 				for (int k = 0; k < number; k++)

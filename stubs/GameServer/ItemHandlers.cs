@@ -180,18 +180,23 @@ public static partial class Handlers
 		return TreasureList(c);
 	}
 
-	// Costs and great-success chance by grade and level; a great success raises two levels.
+	// The first WhatNeedToEnhance row of the treasure's grade whose level passes the given one, as the client reads the table.
+	static JsonData EnhanceRow(Ctx c, CN.ServerItemInfo t, int level)
+	{
+		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade");
+		return c.T.Rows("WhatNeedToEnhance").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "EnhanceLevel") > level);
+	}
+
+	// A new treasure is at level 0; a step costs the next level's price, and its great-success chance is that level's; a great success raises two levels.
 	static HttpNetwork.Packet EnhanceTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
 		int max = c.T.Config("MaxTreasureEnhanceStep");
-		if (t == null || t.l >= max)
-			return Err(new CN.UpgradeTreasure(), Invalid);
-		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade");
-		JsonData cost = c.T.Rows("WhatNeedToEnhance").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "EnhanceLevel") == t.l);
-		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == t.l);
+		JsonData cost = t == null || t.l >= max ? null : EnhanceRow(c, t, t.l);
 		if (cost == null)
 			return Err(new CN.UpgradeTreasure(), Invalid);
+		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade"), level = Tables.I(cost, "EnhanceLevel");
+		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == level);
 		bool cash = c.Int("pricetype") == 2;
 		if (!c.A.Pay(cash ? 2 : 1, Tables.I(cost, cash ? "CashPrices" : "CoinPrices")))
 			return Err(new CN.UpgradeTreasure(), NotEnough);
@@ -200,15 +205,21 @@ public static partial class Handlers
 		return new CN.UpgradeTreasure { isGreatSuccess = great ? 1 : 0, list = c.A.Treasures.ToArray() };
 	}
 
+	// Paid as the evolve screen shows it: the price of the enhance row past MaxTreasureEnhanceStep in coins or cash, and the
+	// materials of the coin rows; the chance is that of the rows of the price type.
 	static HttpNetwork.Packet EvolveTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
-		List<JsonData> rows = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, c.Int("pricetype"));
-		if (rows.Count == 0)
+		List<JsonData> materials = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, 1);
+		if (materials.Count == 0)
 			return Err(new CN.ITEMLIST(), Invalid);
-		if (!c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
+		bool cash = c.Int("pricetype") == 2;
+		List<long[]> costs = Costs(materials, "SourceItemId", "ItemValue");
+		costs.Add(new long[] { cash ? 2 : 1, Tables.I(EnhanceRow(c, t, c.T.Config("MaxTreasureEnhanceStep")), cash ? "CashPrices" : "CoinPrices") });
+		if (!c.A.Pay(costs))
 			return Err(new CN.ITEMLIST(), NotEnough);
-		if (Chance(c, rows.Min(r => Tables.I(r, "Chance"))))
+		List<JsonData> rows = EvolveRows(c, t.i, cash ? 2 : 1);
+		if (Chance(c, rows.Count == 0 ? 0 : rows.Min(r => Tables.I(r, "Chance"))))
 			t.e = 1;
 		return TreasureList(c);
 	}
@@ -238,18 +249,26 @@ public static partial class Handlers
 		return new CN.ExtendInven { ExtendInvenNumber = c.A.ExtendInven, InvenNumber = c.A.TreasureInven, TreasureSlotNumber = c.A.TreasureSlot };
 	}
 
-	// Breaks the treasures up; each Extract row of a treasure yields its output with its chance, in a number picked from ExtractNumber.
+	// Breaks the items up: an entry with a uid is a treasure, one without is one piece of a material. Each Extract row of an
+	// item yields its output with its chance, in a number picked from ExtractNumber.
 	static HttpNetwork.Packet Extract(Ctx c)
 	{
-		List<CN.ServerItemInfo> treasures = c.Ids("itemuid").Select(uid => c.A.Treasures.Find(x => x.u == uid)).ToList();
-		if (treasures.Count == 0 || treasures.Exists(t => t == null || t.sn > 0))
+		List<long> ids = c.Ids("itemid"), uids = c.Ids("itemuid");
+		if (ids.Count == 0 || ids.Count != uids.Count)
 			return Err(new CN.ExtractTreasureData(), Invalid);
+		List<CN.ServerItemInfo> treasures = uids.Where(uid => uid != 0).Select(uid => c.A.Treasures.Find(x => x.u == uid)).ToList();
+		List<long> pieces = ids.Where((id, k) => uids[k] == 0).ToList();
+		if (treasures.Exists(t => t == null || t.sn > 0) || pieces.Exists(id => c.T.Where("Extract", "SourceItemId", id).Count == 0))
+			return Err(new CN.ExtractTreasureData(), Invalid);
+		if (!c.A.Pay(pieces.GroupBy(id => id).Select(g => new long[] { g.Key, g.Count() }).ToList()))
+			return Err(new CN.ExtractTreasureData(), NotEnough);
 		List<string> got = new List<string>();
 		int total = 0;
 		foreach (CN.ServerItemInfo t in treasures)
-		{
 			c.A.Treasures.Remove(t);
-			foreach (JsonData row in c.T.Where("Extract", "SourceItemId", t.i).Where(r => Chance(c, Tables.I(r, "Chance"))))
+		foreach (long id in treasures.Select(t => (long)t.i).Concat(pieces))
+		{
+			foreach (JsonData row in c.T.Where("Extract", "SourceItemId", id).Where(r => Chance(c, Tables.I(r, "Chance"))))
 			{
 				int number = (int)Tables.I(Pick(c, c.T.Where("ExtractNumber", "ExtractId", Tables.I(row, "Id")), "Chance"), "Number");
 				c.A.Grant((int)Tables.I(row, "OutputItemId"), number);

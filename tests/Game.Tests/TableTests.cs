@@ -72,7 +72,7 @@ public class TableTests : IClassFixture<LoadedTables>
 	public void AGachaHoldsItsOwnItems()
 	{
 		List<GachaItemInfo> items = GachaTableMgr.instance.GetGachaInfo(1).ListGachaItem;
-		Assert.Equal(new[] { 500001, 12 }, items.ConvertAll(item => item.ItemId));
+		Assert.Equal(new[] { 500001, 12, 150101 }, items.ConvertAll(item => item.ItemId));
 	}
 
 	[Fact]
