@@ -19,6 +19,8 @@ public class Account
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
 	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
+	// The part of Coin and Cash bought in the store: none, as no purchase receipt is granted.
+	public long CoinPay, CashPay;
 	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();

@@ -14,6 +14,8 @@ public class GameServer
 
 	public readonly List<Account> Accounts = new List<Account>();
 	public readonly Tables Tables;
+	// Whether the options show the credits button (the login's cr_btn); GAME_SERVER_CREDITS=0 hides it.
+	public readonly bool CreditButton = Environment.GetEnvironmentVariable("GAME_SERVER_CREDITS") != "0";
 	readonly string patchDir;
 	readonly Random random = new Random();
 	HttpListener listener;

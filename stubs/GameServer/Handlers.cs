@@ -161,7 +161,7 @@ public static partial class Handlers
 			characterid = a.Characters.Find(x => x.u == a.CharacterUid).i, RelayCharacterId = a.Relay, facebookid = a.FacebookId,
 			dailyquestids = DailyQuestIds(c), pushid = a.PushId, iap_payload = "", rankingreward = a.Medal,
 			friendgiftrefreshtime = DateTime.Today.AddDays(1), randombooster = a.RandomBooster, myepisodebestscore = BestScores(a),
-			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cc = "",
+			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0, cc = "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },
 		};
 		p.normallist = QuestList(c, "normal");
@@ -216,9 +216,10 @@ public static partial class Handlers
 		return new CN.PlayerDelayQueue { userdelayqueue = new CN.PlayerDelayQueueInfo { executiondatetime = at } };
 	}
 
+	// Paid goods apart from free ones.
 	static HttpNetwork.Packet GetCashCoin(Ctx c)
 	{
-		return new CN.CashCoinInfo { coin = c.A.Coin, cash = c.A.Cash };
+		return new CN.CashCoinInfo { coin = c.A.Coin - c.A.CoinPay, cash = c.A.Cash - c.A.CashPay, coin_pay = c.A.CoinPay, cash_pay = c.A.CashPay };
 	}
 
 	static HttpNetwork.Packet InsertNewErrorLog(Ctx c)

@@ -120,9 +120,20 @@ public static partial class Handlers
 	}
 
 	// No table holds coupons, so every code is refused.
+	// The stand-in's own coupons: code -> {item id, number}; each code is taken once per account.
+	public static readonly Dictionary<string, long[]> Coupons = new Dictionary<string, long[]>
+	{
+		{ "WELCOME", new long[] { 1, 1000 } }, { "DIAMOND10", new long[] { 2, 10 } },
+	};
+
 	static HttpNetwork.Packet UseCoupon(Ctx c)
 	{
-		return Err(new CN.CouponReward(), BadCoupon);
+		string code = c.Str("couponcode");
+		long[] goods;
+		if (!Coupons.TryGetValue(code, out goods) || !c.A.Claimed.Add("coupon:" + code))
+			return Err(new CN.CouponReward(), BadCoupon);
+		c.A.Grant((int)goods[0], goods[1]);
+		return new CN.CouponReward { rewarditemlist = new[] { new CN.MaterialInfo { i = (int)goods[0], n = (int)goods[1] } } };
 	}
 
 	static Account ById(Ctx c, long userId)

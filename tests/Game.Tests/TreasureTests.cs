@@ -1,10 +1,7 @@
-using System;
 using System.Globalization;
-using System.IO;
-using System.Linq;
 using RennoTro;
-using UnityEngine;
 using Xunit;
+using static ScreenTest;
 
 // The treasure and item screens as a player drives them from the lobby; the server's account shows what each job did.
 public class TreasureTests
@@ -105,40 +102,5 @@ public class TreasureTests
 		Assert.Equal(2, account.Has(150101));
 		Assert.Equal(3, account.Has(12));
 		Assert.Equal(2, PlayerData.instance.GetUserMaterialInfo(150101).Number);
-	}
-
-	// A new account with these goods, on the server before its first login (which adds the first attendance reward).
-	static Account NewAccount(string name, long coin, long cash)
-	{
-		TestEnv.Reset();
-		TestEnv.StartServer();
-		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = name + "-" + Guid.NewGuid().ToString("N"), Coin = coin, Cash = cash };
-		lock (TestEnv.Server.Accounts)
-			TestEnv.Server.Accounts.Add(account);
-		return account;
-	}
-
-	// Signs in as the account, closes the attendance popup and runs the commands.
-	static void Boot(Account account, string commands)
-	{
-		TestEnv.BootToLobby(account.PlatformId);
-		Run("tap Close\nwait 1\n" + commands);
-	}
-
-	static void Run(string commands)
-	{
-		EngineConsole.Run(new StringReader(commands + "\n"));
-	}
-
-	// Taps the last active object of that name as `screen` lists them: the one on the popup on top.
-	static void TapTop(string name)
-	{
-		int count = UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name && t.gameObject.activeInHierarchy);
-		Run("tap " + name + "#" + count);
-	}
-
-	static string PopupText()
-	{
-		return UnityEngine.Object.FindObjectOfType<StageBasicPopup>().sp_txt_text.text;
 	}
 }
