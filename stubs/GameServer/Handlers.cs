@@ -138,7 +138,7 @@ public static partial class Handlers
 		Account a = c.S.Accounts.Find(x => platform.Length > 0 ? x.PlatformId == platform : x.PlatformId.Length == 0 && x.ClientId == client);
 		if (a == null)
 		{
-			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname") };
+			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname"), UserCode = TesterCode(platform) };
 			c.S.Accounts.Add(a);
 		}
 		c.A = a;
@@ -398,6 +398,19 @@ public static partial class Handlers
 		return new CN.RankRweard { rankingreward = c.A.Medal, rankreward = type };
 	}
 
+	// The setting GAME_SERVER_TESTERS names tester accounts and their usercode ("platformid:usercode,..."); every other account is normal (0).
+	static int TesterCode(string platform)
+	{
+		foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_TESTERS") ?? "").Split(','))
+		{
+			string[] pair = entry.Split(':');
+			int code;
+			if (platform.Length > 0 && pair.Length == 2 && pair[0].Trim() == platform && int.TryParse(pair[1], out code))
+				return code;
+		}
+		return 0;
+	}
+
 	// Admin and test commands: only for accounts whose usercode is at least TESTER.
 	static bool IsTester(Ctx c)
 	{
@@ -442,7 +455,7 @@ public static partial class Handlers
 
 	static HttpNetwork.Packet CheckUserCode(Ctx c)
 	{
-		return IsTester(c) ? new CN.CommonPacket() : Err(new CN.CommonPacket(), NotAllowed);
+		return new CN.CommonPacket { su = IsTester(c) ? 1 : 0 };
 	}
 
 	static HttpNetwork.Packet DeleteOldAccountForUnitTesting(Ctx c)
