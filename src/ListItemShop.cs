@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using RennoTro;
 
 // One shop entry: a draw (GachaInfo), an in-app product (InAppPurchaseInfo) or a shop row (ShopInfo).
-public class ListItemShop : ListItem
+public class ListItemShop : ListItem, IListener
 {
     public delegate void CallBack();
 
@@ -31,6 +31,7 @@ public class ListItemShop : ListItem
         m_IAPInfo = iapInfo;
         m_SetTime = System.DateTime.Now;
         gameObject.SetActive(true);
+        MonoSingleton<ListenerManager>.instance.AddListener(this);
 
         sp_obj_New.SetActive(shopInfo != null && shopInfo.IsNew);
         sp_img_PriceIcon.gameObject.SetActive(iapInfo == null);
@@ -88,6 +89,16 @@ public class ListItemShop : ListItem
         }
         sp_obj_Free.SetActive(false);
         sp_txt_FreeTime.gameObject.SetActive(false);
+    }
+
+    // The tutorial's draw button (StageOutGameTutorial) draws the box that is free now.
+    bool IListener.HandleEvent(string eventName, object data)
+    {
+        if (eventName == "TutorialGachaBtnClick" && m_GachaInfo != null && m_GachaInfo.FreeCoolTime > 0 && m_FreeByNow)
+        {
+            Buy();
+        }
+        return true;
     }
 
     public override void OnBtnClickEvent(GameObject go)

@@ -612,6 +612,10 @@ public class StageLobby : Stage, IListener
         {
             CheckOpenPopup();
         }
+        else
+        {
+            MonoSingleton<StageMgr>.instance.OpenPopup("StageOutGameTutorial", null, (str) => { });
+        }
 
         // Sets the default layout of the right buttons. This needs RightBtnAnim and the scroll
         // buttons chosen in SetButtonGoogleAndFacebook.

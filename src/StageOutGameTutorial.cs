@@ -110,6 +110,7 @@ public class StageOutGameTutorial : Stage,IListener
                     ( str ) =>
                     {
                     }, false);
+                MonoSingleton<ListenerManager>.instance.SendDirectEvent("OutGameShopOpenClick");
                 // Every path that closes a popup resets this to LobbyCharacterPos.
                 sp_obj_CharacterPos.transform.localPosition = PopupOpenCharacterPos;
                 break;

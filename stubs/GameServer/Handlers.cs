@@ -399,7 +399,7 @@ public static partial class Handlers
 	}
 
 	// The setting GAME_SERVER_TESTERS names tester accounts and their usercode ("platformid:usercode,..."); every other account is normal (0).
-	static int TesterCode(string platform)
+	public static int TesterCode(string platform)
 	{
 		foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_TESTERS") ?? "").Split(','))
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using RennoTro;
@@ -38,10 +39,21 @@ public static class TestEnv
 	}
 
 	// Starts the game as player/Program.cs does, signed in as playerId, and answers the terms and age popups
-	// as a player does, until the lobby is up with the popups it opens on entry.
+	// as a player does, until the lobby is up with the popups it opens on entry. The account, made here when
+	// the server has none, has cleared its tutorial quests, as a returning player's account has.
 	public static void BootToLobby(string playerId)
 	{
 		StartServer();
+		Account account = Server.Accounts.Find(a => a.PlatformId == playerId);
+		if (account == null)
+		{
+			account = new Account(Server.Tables, Server.NewUserId()) { PlatformId = playerId, UserCode = Handlers.TesterCode(playerId) };
+			Server.Accounts.Add(account);
+		}
+		foreach (CustomNetwork.Questinfo quest in account.Quests.Where(q => Tables.S(Server.Tables.Row("Quest", "Id", q.q), "Type") == "Tutorial"))
+		{
+			quest.r = 1;
+		}
 		Environment.SetEnvironmentVariable("RUNNER_PLAYER_ID", playerId);
 		Program.Start();
 		EngineConsole.Run(new StringReader(FirstLaunch));
