@@ -106,7 +106,7 @@ public class NetworkTests
 
 		// unpaid: the game shows its purchase-failed popup
 		iap.PurchaseProduct("1");
-		TestEnv.RunUntil(() => StageMgr.instance.CurStageOrPopup == "StageBasicPopup", 2f);
+		TestEnv.RunUntil(() => StageMgr.instance.CurStageOrPopup == "StageBasicPopup" && PopupText() != "", 2f);
 		Assert.Equal(LocalizationMgr.GetMessage(-303), PopupText());
 		EngineConsole.Run(new StringReader("tap Button_OK\nquit\n"));
 
