@@ -1,5 +1,8 @@
-// Stand-in for the Google Play Games plugin (GooglePlayGames.PlayGamesPlatform): signs in the local player RUNNER_PLAYER_ID.
+// Stand-in for the Google Play Games plugin (GooglePlayGames.PlayGamesPlatform): signs in the local player RUNNER_PLAYER_ID,
+// keeps the achievement progress reported while signed in and prints it when the achievements UI is shown.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -45,8 +48,17 @@ namespace GooglePlayGames
 
         public void SignOut() { authenticated = false; }
 
-        public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(authenticated); }
+        readonly Dictionary<string, double> progress = new Dictionary<string, double>();
 
-        public void ShowAchievementsUI() { }
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            if (authenticated) this.progress[achievementID] = progress;
+            callback(authenticated);
+        }
+
+        public void ShowAchievementsUI()
+        {
+            Console.WriteLine("Achievements: " + (progress.Count == 0 ? "none" : string.Join(", ", progress.Select(p => p.Key + " " + p.Value))));
+        }
     }
 }
