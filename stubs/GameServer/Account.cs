@@ -154,6 +154,7 @@ public class Account
 			case "Medal": Medal += (int)number; break;
 			case "Stamina":
 			case "StaminaPoint": Stamina += (int)number; break;
+			case "Exp": AddExp((int)number); break;
 			case "Character":
 				if (number > 0 && Characters.Find(x => x.i == itemId) == null)
 					AddCharacter(itemId);
@@ -187,6 +188,12 @@ public class Account
 					Materials.Remove(m);
 				break;
 		}
+	}
+
+	// The one place where mail is added: one gift a mail, kept for seven days.
+	public void SendMail(string sender, string text, int itemId, long number)
+	{
+		Mails.Add(new CN.MailInfo { u = Uid(), n = sender, t = text, c = DateTime.Now.AddDays(7), g = new[] { new OngoingGameData.ItemInfo { u = Uid(), i = itemId, n = (int)number } } });
 	}
 
 	// Player exp with the level-ups and level-up rewards of PlayerLevelUpInfo, up to MaxPlayerLevel.

@@ -418,7 +418,7 @@ public static partial class Handlers
 	{
 		if (!IsTester(c))
 			return Err(new CN.CommonPacket(), NotAllowed);
-		c.A.Mails.Add(new CN.MailInfo { u = c.A.Uid(), t = "", n = "GM", c = DateTime.Now.AddDays(7), g = new[] { new OngoingGameData.ItemInfo { i = c.Int("itemid"), n = c.Int("value") } } });
+		c.A.SendMail("GM", "", c.Int("itemid"), c.Int("value"));
 		return new CN.CommonPacket();
 	}
 

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the quest, mail, friend, shop, medal-shop, purchase and ad commands.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJson;
 using ZenvoMex;
@@ -10,10 +11,24 @@ public static partial class Handlers
 {
 	const int RandomBoosterId = 300004;
 
+	// Coin, cash, stamina and exp come back in a quest's reply; it holds no other goods, so those reach the player as mail.
+	static readonly string[] QuestReplyGoods = { "Coin", "Cash", "Stamina", "StaminaPoint", "Exp" };
+
+	// A random daily quest is offered only while the last DailyQuest row (in date order) dated today or before lists it.
 	static string QuestKind(Ctx c, int questId)
 	{
 		string type = Tables.S(c.T.Row("Quest", "Id", questId), "Type");
+		JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
+		if (type == "RandomDaily" && (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString())))
+			return "";
 		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : "normal";
+	}
+
+	// The target value of the quest's postcondition.
+	static long QuestGoal(JsonData quest)
+	{
+		List<string[]> post = Tables.Nested(quest, "Postcondition");
+		return post.Count == 0 ? 0 : long.Parse(post[0][2]);
 	}
 
 	static CN.Questinfo[] QuestList(Ctx c, string kind)
@@ -62,12 +77,19 @@ public static partial class Handlers
 	static HttpNetwork.Packet CompleteQuest(Ctx c)
 	{
 		int id = c.Int("questid");
+		JsonData quest = c.T.Row("Quest", "Id", id);
 		CN.Questinfo q = c.A.Quests.Find(x => x.q == id);
-		if (q == null || q.r != 0)
+		if (q == null || q.r != 0 || QuestKind(c, id) == "" || q.v < QuestGoal(quest))
 			return Err(new CN.QUESTINFO(), Invalid);
 		q.r = 1;
 		foreach (JsonData reward in c.T.Where("QuestReward", "QuestId", id))
-			c.A.Grant((int)Tables.I(reward, "ItemId"), Tables.I(reward, "Number"));
+		{
+			int item = (int)Tables.I(reward, "ItemId");
+			if (QuestReplyGoods.Contains(c.T.ItemType(item)))
+				c.A.Grant(item, Tables.I(reward, "Number"));
+			else
+				c.A.SendMail(Tables.S(quest, "Name"), Tables.S(quest, "Description"), item, Tables.I(reward, "Number"));
+		}
 		return QuestInfo(c);
 	}
 
@@ -82,8 +104,10 @@ public static partial class Handlers
 		return Err(new CN.QUESTINFO(), NotFound);
 	}
 
+	// Mail past its time is gone.
 	static CN.MailList MailList(Ctx c, List<CN.MailInfo> received)
 	{
+		c.A.Mails.RemoveAll(m => m.c < DateTime.Now);
 		List<OngoingGameData.ItemInfo> gifts = received.SelectMany(m => m.g).ToList();
 		return new CN.MailList
 		{
