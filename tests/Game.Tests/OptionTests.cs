@@ -11,8 +11,8 @@ public class OptionTests
 		Account account = NewAccount("nick", 0, 0);
 		int price = TestEnv.Server.Tables.Config("NeedCashForChangeNickName");
 		account.Cash = price;
+		account.NickName = "Runner";
 		Boot(account, "tap Button_Option\nwait 2\ntap Button_Change\nwait 2");
-		string first = account.NickName;
 
 		Run("type InputField_NickName \ntap Button_Confirm\nwait 1");
 		Assert.Equal(LocalizationMgr.GetMessage(-106), PopupText());
@@ -20,7 +20,7 @@ public class OptionTests
 		Assert.Equal(LocalizationMgr.GetMessage(50043), PopupText());
 		Run("tap Button_OK\ntype InputField_NickName Myadminname\ntap Button_Confirm\nwait 1");
 		Assert.Equal(LocalizationMgr.GetMessage(50076), PopupText());
-		Assert.Equal(first, account.NickName);
+		Assert.Equal("Runner", account.NickName);
 
 		Run("tap Button_OK\ntype InputField_NickName Runnerjoe\ntap Button_Confirm\nwait 1");
 		Assert.Equal("Runnerjoe", account.NickName);
