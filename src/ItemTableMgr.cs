@@ -6,9 +6,10 @@ using DataGID;
 
 public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 {
+	// Coin and Cash come first: the screens name a price's currency by the item id (int)type + 1 and send (int)type as
+	// the price type, 0 for coins and 1 for cash.
 	public enum ItemInfo_ItemType
 	{
-		None,
 		Coin,
 		Cash,
 		Medal,
@@ -29,6 +30,7 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 		InGameRandomBox,
 		OnlyGacha,
 		TiketGacha,
+		None,
 	}
 
 	public enum ItemInfo_ItemID

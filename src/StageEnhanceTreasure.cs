@@ -193,8 +193,9 @@ public class StageEnhanceTreasure : Stage
         // missing currency.
         if (price > money)
         {
-            // The message names the currency by looking up the item whose id is the enum value.
-            StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, new object[] { ItemTableMgr.instance.GetItemData((int)ConvearType).Name })), (str) =>
+            // The message names the currency by looking up the item whose id is the enum value
+            // plus one.
+            StageMgr.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, new object[] { ItemTableMgr.instance.GetItemData((int)ConvearType + 1).Name })), (str) =>
             {
                 if (str == "Yes")
                 {

@@ -384,7 +384,7 @@ public class StageEvolveTreasure : Stage
             {
             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash(
                 "Type", "TwoBtn",
-                "Text",LocalizationMgr.GetMessage(50025,new object[] { MonoSingleton<ItemTableMgr>.instance.GetItemData((int)eventType).Name})), (str) => 
+                "Text",LocalizationMgr.GetMessage(50025,new object[] { MonoSingleton<ItemTableMgr>.instance.GetItemData(((int)eventType)+1).Name})), (str) => 
                 {
                     // Turned back on whichever answer is given.
                     sp_btn_CoinBtn.interactable = sp_btn_CashBtn.interactable = true;

@@ -38,10 +38,10 @@ public static partial class Handlers
 		return null;
 	}
 
-	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price, 1 the coin and material price.
+	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price (price type 1), 1 the coin and material price.
 	static List<JsonData> EvolveRows(Ctx c, int itemId, int priceType)
 	{
-		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (priceType == 2 ? 2 : 1));
+		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (priceType == 1 ? 2 : 1));
 	}
 
 	static List<long[]> Costs(List<JsonData> rows, string item, string number)
@@ -197,7 +197,7 @@ public static partial class Handlers
 			return Err(new CN.UpgradeTreasure(), Invalid);
 		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade"), level = Tables.I(cost, "EnhanceLevel");
 		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == level);
-		bool cash = c.Int("pricetype") == 2;
+		bool cash = c.Int("pricetype") == 1;
 		if (!c.A.Pay(cash ? 2 : 1, Tables.I(cost, cash ? "CashPrices" : "CoinPrices")))
 			return Err(new CN.UpgradeTreasure(), NotEnough);
 		bool great = Chance(c, Tables.I(chance, cash ? "ChanceFromCash" : "ChanceFromCoin"));
@@ -210,15 +210,15 @@ public static partial class Handlers
 	static HttpNetwork.Packet EvolveTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
-		List<JsonData> materials = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, 1);
+		List<JsonData> materials = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, 0);
 		if (materials.Count == 0)
 			return Err(new CN.ITEMLIST(), Invalid);
-		bool cash = c.Int("pricetype") == 2;
+		bool cash = c.Int("pricetype") == 1;
 		List<long[]> costs = Costs(materials, "SourceItemId", "ItemValue");
 		costs.Add(new long[] { cash ? 2 : 1, Tables.I(EnhanceRow(c, t, c.T.Config("MaxTreasureEnhanceStep")), cash ? "CashPrices" : "CoinPrices") });
 		if (!c.A.Pay(costs))
 			return Err(new CN.ITEMLIST(), NotEnough);
-		List<JsonData> rows = EvolveRows(c, t.i, cash ? 2 : 1);
+		List<JsonData> rows = EvolveRows(c, t.i, cash ? 1 : 0);
 		if (Chance(c, rows.Count == 0 ? 0 : rows.Min(r => Tables.I(r, "Chance"))))
 			t.e = 1;
 		return TreasureList(c);
