@@ -138,7 +138,7 @@ public static partial class Handlers
 		Account a = c.S.Accounts.Find(x => platform.Length > 0 ? x.PlatformId == platform : x.PlatformId.Length == 0 && x.ClientId == client);
 		if (a == null)
 		{
-			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname") };
+			a = new Account(c.T, c.S.NewUserId()) { PlatformId = platform, NickName = c.Str("nickname"), UserCode = TesterCode(platform) };
 			c.S.Accounts.Add(a);
 		}
 		c.A = a;
@@ -161,7 +161,7 @@ public static partial class Handlers
 			characterid = a.Characters.Find(x => x.u == a.CharacterUid).i, RelayCharacterId = a.Relay, facebookid = a.FacebookId,
 			dailyquestids = DailyQuestIds(c), pushid = a.PushId, iap_payload = "", rankingreward = a.Medal,
 			friendgiftrefreshtime = DateTime.Today.AddDays(1), randombooster = a.RandomBooster, myepisodebestscore = BestScores(a),
-			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cc = "",
+			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0, cc = "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },
 		};
 		p.normallist = QuestList(c, "normal");
@@ -216,9 +216,10 @@ public static partial class Handlers
 		return new CN.PlayerDelayQueue { userdelayqueue = new CN.PlayerDelayQueueInfo { executiondatetime = at } };
 	}
 
+	// Paid goods apart from free ones.
 	static HttpNetwork.Packet GetCashCoin(Ctx c)
 	{
-		return new CN.CashCoinInfo { coin = c.A.Coin, cash = c.A.Cash };
+		return new CN.CashCoinInfo { coin = c.A.Coin - c.A.CoinPay, cash = c.A.Cash - c.A.CashPay, coin_pay = c.A.CoinPay, cash_pay = c.A.CashPay };
 	}
 
 	static HttpNetwork.Packet InsertNewErrorLog(Ctx c)
@@ -331,7 +332,8 @@ public static partial class Handlers
 		if (claim && items.Count > 0)
 		{
 			c.A.Claimed.Add(RewardKey(type));
-			c.A.Mails.Add(new CN.MailInfo { u = c.A.Uid(), t = "Ranking reward", n = "GM", c = DateTime.Now.AddDays(7), g = items.Select(i => new OngoingGameData.ItemInfo { u = c.A.Uid(), i = (int)i[0], n = (int)i[1] }).ToArray() });
+			foreach (long[] item in items)
+				c.A.SendMail("GM", "Ranking reward", (int)item[0], item[1]);
 		}
 		return items;
 	}
@@ -397,6 +399,19 @@ public static partial class Handlers
 		return new CN.RankRweard { rankingreward = c.A.Medal, rankreward = type };
 	}
 
+	// The setting GAME_SERVER_TESTERS names tester accounts and their usercode ("platformid:usercode,..."); every other account is normal (0).
+	public static int TesterCode(string platform)
+	{
+		foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_TESTERS") ?? "").Split(','))
+		{
+			string[] pair = entry.Split(':');
+			int code;
+			if (platform.Length > 0 && pair.Length == 2 && pair[0].Trim() == platform && int.TryParse(pair[1], out code))
+				return code;
+		}
+		return 0;
+	}
+
 	// Admin and test commands: only for accounts whose usercode is at least TESTER.
 	static bool IsTester(Ctx c)
 	{
@@ -417,7 +432,7 @@ public static partial class Handlers
 	{
 		if (!IsTester(c))
 			return Err(new CN.CommonPacket(), NotAllowed);
-		c.A.Mails.Add(new CN.MailInfo { u = c.A.Uid(), t = "", n = "GM", c = DateTime.Now.AddDays(7), g = new[] { new OngoingGameData.ItemInfo { i = c.Int("itemid"), n = c.Int("value") } } });
+		c.A.SendMail("GM", "", c.Int("itemid"), c.Int("value"));
 		return new CN.CommonPacket();
 	}
 
@@ -441,7 +456,7 @@ public static partial class Handlers
 
 	static HttpNetwork.Packet CheckUserCode(Ctx c)
 	{
-		return IsTester(c) ? new CN.CommonPacket() : Err(new CN.CommonPacket(), NotAllowed);
+		return new CN.CommonPacket { su = IsTester(c) ? 1 : 0 };
 	}
 
 	static HttpNetwork.Packet DeleteOldAccountForUnitTesting(Ctx c)
