@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using RennoTro;
 using UnityEngine;
@@ -51,13 +50,16 @@ public class FriendTests
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<ListItemFriend>(), r => r.gameObject.activeInHierarchy && r.m_FriendsInfo != null);
 	}
 
-	// An account placed first on the server, so that the other one finds it among its first recommendations.
+	// A new account with its name shown to others, placed first on the server so that the other one finds it among its first recommendations.
 	internal static Account NewAccount(string name)
 	{
-		TestEnv.StartServer();
-		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = name + "-" + Guid.NewGuid().ToString("N"), NickName = name };
+		Account account = ScreenTest.NewAccount(name, 0, 0);
+		account.NickName = name;
 		lock (TestEnv.Server.Accounts)
+		{
+			TestEnv.Server.Accounts.Remove(account);
 			TestEnv.Server.Accounts.Insert(0, account);
+		}
 		return account;
 	}
 
@@ -70,12 +72,11 @@ public class FriendTests
 	internal static void BootAs(Account account)
 	{
 		TestEnv.Reset();
-		TestEnv.BootToLobby(account.PlatformId);
-		Tap("Close");
+		ScreenTest.Boot(account, "");
 	}
 
 	internal static void Tap(params string[] names)
 	{
-		EngineConsole.Run(new StringReader(string.Concat(names.Select(n => "tap " + n + "\nwait 1\n"))));
+		ScreenTest.Run(string.Concat(names.Select(n => "tap " + n + "\nwait 1\n")));
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using RennoTro;
 using UnityEngine;
@@ -15,9 +14,9 @@ public class RankingTests
 		FriendTests.MakeFriends(a, b);
 		b.Scores.Add(new Account.Score { Episode = 1, Value = 4321, Time = DateTime.Now });
 		FriendTests.BootAs(a);
-		EngineConsole.Run(new StringReader("tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
+		ScreenTest.Run("tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun");
 		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageResult", 90f);
-		EngineConsole.Run(new StringReader("wait 5\ntap Button_OK\nwait 3\n"));
+		ScreenTest.Run("wait 5\ntap Button_OK\nwait 3");
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageName);
 		long best = a.Scores.Single().Value;
 
@@ -49,9 +48,10 @@ public class RankingTests
 		Assert.Contains(a.Mails.SelectMany(m => m.g), g => g.i == 1 && g.n == 1000);
 		Assert.Equal("1,000", UnityEngine.Object.FindObjectOfType<StagePopupRankingReward>().sp_txt_RewardCount1.text);
 
-		FriendTests.Tap("Button_CollectReward#2");
+		ScreenTest.TapTop("Button_CollectReward");
+		ScreenTest.Run("wait 2");
 		Assert.Equal("StageMail", StageMgr.instance.CurStageOrPopup);
-		EngineConsole.Run(new StringReader("key Escape\nwait 2\n"));
+		ScreenTest.Run("key Escape\nwait 2");
 		FriendTests.Tap("sp_obj_RewardBtn", "Button_CollectReward");
 		Assert.Equal("StageRankingBasicPopUp", StageMgr.instance.CurStageOrPopup);
 		Assert.Equal(mails, a.Mails.Count);
