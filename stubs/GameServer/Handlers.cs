@@ -256,7 +256,8 @@ public static partial class Handlers
 		if (playCode != 0 && playCode != a.PlayCode)
 			return Err(new CN.GAMERESULT(), Invalid);
 		a.PlayCode = 0;
-		foreach (long[] item in c.Items("result_json"))
+		List<long[]> pickups = c.Items("result_json");
+		foreach (long[] item in pickups)
 			a.Grant((int)item[0], item[1]);
 		a.Coin += c.Long("coin");
 		a.AddExp(c.Int("playerexp"));
@@ -266,8 +267,26 @@ public static partial class Handlers
 		return new CN.GAMERESULT
 		{
 			playerlevel = a.Level, playerexp = a.Exp, randombooster = a.RandomBooster,
-			myepisodebestscore = BestScores(a).Where(s => s.i == episode).ToArray(),
+			myepisodebestscore = BestScores(a).Where(s => s.i == episode).ToArray(), getrewardrandomboxs = OpenBoxes(c, pickups),
 		};
+	}
+
+	// Each mystery box picked up opens as the client reads InGameDropItem for an item id: the box's rows, one picked by
+	// Chance out of 10000 (none past their sum), granted in a number from DropItemMinNumber to DropItemMaxNumber.
+	static CN.ExtractGetItemInfo[] OpenBoxes(Ctx c, List<long[]> pickups)
+	{
+		List<CN.ExtractGetItemInfo> boxes = new List<CN.ExtractGetItemInfo>();
+		foreach (long[] box in pickups.Where(i => Tables.S(c.T.Row("Item", "ItemId", i[0]), "InGameItemType") == "MysteryBox"))
+			for (long k = 0; k < box[1]; k++)
+			{
+				long roll = c.S.Roll(10000);
+				JsonData row = c.T.Where("InGameDropItem", "MonsterItemId", box[0]).Find(r => (roll -= Tables.I(r, "Chance")) < 0);
+				long min = Tables.I(row, "DropItemMinNumber"), number = min + c.S.Roll((int)(Tables.I(row, "DropItemMaxNumber") - min + 1));
+				if (row != null)
+					c.A.Grant((int)Tables.I(row, "DropItemId"), number);
+				boxes.Add(new CN.ExtractGetItemInfo { g = box[0].ToString(), i = row == null ? "" : Tables.S(row, "DropItemId"), c = row == null ? "" : number.ToString() });
+			}
+		return boxes.ToArray();
 	}
 
 	static HttpNetwork.Packet InGameRevival(Ctx c)
