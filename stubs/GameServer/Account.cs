@@ -19,7 +19,7 @@ public class Account
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
 	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
-	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime;
+	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime, RewardAdTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();
 	public List<CN.MaterialInfo> Materials = new List<CN.MaterialInfo>();

@@ -376,7 +376,10 @@ public static partial class Handlers
 		c.A.AdUid = 0;
 		c.A.AdCounts[AdKey(type)] = AdCount(c.A, type) + 1;
 		if (type == 1)
+		{
 			c.A.Grant(2, c.T.Config("Adreward_Value_Global"));
+			c.A.RewardAdTime = DateTime.Now;
+		}
 		return new CN.CommonPacket { v_cnt = AdCount(c.A, type) };
 	}
 }

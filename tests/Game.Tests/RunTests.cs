@@ -120,11 +120,11 @@ public class RunTests
 
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
 	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
-	// startPattern, when set, overrides the patterns placed.
-	static void StartRun(string startPattern)
+	// startPattern, when set, overrides the patterns placed; playerId, when set, signs in as that player.
+	internal static void StartRun(string startPattern, string playerId = null)
 	{
 		TestEnv.Reset();
-		TestEnv.BootToLobby("run-" + System.Guid.NewGuid().ToString("N"));
+		TestEnv.BootToLobby(playerId ?? "run-" + System.Guid.NewGuid().ToString("N"));
 
 		TomInGameManager.SetStartPattern(startPattern);
 		EngineConsole.Run(new StringReader("tap Close\nwait 1\ntap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));

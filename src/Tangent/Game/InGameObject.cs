@@ -244,7 +244,7 @@ namespace Tangent.Game
             return max > 0 ? GetHP() / max : 0;
         }
 
-        public virtual void AddHP(float offset) { SetHP(GetHP() + offset); }
+        public virtual void AddHP(float offset) { m_hp = Mathf.Clamp(m_hp + offset, 0, GetMaxHP()); }
         public virtual void AddHPInternal(float offset, Action cause) { AddHP(offset); }
         public virtual bool IsDead() { return GetHP() <= 0; }
         public virtual float GetSpeed() { return m_parameter.GetMoveSpeed(); }

@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, AndroidJavaClass): answers as a device with every permission granted.
+// Stand-in for the Unity engine (UnityEngine.AndroidJavaObject, AndroidJavaClass): answers as a device with every permission granted;
+// the FreeWheel plugin's class is answered by stubs/FreeWheelPlugin.cs.
 using System;
 using System.IO;
 using System.Linq;
@@ -27,9 +28,12 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName); }
 
-        public void CallStatic(string methodName, params object[] args) { Answer<object>(methodName); }
+        public void CallStatic(string methodName, params object[] args) { CallStatic<object>(methodName, args); }
 
-        public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName); }
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            return className == FreeWheelPlugin.ClassName ? (T)FreeWheelPlugin.CallStatic(methodName, args) : Answer<T>(methodName);
+        }
 
         public void Dispose() { }
 
