@@ -19,6 +19,8 @@ public class Account
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
 	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
+	// The part of Coin and Cash bought in the store: none, as no purchase receipt is granted.
+	public long CoinPay, CashPay;
 	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime, RewardAdTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();
@@ -154,13 +156,14 @@ public class Account
 			case "Medal": Medal += (int)number; break;
 			case "Stamina":
 			case "StaminaPoint": Stamina += (int)number; break;
+			case "Exp": AddExp((int)number); break;
 			case "Character":
 				if (number > 0 && Characters.Find(x => x.i == itemId) == null)
 					AddCharacter(itemId);
 				break;
 			case "Treasure":
 				for (int k = 0; k < number; k++)
-					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] });
+					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, n = 1, sk = new CN.ItemSkill[0] });
 				break;
 			case "Buddy":
 				for (int k = 0; k < number; k++)
@@ -187,6 +190,12 @@ public class Account
 					Materials.Remove(m);
 				break;
 		}
+	}
+
+	// The one place where mail is added: one gift a mail, kept for seven days.
+	public void SendMail(string sender, string text, int itemId, long number)
+	{
+		Mails.Add(new CN.MailInfo { u = Uid(), n = sender, t = text, c = DateTime.Now.AddDays(7), g = new[] { new OngoingGameData.ItemInfo { u = Uid(), i = itemId, n = (int)number } } });
 	}
 
 	// Player exp with the level-ups and level-up rewards of PlayerLevelUpInfo, up to MaxPlayerLevel.

@@ -161,7 +161,7 @@ public static partial class Handlers
 			characterid = a.Characters.Find(x => x.u == a.CharacterUid).i, RelayCharacterId = a.Relay, facebookid = a.FacebookId,
 			dailyquestids = DailyQuestIds(c), pushid = a.PushId, iap_payload = "", rankingreward = a.Medal,
 			friendgiftrefreshtime = DateTime.Today.AddDays(1), randombooster = a.RandomBooster, myepisodebestscore = BestScores(a),
-			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1,
+			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0,
 			sec = a.RewardAdTime == DateTime.MinValue ? 0 : (float)(DateTime.Now - a.RewardAdTime).TotalSeconds,
 			relay_type = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_RELAY_TYPE") ?? "1"), cc = Environment.GetEnvironmentVariable("GAME_SERVER_COUNTRY") ?? "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },
@@ -218,9 +218,10 @@ public static partial class Handlers
 		return new CN.PlayerDelayQueue { userdelayqueue = new CN.PlayerDelayQueueInfo { executiondatetime = at } };
 	}
 
+	// Paid goods apart from free ones.
 	static HttpNetwork.Packet GetCashCoin(Ctx c)
 	{
-		return new CN.CashCoinInfo { coin = c.A.Coin, cash = c.A.Cash };
+		return new CN.CashCoinInfo { coin = c.A.Coin - c.A.CoinPay, cash = c.A.Cash - c.A.CashPay, coin_pay = c.A.CoinPay, cash_pay = c.A.CashPay };
 	}
 
 	static HttpNetwork.Packet InsertNewErrorLog(Ctx c)
@@ -401,7 +402,7 @@ public static partial class Handlers
 	}
 
 	// The setting GAME_SERVER_TESTERS names tester accounts and their usercode ("platformid:usercode,..."); every other account is normal (0).
-	static int TesterCode(string platform)
+	public static int TesterCode(string platform)
 	{
 		foreach (string entry in (Environment.GetEnvironmentVariable("GAME_SERVER_TESTERS") ?? "").Split(','))
 		{
@@ -433,7 +434,7 @@ public static partial class Handlers
 	{
 		if (!IsTester(c))
 			return Err(new CN.CommonPacket(), NotAllowed);
-		c.A.Mails.Add(new CN.MailInfo { u = c.A.Uid(), t = "", n = "GM", c = DateTime.Now.AddDays(7), g = new[] { new OngoingGameData.ItemInfo { i = c.Int("itemid"), n = c.Int("value") } } });
+		c.A.SendMail("GM", "", c.Int("itemid"), c.Int("value"));
 		return new CN.CommonPacket();
 	}
 
