@@ -77,7 +77,7 @@ public class ItemInfo
 		NewMark = csv.NewMark;
 		OriginalCharacterName = ItemTableMgr.ParseEnum(csv.OriginalCharacterName, ItemTableMgr.OriginalCharacter.None);
 		// OriginalCharacter and CharacterType list the same characters in the same order.
-		characterType = (ItemTableMgr.CharacterType)(int)OriginalCharacterName;
+		characterType = (ItemTableMgr.CharacterType)((int)OriginalCharacterName + (int)ItemTableMgr.CharacterType.Finn);
 		isFemale = characterType == ItemTableMgr.CharacterType.Bublegum || characterType == ItemTableMgr.CharacterType.Marceline
 			|| characterType == ItemTableMgr.CharacterType.Flame || characterType == ItemTableMgr.CharacterType.Fionna;
 		Radius = ColliderSize * 0.01f;

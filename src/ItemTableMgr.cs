@@ -101,9 +101,10 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 		Score,
 	}
 
+	// Each character's item id (OngoingGameDataMgr compares them with owned items' ids).
 	public enum CharacterType
 	{
-		Finn,
+		Finn = 101,
 		Jake,
 		Bublegum,
 		Marceline,

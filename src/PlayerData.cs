@@ -341,6 +341,7 @@ public class PlayerData : MonoSingleton<PlayerData>
     private List<UserBuddyItem> m_BuddyList = new List<UserBuddyItem>();
     private List<UserQuest> m_QuestList = new List<UserQuest>();
     private Dictionary<long, CustomNetwork.QuestEventInfo> m_QuestEventInfos = new Dictionary<long, CustomNetwork.QuestEventInfo>();
+    private Dictionary<long, CustomNetwork.QuestEventUserInfo> m_QuestEvents = new Dictionary<long, CustomNetwork.QuestEventUserInfo>();
     private List<UserMail> m_MailList = new List<UserMail>();
     private List<UserMail> m_GachaMailList = new List<UserMail>();
     private List<UserFriend> m_GameFriends = new List<UserFriend>();
@@ -664,8 +665,14 @@ public class PlayerData : MonoSingleton<PlayerData>
         }
     }
 
+    // The progress on each event stands as the user quest of the event's quest, once both are known.
     public void AddQuestEvents(CustomNetwork.QuestEventUserInfo[] events)
     {
+        if (events != null)
+        {
+            m_QuestEvents = events.ToDictionary(e => e.EventUID);
+        }
+        SyncQuestEvents();
     }
 
     public void AddQuestEventInfos(CustomNetwork.QuestEventInfo[] infos)
@@ -673,6 +680,25 @@ public class PlayerData : MonoSingleton<PlayerData>
         if (infos != null)
         {
             m_QuestEventInfos = infos.ToDictionary(info => info.UID);
+        }
+        SyncQuestEvents();
+    }
+
+    private void SyncQuestEvents()
+    {
+        foreach (CustomNetwork.QuestEventUserInfo e in m_QuestEvents.Values)
+        {
+            CustomNetwork.QuestEventInfo info;
+            if (m_QuestEventInfos.TryGetValue(e.EventUID, out info))
+            {
+                UserQuest quest = GetQuestData(info.QuestId);
+                if (quest == null)
+                {
+                    m_QuestList.Add(quest = new UserQuest(info.QuestId));
+                }
+                quest.Value = e.Value;
+                quest.IsTakeReward = e.IsTakeReward;
+            }
         }
     }
 

@@ -468,6 +468,10 @@ public class UIBuilderOutGame : UIBuilder, IListener
 
 		BuildUI.Instance.LoadAndAttachPrefab("SubUICharacterLevelUpPotionCount", null, true, "d10_SubUIPopupCanvas");
 		BuildUI.Instance.LoadPrefabFromListOrAB("SubUICharacterLevelUpPotionCount", null, false);
+
+		// The lobby's popups that the back key looks at after a run stand ready, whether or not the lobby has opened them.
+		foreach (string stage in new[] { "StageAttendance", "StageBM", "StageImgNotice" })
+			BuildUI.Instance.LoadAndAttachPrefab(stage, stage, false, UIBUilderInfo.GetCanvasNameOfStage(stage));
 		
 		
 		outGameLoadingStep = outGameLoadingStep + 1;

@@ -19,6 +19,7 @@ public class GameServer
 	readonly string patchDir;
 	readonly Random random = new Random();
 	HttpListener listener;
+	string url;
 	int nextUserId = 1000;
 
 	public GameServer()
@@ -42,12 +43,34 @@ public class GameServer
 		listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
+		url = "http://127.0.0.1:" + port + "/";
 		new Thread(Listen) { IsBackground = true }.Start();
 	}
 
 	public void Stop()
 	{
 		listener.Close();
+	}
+
+	// The image notices and event offers of the file that GAME_SERVER_EVENTS names beside the server (Events.json ships),
+	// their images served from patch/; none without the setting.
+	public CustomNetwork.LobbyInfo Events()
+	{
+		string file = Environment.GetEnvironmentVariable("GAME_SERVER_EVENTS");
+		if (string.IsNullOrEmpty(file))
+			return new CustomNetwork.LobbyInfo { imagenotice = new CustomNetwork.ImageNotice[0], questEventInfo = new CustomNetwork.QuestEventInfo[0] };
+		CustomNetwork.LobbyInfo events = JsonMapper.ToObject<CustomNetwork.LobbyInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)));
+		foreach (CustomNetwork.ImageNotice notice in events.imagenotice)
+		{
+			notice.i = url + notice.i;
+			notice.l = url + notice.l;
+		}
+		foreach (CustomNetwork.QuestEventInfo offer in events.questEventInfo)
+		{
+			offer.LinkURL = url + offer.LinkURL;
+			offer.LinkURL_JP = url + offer.LinkURL_JP;
+		}
+		return events;
 	}
 
 	public int NewUserId()

@@ -166,6 +166,10 @@ public static partial class Handlers
 			relay_type = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_RELAY_TYPE") ?? "1"), cc = Environment.GetEnvironmentVariable("GAME_SERVER_COUNTRY") ?? "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },
 		};
+		CN.LobbyInfo events = c.S.Events();
+		p.imagenotice = events.imagenotice;
+		p.questEventInfo = events.questEventInfo;
+		p.eventquestlist = EventQuests(c, events.questEventInfo);
 		p.normallist = QuestList(c, "normal");
 		p.dailyllist = QuestList(c, "daily");
 		p.weeklyllist = QuestList(c, "weekly");
@@ -232,10 +236,12 @@ public static partial class Handlers
 
 	static HttpNetwork.Packet EnterLobby(Ctx c)
 	{
+		CN.LobbyInfo events = c.S.Events();
 		return new CN.LobbyInfo
 		{
 			freegachalist = c.A.FreeGacha.ToArray(), playerlevel = c.A.Level, playerexp = c.A.Exp, rankingreward = c.A.Medal,
 			friendRequest = c.A.Requests.Count > 0, mailRequest = c.A.Mails.Count > 0,
+			imagenotice = events.imagenotice, questEventInfo = events.questEventInfo,
 		};
 	}
 

@@ -21,7 +21,14 @@ public static partial class Handlers
 		JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
 		if (type == "RandomDaily" && (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString())))
 			return "";
-		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : "normal";
+		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : type == "EventBM" ? "event" : "normal";
+	}
+
+	// The account's progress on the quest of each event offer.
+	static CN.QuestEventUserInfo[] EventQuests(Ctx c, CN.QuestEventInfo[] offers)
+	{
+		return offers.Select(e => new { e, q = c.A.Quests.Find(x => x.q == e.QuestId) }).Where(x => x.q != null)
+			.Select(x => new CN.QuestEventUserInfo { UID = x.e.UID, EventUID = x.e.UID, Value = x.q.v, IsTakeReward = x.q.r }).ToArray();
 	}
 
 	// The target value of the quest's postcondition.

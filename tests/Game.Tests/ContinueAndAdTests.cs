@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using RennoTro;
 using Tangent.Game;
 using UnityEngine;
@@ -41,10 +42,15 @@ public class ContinueAndAdTests : IDisposable
 		Assert.Equal(cashLeft, account.Cash);
 	}
 
+	// The lobby offers the ad once the guide quests' rewards are taken.
 	[Fact]
 	public void TheLobbysAdRewardAddsItsDiamondsOnceADay()
 	{
 		Account account = NewAccount(0);
+		foreach (CustomNetwork.Questinfo quest in account.Quests.Where(q => Tables.S(TestEnv.Server.Tables.Row("Quest", "Id", q.q), "Type") == "Guide"))
+		{
+			quest.r = 1;
+		}
 		TestEnv.Reset();
 		TestEnv.BootToLobby(account.PlatformId);
 		int reward = ConfigTableMgr.instance.GetConfigData("Adreward_Value_Global");
