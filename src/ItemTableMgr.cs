@@ -6,9 +6,11 @@ using DataGID;
 
 public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 {
+	// Coin and Cash are 0 and 1: callers take (int)type + 1 as the currency's item id, and send the
+	// number as the price type.
 	public enum ItemInfo_ItemType
 	{
-		None,
+		None = -1,
 		Coin,
 		Cash,
 		Medal,

@@ -563,6 +563,11 @@ public class PlayerData : MonoSingleton<PlayerData>
     private int GetNumber(int itemId)
     {
         UserItem item = GetUserItem(itemId);
+        switch (GetItemType(itemId))
+        {
+            case ItemTableMgr.ItemInfo_ItemType.Coin: return (int)Math.Min(Coin, int.MaxValue);
+            case ItemTableMgr.ItemInfo_ItemType.Cash: return (int)Math.Min(Cash, int.MaxValue);
+        }
         return item == null ? 0 : item.Number;
     }
 

@@ -1118,6 +1118,14 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
                 sp_obj_CharSelect.SetActive(true);
                 sp_obj_BuddyList.SetActive(false);
                 break;
+            case "Button_Evolution":
+                // Both screens read the shown character; the view shows their buttons only for an owned one.
+                if (MonoSingleton<ItemTableMgr>.instance.GetItemData(characterIndex).ListWhatNeedToEvolve_Cash.Count > 0)
+                    MonoSingleton<StageMgr>.instance.OpenPopup("StageCharacterEvolution", null);
+                break;
+            case "Button_BreakLimit":
+                MonoSingleton<StageMgr>.instance.OpenPopup("StageCharacterBreakLimit", null);
+                break;
             default:
                 break;
         }

@@ -106,12 +106,30 @@ public class Account
 
 	public CN.ServerItemInfo AddCharacter(int itemId)
 	{
-		List<CN.ItemSkill> skills = new List<CN.ItemSkill>();
-		foreach (JsonData a in T.Where("ItemAbility", "ItemId", itemId))
-			skills.Add(new CN.ItemSkill { u = Uid(), a = (int)Tables.I(a, "ItemAbilityId"), l = (int)Tables.I(a, "DefaultLevel") });
-		CN.ServerItemInfo c = new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = skills.ToArray() };
+		CN.ServerItemInfo c = new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] };
+		OpenSkills(c);
 		Characters.Add(c);
 		return c;
+	}
+
+	// Gives the character, at their default level, the abilities it has opened: a skill opens at its
+	// OpenLevel of break limits, and after evolving if it is OpenIfEvolved.
+	public void OpenSkills(CN.ServerItemInfo ch)
+	{
+		List<CN.ItemSkill> skills = new List<CN.ItemSkill>(ch.sk);
+		foreach (JsonData a in T.Where("ItemAbility", "ItemId", ch.i))
+		{
+			int id = (int)Tables.I(a, "ItemAbilityId");
+			bool open = Tables.S(a, "EnhanceType") != "SkillLevel" || Tables.I(a, "OpenLevel") <= ch.bl && Tables.I(a, "OpenIfEvolved") <= ch.e;
+			if (open && !skills.Exists(s => s.a == id))
+				skills.Add(new CN.ItemSkill { u = Uid(), a = id, l = (int)Tables.I(a, "DefaultLevel") });
+		}
+		ch.sk = skills.ToArray();
+	}
+
+	public int MaxLevel(CN.ServerItemInfo ch)
+	{
+		return T.Config("DefaultCharacterMaxLevel") + ch.bl * T.Config("PlusCharacterMaxLevelPerBreakLimit");
 	}
 
 	public long Has(int itemId)
@@ -209,8 +227,7 @@ public class Account
 	public void AddCharacterExp(CN.ServerItemInfo ch, int exp)
 	{
 		ch.x += exp;
-		int maxLevel = T.Config("DefaultCharacterMaxLevel") + ch.bl * T.Config("PlusCharacterMaxLevelPerBreakLimit");
-		while (ch.l < maxLevel)
+		while (ch.l < MaxLevel(ch))
 		{
 			JsonData next = T.Row("CharacterNeedExpForLevelUp", "Level", ch.l + 1);
 			if (next == null || ch.x < Tables.I(next, "Exp"))

@@ -38,10 +38,16 @@ public static partial class Handlers
 		return null;
 	}
 
-	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price, 1 the coin and material price.
-	static List<JsonData> EvolveRows(Ctx c, int itemId, int priceType)
+	// The client sends (int)ItemInfo_ItemType.Cash as the price type of a cash payment.
+	static bool PaidInCash(Ctx c)
 	{
-		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (priceType == 2 ? 2 : 1));
+		return c.Int("pricetype") == (int)ItemTableMgr.ItemInfo_ItemType.Cash;
+	}
+
+	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price, 1 the coin and material price.
+	static List<JsonData> EvolveRows(Ctx c, int itemId)
+	{
+		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (PaidInCash(c) ? 2 : 1));
 	}
 
 	static List<long[]> Costs(List<JsonData> rows, string item, string number)
@@ -76,29 +82,36 @@ public static partial class Handlers
 		return new CN.ChoiceCharacterInfo { characteruid = ch.u, relaycharacterids = c.A.Relay };
 	}
 
-	// Charged the character's price in the currency the item table gives it.
+	// Charged in the currency the client chose, from the columns it shows: CashPrices in diamonds; else Price
+	// in the character's pieces, or in coins with CoinPrices_EventFactor applied.
 	static HttpNetwork.Packet BuyCharacter(Ctx c)
 	{
 		int id = c.Int("characterid");
 		JsonData row = c.T.Row("Item", "ItemId", id);
 		if (c.T.ItemType(id) != "Character" || c.A.Characters.Exists(x => x.i == id))
 			return Err(new CN.CharacterDataInfo(), Invalid);
-		if (!c.A.Pay((int)Tables.I(row, "PriceItemId"), Tables.I(row, "Price")))
+		int priceItem = (int)Tables.I(row, "PriceItemId");
+		long price = Tables.I(row, "Price"), factor = Tables.I(row, "CoinPrices_EventFactor");
+		bool pieces = priceItem >= 150001 && priceItem < 200001;
+		if (!(PaidInCash(c) ? c.A.Pay(2, Tables.I(row, "CashPrices")) : pieces ? c.A.Pay(priceItem, price) : c.A.Pay(1, factor == 0 ? price : price * factor / 100)))
 			return Err(new CN.CharacterDataInfo(), NotEnough);
 		c.A.AddCharacter(id);
 		return new CN.CharacterDataInfo { list = c.A.Characters.ToArray(), RelayCharacterId = c.A.Relay };
 	}
 
+	// A character evolves once its break limits have raised its level cap to LevelAbleToCharacterEvolve, as the
+	// break-limit screen shows; evolving opens its skills that need it.
 	static HttpNetwork.Packet EvolveCharacter(Ctx c)
 	{
 		CN.ServerItemInfo ch = Character(c);
-		if (ch == null || ch.e != 0 || ch.l < c.T.Config("LevelAbleToCharacterEvolve"))
+		if (ch == null || ch.e != 0 || c.A.MaxLevel(ch) < c.T.Config("LevelAbleToCharacterEvolve"))
 			return Err(new CN.ITEMLIST(), Invalid);
-		List<JsonData> rows = EvolveRows(c, ch.i, c.Int("pricetype"));
+		List<JsonData> rows = EvolveRows(c, ch.i);
 		if (rows.Count == 0 || !c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
 			return Err(new CN.ITEMLIST(), NotEnough);
 		if (Chance(c, Tables.I(rows[0], "Chance")))
 			ch.e = 1;
+		c.A.OpenSkills(ch);
 		return CharacterList(c);
 	}
 
@@ -111,6 +124,7 @@ public static partial class Handlers
 		if (!c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
 			return Err(new CN.ITEMLIST(), NotEnough);
 		ch.bl++;
+		c.A.OpenSkills(ch);
 		return CharacterList(c);
 	}
 
@@ -192,7 +206,7 @@ public static partial class Handlers
 		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == t.l);
 		if (cost == null)
 			return Err(new CN.UpgradeTreasure(), Invalid);
-		bool cash = c.Int("pricetype") == 2;
+		bool cash = PaidInCash(c);
 		if (!c.A.Pay(cash ? 2 : 1, Tables.I(cost, cash ? "CashPrices" : "CoinPrices")))
 			return Err(new CN.UpgradeTreasure(), NotEnough);
 		bool great = Chance(c, Tables.I(chance, cash ? "ChanceFromCash" : "ChanceFromCoin"));
@@ -203,7 +217,7 @@ public static partial class Handlers
 	static HttpNetwork.Packet EvolveTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
-		List<JsonData> rows = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, c.Int("pricetype"));
+		List<JsonData> rows = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i);
 		if (rows.Count == 0)
 			return Err(new CN.ITEMLIST(), Invalid);
 		if (!c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
