@@ -150,10 +150,17 @@ public class ListItemShop : ListItem
                 int[] ids = ZenvoMex.Utils.ConvertToIntList(got.g + got.i + got.c);
                 if (ids.Length > 0)
                 {
-                    MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaAndUnLockResult", UTIL.Hash(
-                        "Type", MonoSingleton<ItemTableMgr>.instance.GetItemData(ids[0]),
+                    ItemInfo item = MonoSingleton<ItemTableMgr>.instance.GetItemData(ids[0]);
+                    System.Action show = () => MonoSingleton<StageMgr>.instance.OpenPopup("StageGachaAndUnLockResult", UTIL.Hash(
+                        "Type", item,
                         "Count", got.n,
+                        "BuddyInfo", MonoSingleton<PlayerData>.instance.GetUserBuddyList().FindLast(buddy => buddy.ItemId == item.ItemId),
                         "ResultType", StageGachaAndUnLockResult.ResultType.Gacha.ToString()), str => { });
+                    // A drawn buddy's result shows its abilities, so the buddy list is fetched first.
+                    if (item.ItemType == ItemTableMgr.ItemInfo_ItemType.Buddy)
+                        MonoSingleton<PlayerDataMgr>.instance.GetBuddyList((p2, success2) => show());
+                    else
+                        show();
                 }
             });
             return;

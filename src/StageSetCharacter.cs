@@ -1126,6 +1126,9 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
             case "Button_BreakLimit":
                 MonoSingleton<StageMgr>.instance.OpenPopup("StageCharacterBreakLimit", null);
                 break;
+            case "Button_TeamBonus":
+                MonoSingleton<StageMgr>.instance.OpenPopup("StagePopupTeamBonus", null);
+                break;
             default:
                 break;
         }

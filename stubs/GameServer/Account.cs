@@ -23,7 +23,7 @@ public class Account
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();
 	public List<CN.MaterialInfo> Materials = new List<CN.MaterialInfo>();
-	public List<CN.Buddyinfo> Buddies = new List<CN.Buddyinfo>();
+	public List<CN.Buddyinfo> Buddies = new List<CN.Buddyinfo>(), Evolved = new List<CN.Buddyinfo>();
 	public List<CN.Questinfo> Quests = new List<CN.Questinfo>();
 	public List<CN.MailInfo> Mails = new List<CN.MailInfo>();
 	public List<CN.GachaData> FreeGacha = new List<CN.GachaData>();
@@ -95,7 +95,7 @@ public class Account
 				case "materiallist": v = Materials.ToArray(); break;
 				case "consumableItemList":
 				case "consumableitemlist": v = Consumables.ToArray(); break;
-				case "buddyList": v = Buddies.ToArray(); break;
+				case "buddyList": v = f.GetValue(p) == null ? Buddies.ToArray() : null; break;
 			}
 			if (v == null && f.FieldType.IsArray && f.GetValue(p) == null)
 				v = Array.CreateInstance(f.FieldType.GetElementType(), 0);
@@ -181,8 +181,10 @@ public class Account
 					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] });
 				break;
 			case "Buddy":
+				// A buddy comes with its base ability, the [buddy, ability item] entry of BuddyEvolve's step 0.
+				string[] ability = Tables.Nested(T.Row("BuddyEvolve", "BuddyEvolveStep", 0), "GainAbilityItemId").Find(x => x[0] == itemId.ToString());
 				for (int k = 0; k < number; k++)
-					Buddies.Add(new CN.Buddyinfo { u = Uid(), ui = UserId, i = itemId, ud = DateTime.Now, ed = "" });
+					Buddies.Add(new CN.Buddyinfo { u = Uid(), ui = UserId, i = itemId, a0 = ability == null ? 0 : int.Parse(ability[1]), ud = DateTime.UtcNow, ed = "" });
 				break;
 			case "ConsumableItem":
 			case "ExpPotion":

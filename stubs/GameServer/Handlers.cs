@@ -232,7 +232,7 @@ public static partial class Handlers
 		return new CN.LobbyInfo
 		{
 			freegachalist = c.A.FreeGacha.ToArray(), playerlevel = c.A.Level, playerexp = c.A.Exp, rankingreward = c.A.Medal,
-			friendRequest = c.A.Requests.Count > 0, mailRequest = c.A.Mails.Count > 0,
+			friendRequest = c.A.Requests.Count > 0, mailRequest = c.A.Mails.Count > 0, buddyList = EvolvedUnseen(c),
 		};
 	}
 

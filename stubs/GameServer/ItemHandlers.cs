@@ -326,9 +326,11 @@ public static partial class Handlers
 		return new CN.MaterialList();
 	}
 
-	// An evolution that has run its time gains the next level and one ability of BuddyEvolve.
+	// An evolution that has run its time gains the next level and one ability of BuddyEvolve; the lobby
+	// shows it once.
 	static void FinishEvolve(Ctx c, CN.Buddyinfo b)
 	{
+		c.A.Evolved.Add(b);
 		JsonData row = c.T.Row("BuddyEvolve", "BuddyEvolveStep", b.l + 1);
 		List<string[]> abilities = Tables.Nested(row, "GainAbilityItemId"), chances = Tables.Nested(row, "Chance");
 		long roll = c.S.Roll(Math.Max(1, chances.Sum(x => int.Parse(x[0]))));
@@ -352,11 +354,39 @@ public static partial class Handlers
 		return new CN.BuddyEvolveInfo { bd_tf = 1, buddy_info = new[] { b }, material_info = paid };
 	}
 
+	static void FinishDueEvolves(Ctx c)
+	{
+		foreach (CN.Buddyinfo b in c.A.Buddies.Where(x => x.e != 0 && x.ud.AddSeconds(x.et) <= DateTime.UtcNow))
+			FinishEvolve(c, b);
+	}
+
+	// The buddies whose evolution finished since the lobby last showed them.
+	static CN.Buddyinfo[] EvolvedUnseen(Ctx c)
+	{
+		FinishDueEvolves(c);
+		CN.Buddyinfo[] evolved = c.A.Evolved.ToArray();
+		c.A.Evolved.Clear();
+		return evolved;
+	}
+
+	// Type 1 lists every buddy, type 2 those whose evolution finished unseen.
 	static HttpNetwork.Packet GetBuddyList(Ctx c)
 	{
-		foreach (CN.Buddyinfo b in c.A.Buddies.Where(x => x.e != 0 && x.ud.AddSeconds(x.et) <= DateTime.Now))
-			FinishEvolve(c, b);
-		return new CN.BuddyList();
+		FinishDueEvolves(c);
+		return new CN.BuddyList { buddyList = c.Int("type") == 2 ? EvolvedUnseen(c) : null };
+	}
+
+	// The diamonds that finish an evolution now, as the evolve screen shows them: between the
+	// EvolveSteptime/EvolveStepDia points around the time left (below the first, from 1 at 60 s).
+	static long InstantEvolvePrice(Ctx c, CN.Buddyinfo b)
+	{
+		double left = (b.ud.AddSeconds(b.et) - DateTime.UtcNow).TotalSeconds;
+		int k = 1;
+		while (k < 4 && left > c.T.Config("EvolveSteptime" + k))
+			k++;
+		double minTime = k == 1 ? 60 : c.T.Config("EvolveSteptime" + (k - 1)), minDia = k == 1 ? 1 : c.T.Config("EvolveStepDia" + (k - 1));
+		double maxTime = c.T.Config("EvolveSteptime" + k), maxDia = c.T.Config("EvolveStepDia" + k);
+		return left <= 0 ? 0 : (long)Math.Round((maxDia - minDia) / (maxTime - minTime) * (left - maxTime) + maxDia, 0);
 	}
 
 	static HttpNetwork.Packet EquipBuddy(Ctx c)
@@ -389,7 +419,6 @@ public static partial class Handlers
 		if (b == null || ch == null)
 			return Err(new CN.BuddyEvolveInfo(), NotFound);
 		b.s = 1;
-		b.eq = 1;
 		b.cu = ch.u;
 		b.ci = ch.i;
 		return BuddyChanged(c, b, 0);
@@ -418,7 +447,7 @@ public static partial class Handlers
 		if (!c.A.Pay(priceItem, Tables.I(row, "EvolvePriceValue")))
 			return Err(new CN.BuddyEvolveInfo(), NotEnough);
 		b.e = 1;
-		b.ud = DateTime.Now;
+		b.ud = DateTime.UtcNow;
 		b.et = (int)Tables.I(row, "EvolveTime");
 		b.ed = b.ud.AddSeconds(b.et).ToString("yyyy-MM-dd HH:mm:ss");
 		return BuddyChanged(c, b, priceItem);
@@ -429,7 +458,7 @@ public static partial class Handlers
 		CN.Buddyinfo b = Buddy(c);
 		if (b == null || b.e == 0)
 			return Err(new CN.BuddyEvolveInfo(), Invalid);
-		if (!c.A.Pay(2, Tables.I(c.T.Row("BuddyEvolve", "BuddyEvolveStep", b.l + 1), "TimePrice")))
+		if (!c.A.Pay(2, InstantEvolvePrice(c, b)))
 			return Err(new CN.BuddyEvolveInfo(), NotEnough);
 		FinishEvolve(c, b);
 		return BuddyChanged(c, b, 0);

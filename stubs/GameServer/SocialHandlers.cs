@@ -261,8 +261,9 @@ public static partial class Handlers
 			return Err(new CN.BuyShopInfo(), NotFound);
 		if (!c.A.Pay(Currency(c, Tables.S(row, "PriceType")), SalePrice(row)))
 			return Err(new CN.BuyShopInfo(), NotEnough);
+		int before = c.A.Buddies.Count;
 		c.A.Grant((int)Tables.I(row, "ItemId"), Tables.I(row, "Number"));
-		return new CN.BuyShopInfo();
+		return new CN.BuyShopInfo { buddy_info = c.A.Buddies.Skip(before).Select(b => new CN.BuyShopBuddyInfo { i = b.i, a0 = b.a0 }).ToArray() };
 	}
 
 	// A random booster turns into one of the other boosters; buying it again (randombuycount 2) is discounted.

@@ -4,6 +4,7 @@ using RennoTro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Screens;
 
 // The character screen as a player uses it: choosing, buying, evolving and breaking the level limit.
 public class CharacterTests
@@ -53,10 +54,7 @@ public class CharacterTests
 		finn.bl = 1;
 		Run("tap sp_btn_Common\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(1, finn.e);
-		Assert.Equal(0, account.Coin);
-		Assert.Equal(0, account.Has(150101));
-		Assert.Contains(finn.sk, s => s.a == 1010);
-		Assert.Equal("StageCharacterEvolutionResult", StageMgr.instance.CurPopupName);
+		AssertPaidAndSkillOpened(account, 1010, "StageCharacterEvolutionResult");
 		Assert.Equal("Awakened sword", Stage<StageCharacterEvolutionResult>().sp_txt_SkillName.text);
 		Run("tap Button_Confirm\nwait 1");
 		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
@@ -84,17 +82,36 @@ public class CharacterTests
 		Refresh(PlayerDataMgr.instance.GetMaterialList);
 		Run("tap sp_btn_break\nwait 4");
 		Assert.Equal(1, finn.bl);
-		Assert.Equal(0, account.Coin);
-		Assert.Equal(0, account.Has(150101));
-		Assert.Contains(finn.sk, s => s.a == 1018);
-		Assert.Equal("StagePopupUnlockSkill", StageMgr.instance.CurPopupName);
+		AssertPaidAndSkillOpened(account, 1018, "StagePopupUnlockSkill");
 		Assert.Equal(LocalizationMgr.GetMessage(50027, "Hero's heart"), Stage<StagePopupUnlockSkill>().sp_txt_UnLock.text);
 		Run("tap Button_Confirm\nwait 1");
 		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
 	}
 
-	// Boots a new account that prepare sets up on the server, closes the attendance popup (100 coins) and opens the character screen.
+	// Finn's coins and pieces went on the step, which opened his skill and the popup that tells of it.
+	static void AssertPaidAndSkillOpened(Account account, int itemAbilityId, string popup)
+	{
+		Assert.Equal(0, account.Coin);
+		Assert.Equal(0, account.Has(150101));
+		Assert.Contains(account.Characters[0].sk, s => s.a == itemAbilityId);
+		Assert.Equal(popup, StageMgr.instance.CurPopupName);
+	}
+
+	// Boots a new account and opens the character screen.
 	static Account OpenCharacterScreen(string playerId, Action<Account> prepare)
+	{
+		Account account = BootToLobby(playerId, prepare);
+		Run("tap Button_Character\nwait 2");
+		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
+		return account;
+	}
+}
+
+// Drives the game as a player does, on accounts set up on the stand-in server.
+static class Screens
+{
+	// Boots a new account that prepare sets up on the server and closes the attendance popup (100 coins).
+	public static Account BootToLobby(string playerId, Action<Account> prepare)
 	{
 		TestEnv.Reset();
 		TestEnv.StartServer();
@@ -103,30 +120,29 @@ public class CharacterTests
 		prepare(account);
 		TestEnv.Server.Accounts.Add(account);
 		TestEnv.BootToLobby(playerId);
-		Run("tap Close\ntap Button_Character\nwait 2");
-		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
+		Run("tap Close\nwait 1");
 		return account;
 	}
 
 	// Has the game fetch what the test changed on the server, as it does after a purchase.
-	static void Refresh(Action<AbstractPlayerDataStream.OnResult> fetch)
+	public static void Refresh(Action<AbstractPlayerDataStream.OnResult> fetch)
 	{
 		bool done = false;
 		fetch((p, success) => done = success);
 		TestEnv.RunUntil(() => done, 2f);
 	}
 
-	static void Run(string commands)
+	public static void Run(string commands)
 	{
 		EngineConsole.Run(new StringReader(commands + "\n"));
 	}
 
-	static T Stage<T>() where T : Component
+	public static T Stage<T>() where T : Component
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
 	}
 
-	static string PopupText()
+	public static string PopupText()
 	{
 		return StageMgr.instance.GetStageObj("StageBasicPopup").transform.Find("sp_txt_text").GetComponent<Text>().text;
 	}
