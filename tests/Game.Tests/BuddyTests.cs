@@ -1,7 +1,8 @@
 using RennoTro;
 using UnityEngine;
 using Xunit;
-using static Screens;
+using static ScreenTest;
+using static CharacterTests;
 
 // Buddies as a player gets and uses them: the shop, the item screen, the character screen and the lobby.
 public class BuddyTests
@@ -9,7 +10,8 @@ public class BuddyTests
 	[Fact]
 	public void ABuddyBoughtInTheShopIsImprintedToFinnAndEquippedFromTheCharacterScreen()
 	{
-		Account account = BootToLobby("buddy-buy", a => a.Coin = 300);
+		Account account = NewAccount("buddy-buy", 300, 0);
+		Boot(account, "");
 		Run("tap Button_Shop\nwait 2\ntap Btn_BuddyTab\nwait 1\ntap sp_btn_ItemBuy\nwait 1\ntap Button_OK\nwait 3");
 		Assert.Single(account.Buddies);
 		CustomNetwork.Buddyinfo gunter = account.Buddies[0];
@@ -40,9 +42,11 @@ public class BuddyTests
 	[Fact]
 	public void AnEvolutionIsStartedCancelledRestartedAndFinishedAndTheLobbyShowsItOnce()
 	{
-		Account account = BootToLobby("buddy-evolve", a => { a.Grant(1000001, 1); a.Grant(1001001, 2); });
+		Account account = NewAccount("buddy-evolve", 0, 0);
+		account.Grant(1000001, 1);
 		CustomNetwork.Buddyinfo gunter = account.Buddies[0];
-		Run("tap Button_Item\nwait 2\ntap BuddyTab_Off\nwait 2\ntap sp_img_BuddyIcon\nwait 1\ntap sp_btn_BuddyEvolve\nwait 1\ntap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2");
+		account.Grant(1001001, 2);
+		Boot(account, "tap Button_Item\nwait 2\ntap BuddyTab_Off\nwait 2\ntap sp_img_BuddyIcon\nwait 1\ntap sp_btn_BuddyEvolve\nwait 1\ntap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(1, gunter.e);
 		Assert.Equal(1, account.Has(1001001));
 		Run("tap sp_btn_Cancel\nwait 1\ntap Button_OK\nwait 2");

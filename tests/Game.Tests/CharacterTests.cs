@@ -1,10 +1,8 @@
 using System;
-using System.IO;
 using RennoTro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
-using static Screens;
+using static ScreenTest;
 
 // The character screen as a player uses it: choosing, buying, evolving and breaking the level limit.
 public class CharacterTests
@@ -97,53 +95,26 @@ public class CharacterTests
 		Assert.Equal(popup, StageMgr.instance.CurPopupName);
 	}
 
-	// Boots a new account and opens the character screen.
-	static Account OpenCharacterScreen(string playerId, Action<Account> prepare)
+	// Boots a new account that prepare sets up on the server and opens the character screen.
+	static Account OpenCharacterScreen(string name, Action<Account> prepare)
 	{
-		Account account = BootToLobby(playerId, prepare);
-		Run("tap Button_Character\nwait 2");
-		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
-		return account;
-	}
-}
-
-// Drives the game as a player does, on accounts set up on the stand-in server.
-static class Screens
-{
-	// Boots a new account that prepare sets up on the server and closes the attendance popup (100 coins).
-	public static Account BootToLobby(string playerId, Action<Account> prepare)
-	{
-		TestEnv.Reset();
-		TestEnv.StartServer();
-		playerId += "-" + Guid.NewGuid().ToString("N");
-		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = playerId };
+		Account account = NewAccount(name, 0, 0);
 		prepare(account);
-		TestEnv.Server.Accounts.Add(account);
-		TestEnv.BootToLobby(playerId);
-		Run("tap Close\nwait 1");
+		Boot(account, "tap Button_Character\nwait 2");
+		Assert.Equal("StageSetCharacter", StageMgr.instance.CurPopupName);
 		return account;
 	}
 
 	// Has the game fetch what the test changed on the server, as it does after a purchase.
-	public static void Refresh(Action<AbstractPlayerDataStream.OnResult> fetch)
+	internal static void Refresh(Action<AbstractPlayerDataStream.OnResult> fetch)
 	{
 		bool done = false;
 		fetch((p, success) => done = success);
 		TestEnv.RunUntil(() => done, 2f);
 	}
 
-	public static void Run(string commands)
-	{
-		EngineConsole.Run(new StringReader(commands + "\n"));
-	}
-
-	public static T Stage<T>() where T : Component
+	internal static T Stage<T>() where T : Component
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	public static string PopupText()
-	{
-		return StageMgr.instance.GetStageObj("StageBasicPopup").transform.Find("sp_txt_text").GetComponent<Text>().text;
 	}
 }
