@@ -21,7 +21,14 @@ public static partial class Handlers
 		JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
 		if (type == "RandomDaily" && (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString())))
 			return "";
-		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : "normal";
+		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : type == "EventBM" ? "event" : "normal";
+	}
+
+	// The account's progress on the quest of each event offer.
+	static CN.QuestEventUserInfo[] EventQuests(Ctx c, CN.QuestEventInfo[] offers)
+	{
+		return offers.Select(e => new { e, q = c.A.Quests.Find(x => x.q == e.QuestId) }).Where(x => x.q != null)
+			.Select(x => new CN.QuestEventUserInfo { UID = x.e.UID, EventUID = x.e.UID, Value = x.q.v, IsTakeReward = x.q.r }).ToArray();
 	}
 
 	// The target value of the quest's postcondition.
@@ -295,8 +302,9 @@ public static partial class Handlers
 			return Err(new CN.BuyShopInfo(), NotFound);
 		if (!c.A.Pay(Currency(c, Tables.S(row, "PriceType")), SalePrice(row)))
 			return Err(new CN.BuyShopInfo(), NotEnough);
+		int before = c.A.Buddies.Count;
 		c.A.Grant((int)Tables.I(row, "ItemId"), Tables.I(row, "Number"));
-		return new CN.BuyShopInfo();
+		return new CN.BuyShopInfo { buddy_info = c.A.Buddies.Skip(before).Select(b => new CN.BuyShopBuddyInfo { i = b.i, a0 = b.a0 }).ToArray() };
 	}
 
 	// A random booster turns into one of the other boosters; buying it again (randombuycount 2) is discounted.
@@ -410,7 +418,10 @@ public static partial class Handlers
 		c.A.AdUid = 0;
 		c.A.AdCounts[AdKey(type)] = AdCount(c.A, type) + 1;
 		if (type == 1)
+		{
 			c.A.Grant(2, c.T.Config("Adreward_Value_Global"));
+			c.A.RewardAdTime = DateTime.Now;
+		}
 		return new CN.CommonPacket { v_cnt = AdCount(c.A, type) };
 	}
 }
