@@ -27,6 +27,7 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 	public Dictionary<string, bool> m_DocsLoadComplete = new Dictionary<string, bool>();
 
 	private bool isLoading = false;
+	private bool bundleFailed = false;
 	private Dictionary<string, float> loadTimes = new Dictionary<string, float>();
 
 	public void AddToILoadDataList(DataGID.GameDataGID gid, ILoadData data)
@@ -56,9 +57,11 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 		else if (Load_ResourceScene == enumLoadData.LoadData_Start)
 			StartCoroutine(runStep("ResourceScene", loadResourceScene(), v => Load_ResourceScene = v));
 		else if (Load_UI == enumLoadData.LoadData_Start)
-			StartCoroutine(runStep("UI", loadBundles(), v => Load_UI = v));
+			StartCoroutine(runStep("UI", loadBundles(GameDefine.EnumPatchFile.UI), v => Load_UI = v));
 	}
 
+	// notifyLoaded is sent once, and then cleared, when every load started before it has run and each bundle
+	// they read has loaded; a bundle that fails to load holds it back.
 	private IEnumerator runStep(string name, IEnumerator step, Action<enumLoadData> setState)
 	{
 		isLoading = true;
@@ -71,28 +74,48 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 		setState(enumLoadData.None);
 		isLoading = false;
 
+		if (Load_GoogleDocs == enumLoadData.LoadData_Start || Load_Sound == enumLoadData.LoadData_Start || Load_Object == enumLoadData.LoadData_Start
+			|| Load_Sprite == enumLoadData.LoadData_Start || Load_ResourceScene == enumLoadData.LoadData_Start || Load_UI == enumLoadData.LoadData_Start)
+			yield break;
+
+		bool loaded = !bundleFailed;
+		bundleFailed = false;
+		if (!loaded)
+		{
+			CLog.Log("LoadDataMgr : a bundle failed to load, notifyLoaded is not sent");
+			yield break;
+		}
+
 		Handler notify = notifyLoaded;
 		notifyLoaded = null;
 		if (notify != null)
 			notify();
 	}
 
-	private IEnumerator loadBundles()
+	private IEnumerator loadBundles(params GameDefine.EnumPatchFile[] files)
 	{
 		DataMgr dataMgr = MonoSingleton<DataMgr>.instance;
-		for (int i = 0; i < GameDefine.Name_OfPatchFile.Length; ++i)
+		foreach (GameDefine.EnumPatchFile file in files)
 		{
-			if (dataMgr.CheckNecessity_CheckToNeedPatch((GameDefine.EnumPatchFile)i))
-				dataMgr.Add_Assetbundle_OfPatchData_ToLoadingDataQueue(GameDefine.Name_OfPatchFile[i], AssetBundleData.DataType.DT_ASSETBUNDLE);
+			if (dataMgr.CheckNecessity_CheckToNeedPatch(file))
+				dataMgr.Add_Assetbundle_OfPatchData_ToLoadingDataQueue(GameDefine.Name_OfPatchFile[(int)file], AssetBundleData.DataType.DT_ASSETBUNDLE);
 			else
-				dataMgr.Add_Assetbundle_OfSA_ToLoadingDataQueue(GameDefine.Name_OfPatchFile[i], AssetBundleData.DataType.DT_ASSETBUNDLE);
+				dataMgr.Add_Assetbundle_OfSA_ToLoadingDataQueue(GameDefine.Name_OfPatchFile[(int)file], AssetBundleData.DataType.DT_ASSETBUNDLE);
 		}
 		yield return StartCoroutine(dataMgr.StartToLoadData("LoadDataMgr"));
+
+		foreach (GameDefine.EnumPatchFile file in files)
+		{
+			AssetBundleData bundle = dataMgr.GetData(GameDefine.Name_OfPatchFile[(int)file]);
+			bundleFailed |= bundle == null || !bundle.bLoaded;
+		}
 	}
 
 	private IEnumerator loadGoogleDocs()
 	{
-		yield return StartCoroutine(loadBundles());
+		// Read straight from the Google Docs sheets, the tables need no bundle (as DataMgr.StartToLoadData skips it).
+		if (!UTIL.DownloadGoogleDocsDirectly())
+			yield return StartCoroutine(loadBundles(GameDefine.EnumPatchFile.GoogleDataTable));
 
 		m_DocsLoadComplete.Clear();
 		ILoadData[] managers =
@@ -145,7 +168,7 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 
 	private IEnumerator loadSound()
 	{
-		yield return StartCoroutine(loadBundles());
+		yield return StartCoroutine(loadBundles(GameDefine.EnumPatchFile.Sound));
 
 		string bundle = GameDefine.Name_OfPatchFile[(int)EAssetbundleType.Audio];
 		foreach (SoundTableMgr.Sound_Type type in Enum.GetValues(typeof(SoundTableMgr.Sound_Type)))
@@ -164,19 +187,19 @@ public class LoadDataMgr : MonoSingleton<LoadDataMgr>
 
 	private IEnumerator loadObject()
 	{
-		yield return StartCoroutine(loadBundles());
+		yield return StartCoroutine(loadBundles(GameDefine.EnumPatchFile.Object));
 		MonoSingleton<ObjectMgr>.instance.LoadAllObject(GameDefine.Name_OfPatchFile[(int)GameDefine.EnumPatchFile.Object]);
 	}
 
 	private IEnumerator loadSprite()
 	{
-		yield return StartCoroutine(loadBundles());
+		yield return StartCoroutine(loadBundles(GameDefine.EnumPatchFile.Sprite));
 		MonoSingleton<DataMgr>.instance.LoadAllSpriteFromAssetbundle(GameDefine.Name_OfPatchFile[(int)GameDefine.EnumPatchFile.Sprite]);
 	}
 
 	private IEnumerator loadResourceScene()
 	{
-		yield return StartCoroutine(loadBundles());
+		yield return StartCoroutine(loadBundles(GameDefine.EnumPatchFile.Object));
 		foreach (string name in new[] { "ResourcePool", "InGameRoot", "PlatformPoolManager" })
 		{
 			GameObject prefab = MonoSingleton<ObjectMgr>.instance.GetObject(name);

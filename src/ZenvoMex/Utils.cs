@@ -15,16 +15,28 @@ namespace ZenvoMex
             return name != null && Enum.IsDefined(enumType, name);
         }
 
-        // Table rows from JSON: an array of objects whose keys are the row class's field names.
+        // Table rows from JSON: an array of objects whose keys are the row class's field names. As in the
+        // sheet they are exported from, a column that any row holds is a cell of every row, empty where a row lacks it.
         public static T GetInstance_Docs<T>(string json)
         {
             JsonData rows = JsonMapper.ToObject(json);
-            Array result = NewRows<T>(rows.Count);
+            List<string> columns = new List<string>();
             for (int i = 0; i < rows.Count; i++)
             {
                 foreach (string key in rows[i].Keys)
                 {
-                    SetField(result.GetValue(i), key, CellText(rows[i][key]));
+                    if (!columns.Contains(key))
+                    {
+                        columns.Add(key);
+                    }
+                }
+            }
+            Array result = NewRows<T>(rows.Count);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                foreach (string column in columns)
+                {
+                    SetField(result.GetValue(i), column, rows[i].ContainsKey(column) ? CellText(rows[i][column]) : "");
                 }
             }
             return (T)(object)result;

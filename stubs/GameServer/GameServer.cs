@@ -8,7 +8,7 @@ using System.Threading;
 using LitJson;
 using ZenvoMex;
 
-public class GameServer
+public class GameServer : LoopbackServer
 {
 	static readonly HashSet<string> PreLogin = new HashSet<string> { "connect/init", "user/CheckLogin", "user/insertNewErrorLog", "user/deleteOldAccountForUnitTesting" };
 
@@ -16,7 +16,6 @@ public class GameServer
 	public readonly Tables Tables;
 	readonly string patchDir;
 	readonly Random random = new Random();
-	HttpListener listener;
 	int nextUserId = 1000;
 
 	public GameServer()
@@ -28,24 +27,7 @@ public class GameServer
 
 	public static void Main(string[] args)
 	{
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		int port = args.Length > 0 ? int.Parse(args[0]) : url != null ? new Uri(url).Port : 8080;
-		new GameServer().Start(port);
-		Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");
-		Thread.Sleep(Timeout.Infinite);
-	}
-
-	public void Start(int port)
-	{
-		listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(Listen) { IsBackground = true }.Start();
-	}
-
-	public void Stop()
-	{
-		listener.Close();
+		Run(new GameServer(), args, "GAME_SERVER_URL", 8080);
 	}
 
 	public int NewUserId()
@@ -59,22 +41,7 @@ public class GameServer
 			return random.Next(max);
 	}
 
-	void Listen()
-	{
-		try
-		{
-			while (true)
-			{
-				HttpListenerContext context = listener.GetContext();
-				ThreadPool.QueueUserWorkItem(_ => Serve(context));
-			}
-		}
-		catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
-		{
-		}
-	}
-
-	void Serve(HttpListenerContext context)
+	protected override void Serve(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath.TrimStart('/');
 		string file = Path.Combine(patchDir, path.Length > 6 ? path.Substring(6) : "");

@@ -12,10 +12,13 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
+        // The setting RUNNER_DEVICE_ID, or an id made from the machine and the user.
         public static string deviceUniqueIdentifier
         {
             get
             {
+                string id = Environment.GetEnvironmentVariable("RUNNER_DEVICE_ID");
+                if (!string.IsNullOrEmpty(id)) return id;
                 var h = System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes("device:" + Environment.MachineName + ":" + Environment.UserName));
                 return Convert.ToHexString(h).ToLowerInvariant();
             }
