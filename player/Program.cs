@@ -13,18 +13,39 @@ public static class Program
 	static readonly string[] SplashStages = { "StageCI", "StageBI", "StageBlind", "StageLoadingIndicator" };
 	static readonly string[] SplashPopups = { "StageBasicPopup", "StageTermsOfUse", "StageAgePopup", "StageToast", "StageWebView" };
 
-	public static void Main()
+	// The argument names the first scene; a scene of integration tests runs them and exits 1 when one fails.
+	public static int Main(string[] args)
 	{
-		Start();
+		Start(args.Length > 0 ? args[0] : "SplashScene");
+		IntegrationTestRunner tests = UnityEngine.Object.FindObjectOfType<IntegrationTestRunner>();
+		if (tests != null)
+		{
+			return tests.RunToEnd();
+		}
 		EngineConsole.Run(Console.In);
+		return 0;
 	}
 
-	public static void Start()
+	public static void Start(string firstScene = "SplashScene")
 	{
 		SceneManager.RegisterScene("SplashScene", BuildSplashScene);
 		SceneManager.RegisterScene("ReLoginScene", () => new GameObject("ReLogin").AddComponent<ReLogin>());
-		SceneManager.LoadScene("SplashScene");
+		SceneManager.RegisterScene("MakePatchIntegrationTestingScene", () => new GameObject("TestRunner").AddComponent<IntegrationTestRunner>());
+		SceneManager.RegisterScene("OutGameIntegrationTestingScene", BuildOutGameIntegrationTestingScene);
+		SceneManager.RegisterScene("DynamicScrollTestScene", () => BuildScrollTestScene("DynamicScrollTester", "ScrollTesterCell"));
+		for (int n = 1; n <= 3; n++)
+		{
+			string cell = "ScrollTesterCell" + n;
+			SceneManager.RegisterScene("LoopScrollTestScene" + n, () => BuildScrollTestScene("LoopScrollTester", cell));
+		}
+		SceneManager.LoadScene(firstScene);
 		EngineLoop.Step();
+	}
+
+	static void BuildOutGameIntegrationTestingScene()
+	{
+		new GameObject("KakaoTester").AddComponent<KakaoTester>();
+		new GameObject("TestRunner").AddComponent<IntegrationTestRunner>();
 	}
 
 	static void BuildSplashScene()
@@ -61,6 +82,25 @@ public static class Program
 		builders.SetActive(true);
 	}
 
+	// A scroll tester on a canvas, making its cells from the cell view.
+	static void BuildScrollTestScene(string tester, string cell)
+	{
+		Camera main = new GameObject("Main Camera").AddComponent<Camera>();
+		main.tag = "MainCamera";
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		GameObject view = PlaceView(tester, NewCanvas("Canvas", main, 0));
+		GameObject item = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, "ui.unity3d")).LoadAsset<GameObject>(cell);
+		LoopScrollTester loop = view.GetComponent<LoopScrollTester>();
+		if (loop != null)
+		{
+			loop._item = item;
+		}
+		else
+		{
+			view.GetComponent<DynamicScrollTester>()._item = item;
+		}
+	}
+
 	static Transform NewCanvas(string name, Camera camera, int sortingOrder)
 	{
 		Canvas canvas = new GameObject(name).AddComponent<Canvas>();
@@ -70,10 +110,11 @@ public static class Program
 		return canvas.transform;
 	}
 
-	static void PlaceView(string name, Transform parent)
+	static GameObject PlaceView(string name, Transform parent)
 	{
 		string path = Path.Combine(Application.streamingAssetsPath, "ui.unity3d", name + ".prefab.json");
 		GameObject view = ViewLoader.Build(File.ReadAllText(path));
 		view.transform.SetParent(parent, false);
+		return view;
 	}
 }
