@@ -19,6 +19,8 @@ public class Account
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
 	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
+	// The part of Coin and Cash bought in the store: none, as no purchase receipt is granted.
+	public long CoinPay, CashPay;
 	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();
@@ -161,7 +163,7 @@ public class Account
 				break;
 			case "Treasure":
 				for (int k = 0; k < number; k++)
-					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] });
+					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, n = 1, sk = new CN.ItemSkill[0] });
 				break;
 			case "Buddy":
 				for (int k = 0; k < number; k++)
