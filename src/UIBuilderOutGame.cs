@@ -455,6 +455,9 @@ public class UIBuilderOutGame : UIBuilder, IListener
 		
 		// 인게임 외의 화면에서 띄우는 InGame 팝업
 		BuildUI.Instance.CreateCanvas("d2_InGamePopupCanvas",	RenderMode.ScreenSpaceCamera, subUIcamera, -999, CanvasScaler.ScaleMode.ScaleWithScreenSize, new Vector2(720, 1280), CanvasScaler.ScreenMatchMode.MatchWidthOrHeight, 1f);	//2
+		// The in-game stages stand ready on their canvases before a run or a saved result first looks them up.
+		foreach (string stage in new[] { "StageInGame", "StageInGameTimeCount", "StageInGameContinue", "StageInGamePause", "StageInGameLoading" })
+			BuildUI.Instance.LoadAndAttachPrefab(stage, stage, false, UIBUilderInfo.GetCanvasNameOfStage(stage));
 
 
 		BuildUI.Instance.LoadAndAttachPrefab("SubUICharacterBuyingLimit", null, true, "d10_SubUIPopupCanvas");

@@ -183,28 +183,47 @@ namespace ZenvoMex
             return Regex.Replace(text, "[\uD800-\uDFFF\u2600-\u27BF\uFE0F\u200D]", string.Empty);
         }
 
-        // Saves the public fields, the ones LoadWithDecrypt restores; properties are not read.
+        private const BindingFlags SavedFields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        // Saves every field, private ones included (the run's values sit in private buffers), each as the JSON text
+        // of a one-value array (the reader takes no bare value); properties are not read.
         public static void SaveWithEncrypt<T>(T data, string key)
         {
             JsonWriter writer = new JsonWriter();
             writer.WriteObjectStart();
-            foreach (FieldInfo field in typeof(T).GetFields())
+            foreach (FieldInfo field in typeof(T).GetFields(SavedFields))
             {
                 writer.WritePropertyName(field.Name);
-                JsonMapper.ToJson(field.GetValue(data), writer);
+                writer.Write(JsonMapper.ToJson(new object[] { field.GetValue(data) }));
             }
             writer.WriteObjectEnd();
             UTIL.PreSetStringWithEncrypt(key, writer.ToString());
         }
 
-        // Overwrites the public fields of target with the saved copy; throws when none can be read.
+        // Overwrites the fields of target with the saved copy; throws when none can be read.
         public static void LoadWithDecrypt<T>(string key, T target)
         {
-            T saved = JsonMapper.ToObject<T>(UTIL.PreGetStringWithDecrypt(key));
-            foreach (FieldInfo field in typeof(T).GetFields())
+            JsonData saved = JsonMapper.ToObject(UTIL.PreGetStringWithDecrypt(key));
+            foreach (FieldInfo field in typeof(T).GetFields(SavedFields))
             {
-                field.SetValue(target, field.GetValue(saved));
+                if (saved.ContainsKey(field.Name))
+                    field.SetValue(target, ReadSavedValue((string)saved[field.Name], field.FieldType));
             }
+        }
+
+        // JSON keys are strings: a dictionary keyed by int is read with string keys, then parsed.
+        private static object ReadSavedValue(string json, Type type)
+        {
+            bool intKeyed = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>) && type.GetGenericArguments()[0] == typeof(int);
+            Type readType = intKeyed ? typeof(Dictionary<,>).MakeGenericType(typeof(string), type.GetGenericArguments()[1]) : type;
+            object value = ((Array)JsonMapper.ToObject(json, readType.MakeArrayType())).GetValue(0);
+            if (!intKeyed || value == null)
+                return value;
+
+            System.Collections.IDictionary result = (System.Collections.IDictionary)Activator.CreateInstance(type);
+            foreach (System.Collections.DictionaryEntry entry in (System.Collections.IDictionary)value)
+                result.Add(int.Parse((string)entry.Key, CultureInfo.InvariantCulture), entry.Value);
+            return result;
         }
     }
 }

@@ -120,15 +120,17 @@ public class RunTests
 
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
 	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
-	// startPattern, when set, overrides the patterns placed.
-	static void StartRun(string startPattern)
+	// startPattern, when set, overrides the patterns placed. Returns the player's id.
+	internal static string StartRun(string startPattern)
 	{
+		string player = "run-" + System.Guid.NewGuid().ToString("N");
 		TestEnv.Reset();
-		TestEnv.BootToLobby("run-" + System.Guid.NewGuid().ToString("N"));
+		TestEnv.BootToLobby(player);
 
 		TomInGameManager.SetStartPattern(startPattern);
 		EngineConsole.Run(new StringReader("tap Close\nwait 1\ntap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
 		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying, 10f);
 		Assert.True(InGameManager.Instance.isPlaying);
+		return player;
 	}
 }

@@ -12,12 +12,16 @@ public static class TestEnv
 
 	public static GameServer Server { get; private set; }
 
-	public static void Reset()
+	// keepData keeps the player's saved data, as a relaunch on the same device does.
+	public static void Reset(bool keepData = false)
 	{
 		EngineLoop.Reset();
 		Application.isQuitting = false;
-		string data = Path.Combine(Path.GetTempPath(), "runner-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("RUNNER_DATA_PATH", data);
+		if (!keepData)
+		{
+			string data = Path.Combine(Path.GetTempPath(), "runner-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("RUNNER_DATA_PATH", data);
+		}
 		BuildUI.Instance = null;
 		UIBuilderMgr.DicUIBuilders.Clear();
 	}

@@ -81,6 +81,9 @@ namespace Tangent.Game
                 case State.BattleFinish:
                     m_running = false;
                     OnBattleFinish();
+                    // The battle's objects go back to the pool, so the next battle starts without them.
+                    foreach (var obj in new List<InGameObject>(m_objects))
+                        obj.Delete(0);
                     break;
             }
         }
