@@ -15,9 +15,19 @@ public class Active_CharacterController : MonoSingleton<Active_CharacterControll
     private GameObject displayedBuddy;
     private int displayedBuddyId;
 
+    // Until another is shown, the character shown is the player's main runner.
     public static int GetCharacterIndex()
     {
+        if (characterIndex == 0)
+        {
+            characterIndex = MonoSingleton<PlayerData>.instance.GetCurCharacterID();
+        }
         return characterIndex;
+    }
+
+    private void Awake()
+    {
+        characterIndex = 0;
     }
 
     public static void SetCharacterIndex(int charID)

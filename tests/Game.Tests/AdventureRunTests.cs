@@ -3,7 +3,7 @@ using RennoTro;
 using UnityEngine;
 using Xunit;
 
-// The adventure run from the lobby's buttons: after a restart, one run after another.
+// The adventure run from the lobby's buttons: after a restart, one run after another, with a relay runner.
 public class AdventureRunTests
 {
 	static StageMgr Stages { get { return MonoSingleton<StageMgr>.instance; } }
@@ -35,5 +35,31 @@ public class AdventureRunTests
 
 		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 60f);
 		Assert.Equal("StageResult", Stages.CurStageName);
+	}
+
+	[Fact]
+	public void JakeInTheSecondSlotRunsOnAfterFinnDies()
+	{
+		string player = "relay-" + System.Guid.NewGuid().ToString("N");
+		TestEnv.Reset();
+		TestEnv.StartServer();
+		Account account = new Account(TestEnv.Server.Tables, TestEnv.Server.NewUserId()) { PlatformId = player, Level = 3 };
+		account.AddCharacter(102);
+		TestEnv.Server.Accounts.Add(account);
+		TestEnv.BootToLobby(player);
+		EngineConsole.Run(new StringReader("tap Close\nwait 1\ntap sp_img_TagPlusBtnObj2\nwait 1\ntap sp_img_CharIcon#2\nwait 1\ntap Button_SelectCharacterClose\nwait 2\n"));
+		Assert.Equal("102,0", account.Relay);
+
+		TomInGameManager.SetStartPattern("Sign");
+		EngineConsole.Run(new StringReader("tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
+		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying && InGameManager.Instance.GetMainCharacter().IsDead(), 30f);
+		Assert.Equal(101, InGameManager.Instance.GetMainCharacter().GetID());
+		TestEnv.RunUntil(() => InGameManager.Instance.GetMainCharacter().GetID() == 102, 10f);
+		TomRunnerController jake = InGameManager.Instance.GetMainCharacter();
+		Assert.Equal(102, jake.GetID());
+		float z = jake.GetPosition().z;
+		TestEnv.RunUntil(() => false, 2f);
+		Assert.True(jake.GetPosition().z > z + 10f);
+		Assert.Equal("StageInGame", Stages.CurStageName);
 	}
 }

@@ -2,14 +2,16 @@ using UnityEngine;
 
 namespace Tangent.Game.AI.Movement
 {
-    // Scales its owner down to nothing over the execution time.
+    // Scales its owner down to nothing over the execution time. Outside any owner's pool (a flying
+    // item leaves it out) it has nothing to scale.
     public class Shrinker : IGOAction
     {
         private Vector3 m_scale;
 
         protected override void OnExecution()
         {
-            m_scale = GetOwner().transform.localScale;
+            if (GetOwner() != null)
+                m_scale = GetOwner().transform.localScale;
         }
 
         protected override void OnUpdate()
