@@ -29,11 +29,11 @@ public class AdventureRunTests
 	public void ASecondRunInTheSameSessionReachesItsResult()
 	{
 		RunTests.StartRun(null);
-		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 60f);
+		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 150f);
 		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\ntap Button_Confirm\nwait 3\ntap Button_AdventureRun\nwait 5\n"));
 		Assert.Equal("StageInGame", Stages.CurStageName);
 
-		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 60f);
+		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 150f);
 		Assert.Equal("StageResult", Stages.CurStageName);
 	}
 

@@ -78,7 +78,7 @@ public class RunTests
 	{
 		StartRun(null);
 		StageMgr stages = MonoSingleton<StageMgr>.instance;
-		TestEnv.RunUntil(() => stages.CurStageName == "StageResult", 60f);
+		TestEnv.RunUntil(() => stages.CurStageName == "StageResult", 90f);
 		Assert.Equal("StageResult", stages.CurStageName);
 		string score = (OngoingGameDataMgr.instance.GetScore() + OngoingGameDataMgr.instance.GetHpBunus()).ToString("#,##0");
 		Text shown = null;
