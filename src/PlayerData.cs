@@ -341,6 +341,7 @@ public class PlayerData : MonoSingleton<PlayerData>
     private List<UserBuddyItem> m_BuddyList = new List<UserBuddyItem>();
     private List<UserQuest> m_QuestList = new List<UserQuest>();
     private Dictionary<long, CustomNetwork.QuestEventInfo> m_QuestEventInfos = new Dictionary<long, CustomNetwork.QuestEventInfo>();
+    private Dictionary<long, CustomNetwork.QuestEventUserInfo> m_QuestEvents = new Dictionary<long, CustomNetwork.QuestEventUserInfo>();
     private List<UserMail> m_MailList = new List<UserMail>();
     private List<UserMail> m_GachaMailList = new List<UserMail>();
     private List<UserFriend> m_GameFriends = new List<UserFriend>();
@@ -563,6 +564,11 @@ public class PlayerData : MonoSingleton<PlayerData>
     private int GetNumber(int itemId)
     {
         UserItem item = GetUserItem(itemId);
+        switch (GetItemType(itemId))
+        {
+            case ItemTableMgr.ItemInfo_ItemType.Coin: return (int)Math.Min(Coin, int.MaxValue);
+            case ItemTableMgr.ItemInfo_ItemType.Cash: return (int)Math.Min(Cash, int.MaxValue);
+        }
         return item == null ? 0 : item.Number;
     }
 
@@ -664,8 +670,14 @@ public class PlayerData : MonoSingleton<PlayerData>
         }
     }
 
+    // The progress on each event stands as the user quest of the event's quest, once both are known.
     public void AddQuestEvents(CustomNetwork.QuestEventUserInfo[] events)
     {
+        if (events != null)
+        {
+            m_QuestEvents = events.ToDictionary(e => e.EventUID);
+        }
+        SyncQuestEvents();
     }
 
     public void AddQuestEventInfos(CustomNetwork.QuestEventInfo[] infos)
@@ -673,6 +685,25 @@ public class PlayerData : MonoSingleton<PlayerData>
         if (infos != null)
         {
             m_QuestEventInfos = infos.ToDictionary(info => info.UID);
+        }
+        SyncQuestEvents();
+    }
+
+    private void SyncQuestEvents()
+    {
+        foreach (CustomNetwork.QuestEventUserInfo e in m_QuestEvents.Values)
+        {
+            CustomNetwork.QuestEventInfo info;
+            if (m_QuestEventInfos.TryGetValue(e.EventUID, out info))
+            {
+                UserQuest quest = GetQuestData(info.QuestId);
+                if (quest == null)
+                {
+                    m_QuestList.Add(quest = new UserQuest(info.QuestId));
+                }
+                quest.Value = e.Value;
+                quest.IsTakeReward = e.IsTakeReward;
+            }
         }
     }
 
@@ -998,13 +1029,14 @@ public class PlayerData : MonoSingleton<PlayerData>
         return string.Join(",", treasures.Select(item => item.ItemId.ToString()).ToArray());
     }
 
-    // {item ids, item uids}, each comma separated.
+    // {item ids, item uids}, each comma separated; an item without a uid (a material) stands once for each piece of its Number.
     public string[] ConvertItemIdToStringList(List<UserItem> items)
     {
+        List<UserItem> pieces = items.SelectMany(item => Enumerable.Repeat(item, item.UID == 0 ? item.Number : 1)).ToList();
         return new[]
         {
-            string.Join(",", items.Select(item => item.ItemId.ToString()).ToArray()),
-            string.Join(",", items.Select(item => item.UID.ToString()).ToArray()),
+            string.Join(",", pieces.Select(item => item.ItemId.ToString()).ToArray()),
+            string.Join(",", pieces.Select(item => item.UID.ToString()).ToArray()),
         };
     }
     #endregion

@@ -19,11 +19,13 @@ public class Account
 	public int PlayCode, TreasureInven, TreasureSlot, ExtendInven, AttendanceCount, AdUid, AdType, EventPush;
 	public string ClientId, PlatformId = "", NickName = "", PushId = "", Relay = "0,0", FacebookId = "";
 	public long Coin, Cash, CharacterUid;
-	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime;
+	// The part of Coin and Cash bought in the store: none, as no purchase receipt is granted.
+	public long CoinPay, CashPay;
+	public DateTime StaminaTime = DateTime.Now, LastLogin, QuestRefresh = DateTime.Now, MedalShopTime, RewardAdTime;
 	public List<CN.ServerItemInfo> Characters = new List<CN.ServerItemInfo>(), Treasures = new List<CN.ServerItemInfo>();
 	public List<CN.ConsumableItemInfo> Consumables = new List<CN.ConsumableItemInfo>();
 	public List<CN.MaterialInfo> Materials = new List<CN.MaterialInfo>();
-	public List<CN.Buddyinfo> Buddies = new List<CN.Buddyinfo>();
+	public List<CN.Buddyinfo> Buddies = new List<CN.Buddyinfo>(), Evolved = new List<CN.Buddyinfo>();
 	public List<CN.Questinfo> Quests = new List<CN.Questinfo>();
 	public List<CN.MailInfo> Mails = new List<CN.MailInfo>();
 	public List<CN.GachaData> FreeGacha = new List<CN.GachaData>();
@@ -95,7 +97,7 @@ public class Account
 				case "materiallist": v = Materials.ToArray(); break;
 				case "consumableItemList":
 				case "consumableitemlist": v = Consumables.ToArray(); break;
-				case "buddyList": v = Buddies.ToArray(); break;
+				case "buddyList": v = f.GetValue(p) == null ? Buddies.ToArray() : null; break;
 			}
 			if (v == null && f.FieldType.IsArray && f.GetValue(p) == null)
 				v = Array.CreateInstance(f.FieldType.GetElementType(), 0);
@@ -106,12 +108,30 @@ public class Account
 
 	public CN.ServerItemInfo AddCharacter(int itemId)
 	{
-		List<CN.ItemSkill> skills = new List<CN.ItemSkill>();
-		foreach (JsonData a in T.Where("ItemAbility", "ItemId", itemId))
-			skills.Add(new CN.ItemSkill { u = Uid(), a = (int)Tables.I(a, "ItemAbilityId"), l = (int)Tables.I(a, "DefaultLevel") });
-		CN.ServerItemInfo c = new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = skills.ToArray() };
+		CN.ServerItemInfo c = new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] };
+		OpenSkills(c);
 		Characters.Add(c);
 		return c;
+	}
+
+	// Gives the character, at their default level, the abilities it has opened: a skill opens at its
+	// OpenLevel of break limits, and after evolving if it is OpenIfEvolved.
+	public void OpenSkills(CN.ServerItemInfo ch)
+	{
+		List<CN.ItemSkill> skills = new List<CN.ItemSkill>(ch.sk);
+		foreach (JsonData a in T.Where("ItemAbility", "ItemId", ch.i))
+		{
+			int id = (int)Tables.I(a, "ItemAbilityId");
+			bool open = Tables.S(a, "EnhanceType") != "SkillLevel" || Tables.I(a, "OpenLevel") <= ch.bl && Tables.I(a, "OpenIfEvolved") <= ch.e;
+			if (open && !skills.Exists(s => s.a == id))
+				skills.Add(new CN.ItemSkill { u = Uid(), a = id, l = (int)Tables.I(a, "DefaultLevel") });
+		}
+		ch.sk = skills.ToArray();
+	}
+
+	public int MaxLevel(CN.ServerItemInfo ch)
+	{
+		return T.Config("DefaultCharacterMaxLevel") + ch.bl * T.Config("PlusCharacterMaxLevelPerBreakLimit");
 	}
 
 	public long Has(int itemId)
@@ -161,11 +181,13 @@ public class Account
 				break;
 			case "Treasure":
 				for (int k = 0; k < number; k++)
-					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, l = 1, n = 1, sk = new CN.ItemSkill[0] });
+					Treasures.Add(new CN.ServerItemInfo { u = Uid(), i = itemId, n = 1, sk = new CN.ItemSkill[0] });
 				break;
 			case "Buddy":
+				// A buddy comes with its base ability, the [buddy, ability item] entry of BuddyEvolve's step 0.
+				string[] ability = Tables.Nested(T.Row("BuddyEvolve", "BuddyEvolveStep", 0), "GainAbilityItemId").Find(x => x[0] == itemId.ToString());
 				for (int k = 0; k < number; k++)
-					Buddies.Add(new CN.Buddyinfo { u = Uid(), ui = UserId, i = itemId, ud = DateTime.Now, ed = "" });
+					Buddies.Add(new CN.Buddyinfo { u = Uid(), ui = UserId, i = itemId, a0 = ability == null ? 0 : int.Parse(ability[1]), ud = DateTime.UtcNow, ed = "" });
 				break;
 			case "ConsumableItem":
 			case "ExpPotion":
@@ -216,8 +238,7 @@ public class Account
 	public void AddCharacterExp(CN.ServerItemInfo ch, int exp)
 	{
 		ch.x += exp;
-		int maxLevel = T.Config("DefaultCharacterMaxLevel") + ch.bl * T.Config("PlusCharacterMaxLevelPerBreakLimit");
-		while (ch.l < maxLevel)
+		while (ch.l < MaxLevel(ch))
 		{
 			JsonData next = T.Row("CharacterNeedExpForLevelUp", "Level", ch.l + 1);
 			if (next == null || ch.x < Tables.I(next, "Exp"))

@@ -8,15 +8,16 @@ using System.Threading;
 using LitJson;
 using ZenvoMex;
 
-public class GameServer
+public class GameServer : LoopbackServer
 {
 	static readonly HashSet<string> PreLogin = new HashSet<string> { "connect/init", "user/CheckLogin", "user/insertNewErrorLog", "user/deleteOldAccountForUnitTesting" };
 
 	public readonly List<Account> Accounts = new List<Account>();
 	public readonly Tables Tables;
+	// Whether the options show the credits button (the login's cr_btn); GAME_SERVER_CREDITS=0 hides it.
+	public readonly bool CreditButton = Environment.GetEnvironmentVariable("GAME_SERVER_CREDITS") != "0";
 	readonly string patchDir;
 	readonly Random random = new Random();
-	HttpListener listener;
 	int nextUserId = 1000;
 
 	public GameServer()
@@ -28,24 +29,28 @@ public class GameServer
 
 	public static void Main(string[] args)
 	{
-		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
-		int port = args.Length > 0 ? int.Parse(args[0]) : url != null ? new Uri(url).Port : 8080;
-		new GameServer().Start(port);
-		Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");
-		Thread.Sleep(Timeout.Infinite);
+		Run(new GameServer(), args, "GAME_SERVER_URL", 8080);
 	}
 
-	public void Start(int port)
+	// The image notices and event offers of the file that GAME_SERVER_EVENTS names beside the server (Events.json ships),
+	// their images served from patch/; none without the setting.
+	public CustomNetwork.LobbyInfo Events()
 	{
-		listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
-		new Thread(Listen) { IsBackground = true }.Start();
-	}
-
-	public void Stop()
-	{
-		listener.Close();
+		string file = Environment.GetEnvironmentVariable("GAME_SERVER_EVENTS");
+		if (string.IsNullOrEmpty(file))
+			return new CustomNetwork.LobbyInfo { imagenotice = new CustomNetwork.ImageNotice[0], questEventInfo = new CustomNetwork.QuestEventInfo[0] };
+		CustomNetwork.LobbyInfo events = JsonMapper.ToObject<CustomNetwork.LobbyInfo>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, file)));
+		foreach (CustomNetwork.ImageNotice notice in events.imagenotice)
+		{
+			notice.i = url + notice.i;
+			notice.l = url + notice.l;
+		}
+		foreach (CustomNetwork.QuestEventInfo offer in events.questEventInfo)
+		{
+			offer.LinkURL = url + offer.LinkURL;
+			offer.LinkURL_JP = url + offer.LinkURL_JP;
+		}
+		return events;
 	}
 
 	public int NewUserId()
@@ -59,22 +64,7 @@ public class GameServer
 			return random.Next(max);
 	}
 
-	void Listen()
-	{
-		try
-		{
-			while (true)
-			{
-				HttpListenerContext context = listener.GetContext();
-				ThreadPool.QueueUserWorkItem(_ => Serve(context));
-			}
-		}
-		catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
-		{
-		}
-	}
-
-	void Serve(HttpListenerContext context)
+	protected override void Serve(HttpListenerContext context)
 	{
 		string path = context.Request.Url.AbsolutePath.TrimStart('/');
 		string file = Path.Combine(patchDir, path.Length > 6 ? path.Substring(6) : "");

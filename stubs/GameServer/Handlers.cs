@@ -161,9 +161,15 @@ public static partial class Handlers
 			characterid = a.Characters.Find(x => x.u == a.CharacterUid).i, RelayCharacterId = a.Relay, facebookid = a.FacebookId,
 			dailyquestids = DailyQuestIds(c), pushid = a.PushId, iap_payload = "", rankingreward = a.Medal,
 			friendgiftrefreshtime = DateTime.Today.AddDays(1), randombooster = a.RandomBooster, myepisodebestscore = BestScores(a),
-			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cc = "",
+			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0,
+			sec = a.RewardAdTime == DateTime.MinValue ? 0 : (float)(DateTime.Now - a.RewardAdTime).TotalSeconds,
+			relay_type = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_RELAY_TYPE") ?? "1"), cc = Environment.GetEnvironmentVariable("GAME_SERVER_COUNTRY") ?? "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },
 		};
+		CN.LobbyInfo events = c.S.Events();
+		p.imagenotice = events.imagenotice;
+		p.questEventInfo = events.questEventInfo;
+		p.eventquestlist = EventQuests(c, events.questEventInfo);
 		p.normallist = QuestList(c, "normal");
 		p.dailyllist = QuestList(c, "daily");
 		p.weeklyllist = QuestList(c, "weekly");
@@ -216,9 +222,10 @@ public static partial class Handlers
 		return new CN.PlayerDelayQueue { userdelayqueue = new CN.PlayerDelayQueueInfo { executiondatetime = at } };
 	}
 
+	// Paid goods apart from free ones.
 	static HttpNetwork.Packet GetCashCoin(Ctx c)
 	{
-		return new CN.CashCoinInfo { coin = c.A.Coin, cash = c.A.Cash };
+		return new CN.CashCoinInfo { coin = c.A.Coin - c.A.CoinPay, cash = c.A.Cash - c.A.CashPay, coin_pay = c.A.CoinPay, cash_pay = c.A.CashPay };
 	}
 
 	static HttpNetwork.Packet InsertNewErrorLog(Ctx c)
@@ -229,10 +236,12 @@ public static partial class Handlers
 
 	static HttpNetwork.Packet EnterLobby(Ctx c)
 	{
+		CN.LobbyInfo events = c.S.Events();
 		return new CN.LobbyInfo
 		{
 			freegachalist = c.A.FreeGacha.ToArray(), playerlevel = c.A.Level, playerexp = c.A.Exp, rankingreward = c.A.Medal,
-			friendRequest = c.A.Requests.Count > 0, mailRequest = c.A.Mails.Count > 0,
+			friendRequest = c.A.Requests.Count > 0, mailRequest = c.A.Mails.Count > 0, buddyList = EvolvedUnseen(c),
+			imagenotice = events.imagenotice, questEventInfo = events.questEventInfo,
 		};
 	}
 
@@ -317,7 +326,7 @@ public static partial class Handlers
 		return type + period.ToString("yyyyMMdd");
 	}
 
-	// The reward of the previous day (td, fd) or week (tw, fw) of the total (t) or friend (f) ranking.
+	// The reward of the previous day (td, fd) or week (tw, fw) of the total (t) or friend (f) ranking; a claim mails it, once.
 	static List<long[]> RankReward(Ctx c, string type, int episode, bool claim)
 	{
 		List<long[]> items = new List<long[]>();
@@ -328,11 +337,11 @@ public static partial class Handlers
 			if (Tables.S(r, "Type") == (type[0] == 't' ? "Total" : "Friend") && Tables.S(r, "RankType") == (type[1] == 'w' ? "Weekly" : "Daily") && rank >= Tables.I(r, "MinValue") && rank <= Tables.I(r, "MaxValue"))
 				foreach (JsonData reward in c.T.Where("RankingReward", "RankingId", Tables.I(r, "RankingId")))
 					items.Add(new long[] { Tables.I(reward, "ItemId"), Tables.I(reward, "Number") });
-		if (claim)
+		if (claim && items.Count > 0)
 		{
 			c.A.Claimed.Add(RewardKey(type));
 			foreach (long[] item in items)
-				c.A.Grant((int)item[0], item[1]);
+				c.A.SendMail("GM", "Ranking reward", (int)item[0], item[1]);
 		}
 		return items;
 	}
@@ -343,7 +352,7 @@ public static partial class Handlers
 		bool weekly = c.Str("rankmode") == "w";
 		List<KeyValuePair<Account, long>> ranking = Ranking(among, episode, weekly, false);
 		int mine = RankOf(c.A, ranking);
-		Func<string, string> flag = t => RankReward(c, t, episode, false).Count > 0 ? "Y" : "N";
+		Func<string, string> flag = t => RankReward(c, t, episode, false).Count > 0 ? "N" : "Y";
 		return new CN.RankData
 		{
 			ranklist = ranking.Skip((page - 1) * PageSize).Take(PageSize).Select((e, k) => e.Key.Info((page - 1) * PageSize + k + 1, e.Value)).ToArray(),

@@ -38,10 +38,10 @@ public static partial class Handlers
 		return null;
 	}
 
-	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price, 1 the coin and material price.
+	// The cost rows of WhatNeedToEvolve: subtype 2 is the cash price (price type 1), 1 the coin and material price.
 	static List<JsonData> EvolveRows(Ctx c, int itemId, int priceType)
 	{
-		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (priceType == 2 ? 2 : 1));
+		return c.T.Where("WhatNeedToEvolve", "ItemId", itemId).FindAll(r => Tables.I(r, "SubType") == (priceType == 1 ? 2 : 1));
 	}
 
 	static List<long[]> Costs(List<JsonData> rows, string item, string number)
@@ -76,29 +76,36 @@ public static partial class Handlers
 		return new CN.ChoiceCharacterInfo { characteruid = ch.u, relaycharacterids = c.A.Relay };
 	}
 
-	// Charged the character's price in the currency the item table gives it.
+	// Charged in the currency the client chose, from the columns it shows: CashPrices in diamonds (price type 1); else Price
+	// in the character's pieces, or in coins with CoinPrices_EventFactor applied.
 	static HttpNetwork.Packet BuyCharacter(Ctx c)
 	{
 		int id = c.Int("characterid");
 		JsonData row = c.T.Row("Item", "ItemId", id);
 		if (c.T.ItemType(id) != "Character" || c.A.Characters.Exists(x => x.i == id))
 			return Err(new CN.CharacterDataInfo(), Invalid);
-		if (!c.A.Pay((int)Tables.I(row, "PriceItemId"), Tables.I(row, "Price")))
+		int priceItem = (int)Tables.I(row, "PriceItemId");
+		long price = Tables.I(row, "Price"), factor = Tables.I(row, "CoinPrices_EventFactor");
+		bool pieces = priceItem >= 150001 && priceItem < 200001;
+		if (!(c.Int("pricetype") == 1 ? c.A.Pay(2, Tables.I(row, "CashPrices")) : pieces ? c.A.Pay(priceItem, price) : c.A.Pay(1, factor == 0 ? price : price * factor / 100)))
 			return Err(new CN.CharacterDataInfo(), NotEnough);
 		c.A.AddCharacter(id);
 		return new CN.CharacterDataInfo { list = c.A.Characters.ToArray(), RelayCharacterId = c.A.Relay };
 	}
 
+	// A character evolves once its break limits have raised its level cap to LevelAbleToCharacterEvolve, as the
+	// break-limit screen shows; evolving opens its skills that need it.
 	static HttpNetwork.Packet EvolveCharacter(Ctx c)
 	{
 		CN.ServerItemInfo ch = Character(c);
-		if (ch == null || ch.e != 0 || ch.l < c.T.Config("LevelAbleToCharacterEvolve"))
+		if (ch == null || ch.e != 0 || c.A.MaxLevel(ch) < c.T.Config("LevelAbleToCharacterEvolve"))
 			return Err(new CN.ITEMLIST(), Invalid);
 		List<JsonData> rows = EvolveRows(c, ch.i, c.Int("pricetype"));
 		if (rows.Count == 0 || !c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
 			return Err(new CN.ITEMLIST(), NotEnough);
 		if (Chance(c, Tables.I(rows[0], "Chance")))
 			ch.e = 1;
+		c.A.OpenSkills(ch);
 		return CharacterList(c);
 	}
 
@@ -111,6 +118,7 @@ public static partial class Handlers
 		if (!c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
 			return Err(new CN.ITEMLIST(), NotEnough);
 		ch.bl++;
+		c.A.OpenSkills(ch);
 		return CharacterList(c);
 	}
 
@@ -180,19 +188,24 @@ public static partial class Handlers
 		return TreasureList(c);
 	}
 
-	// Costs and great-success chance by grade and level; a great success raises two levels.
+	// The first WhatNeedToEnhance row of the treasure's grade whose level passes the given one, as the client reads the table.
+	static JsonData EnhanceRow(Ctx c, CN.ServerItemInfo t, int level)
+	{
+		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade");
+		return c.T.Rows("WhatNeedToEnhance").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "EnhanceLevel") > level);
+	}
+
+	// A new treasure is at level 0; a step costs the next level's price, and its great-success chance is that level's; a great success raises two levels.
 	static HttpNetwork.Packet EnhanceTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
 		int max = c.T.Config("MaxTreasureEnhanceStep");
-		if (t == null || t.l >= max)
-			return Err(new CN.UpgradeTreasure(), Invalid);
-		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade");
-		JsonData cost = c.T.Rows("WhatNeedToEnhance").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "EnhanceLevel") == t.l);
-		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == t.l);
+		JsonData cost = t == null || t.l >= max ? null : EnhanceRow(c, t, t.l);
 		if (cost == null)
 			return Err(new CN.UpgradeTreasure(), Invalid);
-		bool cash = c.Int("pricetype") == 2;
+		long grade = Tables.I(c.T.Row("Item", "ItemId", t.i), "Grade"), level = Tables.I(cost, "EnhanceLevel");
+		JsonData chance = c.T.Rows("ChanceOfGreatSuccess").Find(r => Tables.S(r, "ItemType") == "Treasure" && Tables.I(r, "Grade") == grade && Tables.I(r, "Level") == level);
+		bool cash = c.Int("pricetype") == 1;
 		if (!c.A.Pay(cash ? 2 : 1, Tables.I(cost, cash ? "CashPrices" : "CoinPrices")))
 			return Err(new CN.UpgradeTreasure(), NotEnough);
 		bool great = Chance(c, Tables.I(chance, cash ? "ChanceFromCash" : "ChanceFromCoin"));
@@ -200,15 +213,21 @@ public static partial class Handlers
 		return new CN.UpgradeTreasure { isGreatSuccess = great ? 1 : 0, list = c.A.Treasures.ToArray() };
 	}
 
+	// Paid as the evolve screen shows it: the price of the enhance row past MaxTreasureEnhanceStep in coins or cash, and the
+	// materials of the coin rows; the chance is that of the rows of the price type.
 	static HttpNetwork.Packet EvolveTreasure(Ctx c)
 	{
 		CN.ServerItemInfo t = Treasure(c, "treasureuid");
-		List<JsonData> rows = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, c.Int("pricetype"));
-		if (rows.Count == 0)
+		List<JsonData> materials = t == null || t.e != 0 ? new List<JsonData>() : EvolveRows(c, t.i, 0);
+		if (materials.Count == 0)
 			return Err(new CN.ITEMLIST(), Invalid);
-		if (!c.A.Pay(Costs(rows, "SourceItemId", "ItemValue")))
+		bool cash = c.Int("pricetype") == 1;
+		List<long[]> costs = Costs(materials, "SourceItemId", "ItemValue");
+		costs.Add(new long[] { cash ? 2 : 1, Tables.I(EnhanceRow(c, t, c.T.Config("MaxTreasureEnhanceStep")), cash ? "CashPrices" : "CoinPrices") });
+		if (!c.A.Pay(costs))
 			return Err(new CN.ITEMLIST(), NotEnough);
-		if (Chance(c, rows.Min(r => Tables.I(r, "Chance"))))
+		List<JsonData> rows = EvolveRows(c, t.i, cash ? 1 : 0);
+		if (Chance(c, rows.Count == 0 ? 0 : rows.Min(r => Tables.I(r, "Chance"))))
 			t.e = 1;
 		return TreasureList(c);
 	}
@@ -238,18 +257,26 @@ public static partial class Handlers
 		return new CN.ExtendInven { ExtendInvenNumber = c.A.ExtendInven, InvenNumber = c.A.TreasureInven, TreasureSlotNumber = c.A.TreasureSlot };
 	}
 
-	// Breaks the treasures up; each Extract row of a treasure yields its output with its chance, in a number picked from ExtractNumber.
+	// Breaks the items up: an entry with a uid is a treasure, one without is one piece of a material. Each Extract row of an
+	// item yields its output with its chance, in a number picked from ExtractNumber.
 	static HttpNetwork.Packet Extract(Ctx c)
 	{
-		List<CN.ServerItemInfo> treasures = c.Ids("itemuid").Select(uid => c.A.Treasures.Find(x => x.u == uid)).ToList();
-		if (treasures.Count == 0 || treasures.Exists(t => t == null || t.sn > 0))
+		List<long> ids = c.Ids("itemid"), uids = c.Ids("itemuid");
+		if (ids.Count == 0 || ids.Count != uids.Count)
 			return Err(new CN.ExtractTreasureData(), Invalid);
+		List<CN.ServerItemInfo> treasures = uids.Where(uid => uid != 0).Select(uid => c.A.Treasures.Find(x => x.u == uid)).ToList();
+		List<long> pieces = ids.Where((id, k) => uids[k] == 0).ToList();
+		if (treasures.Exists(t => t == null || t.sn > 0) || pieces.Exists(id => c.T.Where("Extract", "SourceItemId", id).Count == 0))
+			return Err(new CN.ExtractTreasureData(), Invalid);
+		if (!c.A.Pay(pieces.GroupBy(id => id).Select(g => new long[] { g.Key, g.Count() }).ToList()))
+			return Err(new CN.ExtractTreasureData(), NotEnough);
 		List<string> got = new List<string>();
 		int total = 0;
 		foreach (CN.ServerItemInfo t in treasures)
-		{
 			c.A.Treasures.Remove(t);
-			foreach (JsonData row in c.T.Where("Extract", "SourceItemId", t.i).Where(r => Chance(c, Tables.I(r, "Chance"))))
+		foreach (long id in treasures.Select(t => (long)t.i).Concat(pieces))
+		{
+			foreach (JsonData row in c.T.Where("Extract", "SourceItemId", id).Where(r => Chance(c, Tables.I(r, "Chance"))))
 			{
 				int number = (int)Tables.I(Pick(c, c.T.Where("ExtractNumber", "ExtractId", Tables.I(row, "Id")), "Chance"), "Number");
 				c.A.Grant((int)Tables.I(row, "OutputItemId"), number);
@@ -312,9 +339,11 @@ public static partial class Handlers
 		return new CN.MaterialList();
 	}
 
-	// An evolution that has run its time gains the next level and one ability of BuddyEvolve.
+	// An evolution that has run its time gains the next level and one ability of BuddyEvolve; the lobby
+	// shows it once.
 	static void FinishEvolve(Ctx c, CN.Buddyinfo b)
 	{
+		c.A.Evolved.Add(b);
 		JsonData row = c.T.Row("BuddyEvolve", "BuddyEvolveStep", b.l + 1);
 		List<string[]> abilities = Tables.Nested(row, "GainAbilityItemId"), chances = Tables.Nested(row, "Chance");
 		long roll = c.S.Roll(Math.Max(1, chances.Sum(x => int.Parse(x[0]))));
@@ -338,11 +367,39 @@ public static partial class Handlers
 		return new CN.BuddyEvolveInfo { bd_tf = 1, buddy_info = new[] { b }, material_info = paid };
 	}
 
+	static void FinishDueEvolves(Ctx c)
+	{
+		foreach (CN.Buddyinfo b in c.A.Buddies.Where(x => x.e != 0 && x.ud.AddSeconds(x.et) <= DateTime.UtcNow))
+			FinishEvolve(c, b);
+	}
+
+	// The buddies whose evolution finished since the lobby last showed them.
+	static CN.Buddyinfo[] EvolvedUnseen(Ctx c)
+	{
+		FinishDueEvolves(c);
+		CN.Buddyinfo[] evolved = c.A.Evolved.ToArray();
+		c.A.Evolved.Clear();
+		return evolved;
+	}
+
+	// Type 1 lists every buddy, type 2 those whose evolution finished unseen.
 	static HttpNetwork.Packet GetBuddyList(Ctx c)
 	{
-		foreach (CN.Buddyinfo b in c.A.Buddies.Where(x => x.e != 0 && x.ud.AddSeconds(x.et) <= DateTime.Now))
-			FinishEvolve(c, b);
-		return new CN.BuddyList();
+		FinishDueEvolves(c);
+		return new CN.BuddyList { buddyList = c.Int("type") == 2 ? EvolvedUnseen(c) : null };
+	}
+
+	// The diamonds that finish an evolution now, as the evolve screen shows them: between the
+	// EvolveSteptime/EvolveStepDia points around the time left (below the first, from 1 at 60 s).
+	static long InstantEvolvePrice(Ctx c, CN.Buddyinfo b)
+	{
+		double left = (b.ud.AddSeconds(b.et) - DateTime.UtcNow).TotalSeconds;
+		int k = 1;
+		while (k < 4 && left > c.T.Config("EvolveSteptime" + k))
+			k++;
+		double minTime = k == 1 ? 60 : c.T.Config("EvolveSteptime" + (k - 1)), minDia = k == 1 ? 1 : c.T.Config("EvolveStepDia" + (k - 1));
+		double maxTime = c.T.Config("EvolveSteptime" + k), maxDia = c.T.Config("EvolveStepDia" + k);
+		return left <= 0 ? 0 : (long)Math.Round((maxDia - minDia) / (maxTime - minTime) * (left - maxTime) + maxDia, 0);
 	}
 
 	static HttpNetwork.Packet EquipBuddy(Ctx c)
@@ -375,7 +432,6 @@ public static partial class Handlers
 		if (b == null || ch == null)
 			return Err(new CN.BuddyEvolveInfo(), NotFound);
 		b.s = 1;
-		b.eq = 1;
 		b.cu = ch.u;
 		b.ci = ch.i;
 		return BuddyChanged(c, b, 0);
@@ -404,7 +460,7 @@ public static partial class Handlers
 		if (!c.A.Pay(priceItem, Tables.I(row, "EvolvePriceValue")))
 			return Err(new CN.BuddyEvolveInfo(), NotEnough);
 		b.e = 1;
-		b.ud = DateTime.Now;
+		b.ud = DateTime.UtcNow;
 		b.et = (int)Tables.I(row, "EvolveTime");
 		b.ed = b.ud.AddSeconds(b.et).ToString("yyyy-MM-dd HH:mm:ss");
 		return BuddyChanged(c, b, priceItem);
@@ -415,7 +471,7 @@ public static partial class Handlers
 		CN.Buddyinfo b = Buddy(c);
 		if (b == null || b.e == 0)
 			return Err(new CN.BuddyEvolveInfo(), Invalid);
-		if (!c.A.Pay(2, Tables.I(c.T.Row("BuddyEvolve", "BuddyEvolveStep", b.l + 1), "TimePrice")))
+		if (!c.A.Pay(2, InstantEvolvePrice(c, b)))
 			return Err(new CN.BuddyEvolveInfo(), NotEnough);
 		FinishEvolve(c, b);
 		return BuddyChanged(c, b, 0);

@@ -21,7 +21,14 @@ public static partial class Handlers
 		JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
 		if (type == "RandomDaily" && (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString())))
 			return "";
-		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : "normal";
+		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : type == "EventBM" ? "event" : "normal";
+	}
+
+	// The account's progress on the quest of each event offer.
+	static CN.QuestEventUserInfo[] EventQuests(Ctx c, CN.QuestEventInfo[] offers)
+	{
+		return offers.Select(e => new { e, q = c.A.Quests.Find(x => x.q == e.QuestId) }).Where(x => x.q != null)
+			.Select(x => new CN.QuestEventUserInfo { UID = x.e.UID, EventUID = x.e.UID, Value = x.q.v, IsTakeReward = x.q.r }).ToArray();
 	}
 
 	// The target value of the quest's postcondition.
@@ -144,9 +151,20 @@ public static partial class Handlers
 	}
 
 	// No table holds coupons, so every code is refused.
+	// The stand-in's own coupons: code -> {item id, number}; each code is taken once per account.
+	public static readonly Dictionary<string, long[]> Coupons = new Dictionary<string, long[]>
+	{
+		{ "WELCOME", new long[] { 1, 1000 } }, { "DIAMOND10", new long[] { 2, 10 } },
+	};
+
 	static HttpNetwork.Packet UseCoupon(Ctx c)
 	{
-		return Err(new CN.CouponReward(), BadCoupon);
+		string code = c.Str("couponcode");
+		long[] goods;
+		if (!Coupons.TryGetValue(code, out goods) || !c.A.Claimed.Add("coupon:" + code))
+			return Err(new CN.CouponReward(), BadCoupon);
+		c.A.Grant((int)goods[0], goods[1]);
+		return new CN.CouponReward { rewarditemlist = new[] { new CN.MaterialInfo { i = (int)goods[0], n = (int)goods[1] } } };
 	}
 
 	static Account ById(Ctx c, long userId)
@@ -160,7 +178,6 @@ public static partial class Handlers
 		foreach (Account f in userIds.Select(id => ById(c, id)).Where(f => f != null))
 		{
 			CN.FriendInfo info = f.Info(0, f.Scores.Count == 0 ? 0 : f.Scores.Max(s => s.Value));
-			info.ui = c.A.UserId;
 			DateTime sent;
 			if (c.A.SocialSent.TryGetValue(f.UserId, out sent))
 				info.st = sent;
@@ -285,8 +302,9 @@ public static partial class Handlers
 			return Err(new CN.BuyShopInfo(), NotFound);
 		if (!c.A.Pay(Currency(c, Tables.S(row, "PriceType")), SalePrice(row)))
 			return Err(new CN.BuyShopInfo(), NotEnough);
+		int before = c.A.Buddies.Count;
 		c.A.Grant((int)Tables.I(row, "ItemId"), Tables.I(row, "Number"));
-		return new CN.BuyShopInfo();
+		return new CN.BuyShopInfo { buddy_info = c.A.Buddies.Skip(before).Select(b => new CN.BuyShopBuddyInfo { i = b.i, a0 = b.a0 }).ToArray() };
 	}
 
 	// A random booster turns into one of the other boosters; buying it again (randombuycount 2) is discounted.
@@ -400,7 +418,10 @@ public static partial class Handlers
 		c.A.AdUid = 0;
 		c.A.AdCounts[AdKey(type)] = AdCount(c.A, type) + 1;
 		if (type == 1)
+		{
 			c.A.Grant(2, c.T.Config("Adreward_Value_Global"));
+			c.A.RewardAdTime = DateTime.Now;
+		}
 		return new CN.CommonPacket { v_cnt = AdCount(c.A, type) };
 	}
 }

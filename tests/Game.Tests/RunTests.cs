@@ -120,10 +120,11 @@ public class RunTests
 
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
 	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
-	// startPattern, when set, overrides the patterns placed. Returns the player's id.
-	internal static string StartRun(string startPattern)
+	// startPattern, when set, overrides the patterns placed; playerId, when set, signs in as that player.
+	// Returns the player's id.
+	internal static string StartRun(string startPattern, string playerId = null)
 	{
-		string player = "run-" + System.Guid.NewGuid().ToString("N");
+		string player = playerId ?? "run-" + System.Guid.NewGuid().ToString("N");
 		TestEnv.Reset();
 		TestEnv.BootToLobby(player);
 
