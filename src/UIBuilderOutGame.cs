@@ -455,9 +455,6 @@ public class UIBuilderOutGame : UIBuilder, IListener
 		
 		// 인게임 외의 화면에서 띄우는 InGame 팝업
 		BuildUI.Instance.CreateCanvas("d2_InGamePopupCanvas",	RenderMode.ScreenSpaceCamera, subUIcamera, -999, CanvasScaler.ScaleMode.ScaleWithScreenSize, new Vector2(720, 1280), CanvasScaler.ScreenMatchMode.MatchWidthOrHeight, 1f);	//2
-		// The in-game stages stand ready on their canvases before a run or a saved result first looks them up.
-		foreach (string stage in new[] { "StageInGame", "StageInGameTimeCount", "StageInGameContinue", "StageInGamePause", "StageInGameLoading" })
-			BuildUI.Instance.LoadAndAttachPrefab(stage, stage, false, UIBUilderInfo.GetCanvasNameOfStage(stage));
 
 
 		BuildUI.Instance.LoadAndAttachPrefab("SubUICharacterBuyingLimit", null, true, "d10_SubUIPopupCanvas");
@@ -472,8 +469,8 @@ public class UIBuilderOutGame : UIBuilder, IListener
 		BuildUI.Instance.LoadAndAttachPrefab("SubUICharacterLevelUpPotionCount", null, true, "d10_SubUIPopupCanvas");
 		BuildUI.Instance.LoadPrefabFromListOrAB("SubUICharacterLevelUpPotionCount", null, false);
 
-		// The lobby's popups that the back key looks at after a run stand ready, whether or not the lobby has opened them.
-		foreach (string stage in new[] { "StageAttendance", "StageBM", "StageImgNotice" })
+		// The stages that a run, a saved result or the back key look up before they are first opened stand ready on their canvases.
+		foreach (string stage in new[] { "StageInGame", "StageInGameTimeCount", "StageInGameContinue", "StageInGamePause", "StageInGameLoading", "StageAttendance", "StageBM", "StageImgNotice" })
 			BuildUI.Instance.LoadAndAttachPrefab(stage, stage, false, UIBUilderInfo.GetCanvasNameOfStage(stage));
 		
 		

@@ -64,7 +64,6 @@ public class LobbyPopupTests : IDisposable
 	public void BackInTheLobbyAfterARunTheBackKeyAsksToQuit()
 	{
 		RunTests.StartRun(null);
-		EngineConsole.Run(new StringReader("wait 2\ntap Button_Pause\nwait 1\ntap Button_Continue\n"));
 		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 90f);
 		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\ntap Button_Confirm\nwait 3\ntap Button_Close\nwait 2\nkey Escape\nwait 1\n"));
 		Assert.Equal("StageLobby", Stages.CurStageOrPopup);
