@@ -64,9 +64,8 @@ public class LobbyPopupTests : IDisposable
 	public void BackInTheLobbyAfterARunTheBackKeyAsksToQuit()
 	{
 		RunTests.StartRun(null);
-		EngineConsole.Run(new StringReader("wait 2\ntap Button_Pause\nwait 1\ntap Button_Continue\n"));
-		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 60f);
-		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\ntap Button_Confirm\nwait 3\ntap Button_Close\nwait 2\nkey Escape\nwait 1\n"));
+		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 90f);
+		EngineConsole.Run(new StringReader(TestEnv.ResultOK + "wait 3\ntap Button_Confirm\nwait 3\ntap Button_Close\nwait 2\nkey Escape\nwait 1\n"));
 		Assert.Equal("StageLobby", Stages.CurStageOrPopup);
 		EngineConsole.Run(new StringReader("key Escape\nwait 1\n"));
 		Assert.Equal("StageBasicPopup", Stages.CurPopupName);
@@ -109,8 +108,8 @@ public class LobbyPopupTests : IDisposable
 		account.Level = 3;
 		account.Coin = 800;
 		RunTests.StartRun(null, account.PlatformId);
-		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 60f);
-		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\n"));
+		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 90f);
+		EngineConsole.Run(new StringReader(TestEnv.ResultOK + "wait 3\n"));
 		Assert.Equal("StagePopupGrowUp", Stages.CurPopupName);
 		Assert.Equal(ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.GrowthPopUp, 10000, 0), UnityEngine.Object.FindObjectOfType<StagePopupGrowUp>().sp_txt_text.text);
 

@@ -74,7 +74,7 @@ public class QuestMailTests
 	{
 		EngineConsole.Run(new StringReader("tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
 		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageResult", 90f);
-		EngineConsole.Run(new StringReader("wait 3\ntap Button_OK\nwait 3\n"));
+		EngineConsole.Run(new StringReader("wait 3\n" + TestEnv.ResultOK + "wait 3\n"));
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageName);
 	}
 

@@ -16,11 +16,12 @@ public class RankingTests
 		FriendTests.BootAs(a);
 		ScreenTest.Run("tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun");
 		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageResult", 90f);
-		ScreenTest.Run("wait 5\ntap Button_OK\nwait 3");
+		ScreenTest.Run("wait 5\n" + TestEnv.ResultOK + "wait 3");
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageName);
 		long best = a.Scores.Single().Value;
 
-		OpenRunLobby();
+		// Clearing episode 1 moves the player on to episode 2: episode 1's run lobby is chosen on the map.
+		FriendTests.Tap("Button_Confirm", "Button_Close", "Button_Episode", "Image_ListItemEpisode");
 		FriendTests.Tap("FriendRankingTab");
 		StageAdventureRunLobby lobby = StageAdventureRunLobby.Instance;
 		ListItemRanking[] rows = lobby.sp_obj_FriendRankingHolder.GetComponentsInChildren<ListItemRanking>();

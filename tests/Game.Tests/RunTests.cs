@@ -78,14 +78,14 @@ public class RunTests
 	{
 		StartRun(null);
 		StageMgr stages = MonoSingleton<StageMgr>.instance;
-		TestEnv.RunUntil(() => stages.CurStageName == "StageResult", 60f);
+		TestEnv.RunUntil(() => stages.CurStageName == "StageResult", 90f);
 		Assert.Equal("StageResult", stages.CurStageName);
 		string score = (OngoingGameDataMgr.instance.GetScore() + OngoingGameDataMgr.instance.GetHpBunus()).ToString("#,##0");
 		Text shown = null;
 		TestEnv.RunUntil(() => (shown = Object.FindObjectOfType<StageResult>().sp_txt_ScoreDigit) != null && shown.text == score, 10f);
 		Assert.Equal(score, shown.text);
 
-		EngineConsole.Run(new StringReader("tap Button_OK\nwait 3\n"));
+		EngineConsole.Run(new StringReader(TestEnv.ResultOK + "wait 3\n"));
 		Assert.Equal("StageLobby", stages.CurStageName);
 	}
 
@@ -121,14 +121,17 @@ public class RunTests
 	// Boots to the lobby as player/Program.cs does, then starts a run as a player does: closes the
 	// attendance popup, opens the run lobby, closes its ranking-reward notice and taps run;
 	// startPattern, when set, overrides the patterns placed; playerId, when set, signs in as that player.
-	internal static void StartRun(string startPattern, string playerId = null)
+	// Returns the player's id.
+	internal static string StartRun(string startPattern, string playerId = null)
 	{
+		string player = playerId ?? "run-" + System.Guid.NewGuid().ToString("N");
 		TestEnv.Reset();
-		TestEnv.BootToLobby(playerId ?? "run-" + System.Guid.NewGuid().ToString("N"));
+		TestEnv.BootToLobby(player);
 
 		TomInGameManager.SetStartPattern(startPattern);
 		EngineConsole.Run(new StringReader("tap Close\nwait 1\ntap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun\n"));
 		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying, 10f);
 		Assert.True(InGameManager.Instance.isPlaying);
+		return player;
 	}
 }

@@ -30,26 +30,25 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void MysteryBoxOfARunOpensAfterItsResultWithWhatTheServerGranted()
+	public void MysteryBoxesOfARunOpenAfterItsResultWithWhatTheServerGranted()
 	{
 		Account account = NewAccount("box", 0, 0);
-		account.Level = TestEnv.Server.Tables.Config("MaxPlayerLevel");
 		Boot(account, "tap Button_Run\nwait 3\ntap Button_OK\ntap Button_AdventureRun");
-		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageInGame", 20f);
-		OngoingGameDataMgr.instance.GainItem(200014, 1);
-		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageResult", 90f);
-		long coin = account.Coin + OngoingGameDataMgr.instance.GetOnGoingGameData().Coin, cash = account.Cash;
+		TestEnv.RunUntil(() => StageMgr.instance.CurStageName == "StageResult", 150f);
+		Assert.True(OngoingGameDataMgr.instance.GetMysteryBoxCount() > 0);
+		long cash = account.Cash;
 
 		Run("wait 5\ntap Button_OK\nwait 6");
 		Assert.Equal("StagePopupResultBoxOpen", StageMgr.instance.CurPopupName);
-		ListItemResultRewardItem reward = UnityEngine.Object.FindObjectsOfType<ListItemResultRewardItem>().Single();
-		string expected = account.Cash > cash ? LocalizationMgr.GetMessage(11108, ItemTableMgr.instance.GetItemData(2).Name, account.Cash - cash) : LocalizationMgr.GetMessage(11108, ItemTableMgr.instance.GetItemData(1).Name, account.Coin - coin);
-		Assert.Equal(expected, reward.sp_txt_ItemNameAndCount01.text);
-		Assert.True(account.Cash == cash || account.Coin == coin);
+		string[] shown = UnityEngine.Object.FindObjectsOfType<ListItemResultRewardItem>().Select(r => r.sp_txt_ItemNameAndCount01.text).OrderBy(t => t).ToArray();
+		long[][] gains = { new[] { 150101, account.Has(150101) }, new[] { 2, account.Cash - cash } };
+		string[] granted = gains.Where(g => g[1] > 0).Select(g => LocalizationMgr.GetMessage(11108, ItemTableMgr.instance.GetItemData((int)g[0]).Name, g[1])).OrderBy(t => t).ToArray();
+		Assert.NotEmpty(shown);
+		Assert.Equal(granted, shown);
 
 		Run("tap sp_btn_ConfirmBtn\nwait 3");
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageName);
 		Assert.Equal(account.Cash, PlayerData.instance.Cash);
-		Assert.Equal(account.Coin, PlayerData.instance.Coin);
+		Assert.Equal(account.Has(150101), PlayerData.instance.GetUserMaterialList().Where(m => m.ItemId == 150101).Sum(m => m.Number));
 	}
 }

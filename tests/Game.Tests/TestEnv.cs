@@ -10,15 +10,21 @@ using UnityEngine;
 public static class TestEnv
 {
 	public const string FirstLaunch = "wait 8\ntap Button_OK\nwait 1\ntype sp_obj_InputField 20\ntap sp_btn_Confirm\n";
+	// The run result's OK, then the mystery boxes that the run picked up opened and closed.
+	public const string ResultOK = "tap Button_OK\nwait 6\ntap sp_btn_ConfirmBtn\n";
 
 	public static GameServer Server { get; private set; }
 
-	public static void Reset()
+	// keepData keeps the player's saved data, as a relaunch on the same device does.
+	public static void Reset(bool keepData = false)
 	{
 		EngineLoop.Reset();
 		Application.isQuitting = false;
-		string data = Path.Combine(Path.GetTempPath(), "runner-tests-" + Guid.NewGuid().ToString("N"));
-		Environment.SetEnvironmentVariable("RUNNER_DATA_PATH", data);
+		if (!keepData)
+		{
+			string data = Path.Combine(Path.GetTempPath(), "runner-tests-" + Guid.NewGuid().ToString("N"));
+			Environment.SetEnvironmentVariable("RUNNER_DATA_PATH", data);
+		}
 		BuildUI.Instance = null;
 		UIBuilderMgr.DicUIBuilders.Clear();
 	}
