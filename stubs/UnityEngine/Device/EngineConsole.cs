@@ -72,6 +72,13 @@ namespace UnityEngine
             return nth >= 1 && nth <= found.Count ? found.GetRange(nth - 1, 1) : new List<GameObject>();
         }
 
+        // The name that `tap` takes for the object: "name#N" when other active objects share its name.
+        static string TapName(GameObject go)
+        {
+            List<GameObject> same = Named(go.name);
+            return same.Count > 1 ? go.name + "#" + (same.IndexOf(go) + 1) : go.name;
+        }
+
         static void Collect(Transform t, string name, List<GameObject> found)
         {
             if (t.destroyed || !t.gameObject.activeSelf) return;
@@ -206,7 +213,7 @@ namespace UnityEngine
                     foreach (Text text in child.GetComponentsInChildren<Text>())
                         if (text.enabled && !string.IsNullOrEmpty(text.text)) Console.WriteLine("    text: " + text.text.Replace("\n", " "));
                     foreach (Button b in child.GetComponentsInChildren<Button>())
-                        if (b.enabled) Console.WriteLine("    button: " + b.name);
+                        if (b.enabled) Console.WriteLine("    button: " + TapName(b.gameObject));
                 }
             }
             foreach (string label in GUI.Drawn) Console.WriteLine("GUI button: " + label);
