@@ -18,9 +18,12 @@ public static partial class Handlers
 	static string QuestKind(Ctx c, int questId)
 	{
 		string type = Tables.S(c.T.Row("Quest", "Id", questId), "Type");
-		JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
-		if (type == "RandomDaily" && (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString())))
-			return "";
+		if (type == "RandomDaily")
+		{
+			JsonData today = c.T.Rows("DailyQuest").LastOrDefault(r => DateTime.Parse(Tables.S(r, "Date"), CultureInfo.InvariantCulture) <= DateTime.Today);
+			if (today == null || !Tables.S(today, "QuestIds").Split(',').Contains(questId.ToString()))
+				return "";
+		}
 		return type == "RandomDaily" || type == "FixedDaily" ? "daily" : type == "Weekly" ? "weekly" : type == "EventBM" ? "event" : "normal";
 	}
 
