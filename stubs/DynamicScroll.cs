@@ -58,7 +58,8 @@ namespace Prinovio
 
         public void OnDrag(PointerEventData eventData)
         {
-            content.localPosition += (Vector3)GetVector(OneOrMinusOne() * GetDimension(eventData.delta));
+            float scroll = GetDimension(content.localPosition - origin) + GetDimension(eventData.delta);
+            content.localPosition = origin + (Vector3)GetVector(OneOrMinusOne() * UnityEngine.UI.LoopScrollRect.Bounded(scroll, MaxItemNumber * GetItemPlusSpacingSize(), ViewLength));
         }
 
         void LateUpdate()

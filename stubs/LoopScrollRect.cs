@@ -66,13 +66,14 @@ namespace UnityEngine.UI
         {
             if (!cells.Exists(cell => cell.gameObject == item)) return;
             totalCount--;
+            ScrollTo(Scroll);
             RefreshScroll();
         }
 
         // Scrolls at speed units a second until the cell at index is at the start of the view.
         public void MoveScrollToSpecialIndex(int index, int speed)
         {
-            moveTarget = Mathf.Clamp(index * Stride, 0f, MaxScroll);
+            moveTarget = Bounded(index * Stride, totalCount * Stride, ViewLength);
             moveSpeed = speed;
         }
 
@@ -146,9 +147,10 @@ namespace UnityEngine.UI
 
         float Stride { get { return cells.Count > 0 ? GetSize(cells[0]) : 0f; } }
 
-        float MaxScroll { get { return Mathf.Max(0f, totalCount * Stride - ViewLength); } }
+        // A scroll kept within the list: from its start to where its end meets the view's end.
+        internal static float Bounded(float scroll, float listLength, float viewLength) { return Mathf.Clamp(scroll, 0f, Mathf.Max(0f, listLength - viewLength)); }
 
-        void ScrollTo(float scroll) { content.localPosition = origin + (Vector3)GetVector(-directionSign * Mathf.Clamp(scroll, 0f, MaxScroll)); }
+        void ScrollTo(float scroll) { content.localPosition = origin + (Vector3)GetVector(-directionSign * Bounded(scroll, totalCount * Stride, ViewLength)); }
 
         void Fill()
         {

@@ -1,14 +1,27 @@
 // Stand-in for UnitySerializer (Serialization.UnitySerializer) and its companion Radical: JSON of an object's public fields, and hierarchy helpers.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
 namespace Serialization
 {
     public static class UnitySerializer
     {
-        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        // Like the library, each value is written by its runtime type: a class's subclasses in its assembly are written with their own fields.
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { ByRuntimeType } } };
+
+        static void ByRuntimeType(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object || info.Type.IsSealed) return;
+            Type[] derived = info.Type.Assembly.GetTypes().Where(t => t.IsSubclassOf(info.Type) && !t.IsAbstract && !t.ContainsGenericParameters).ToArray();
+            if (derived.Length == 0) return;
+            info.PolymorphismOptions = new JsonPolymorphismOptions { UnknownDerivedTypeHandling = JsonUnknownDerivedTypeHandling.FallBackToNearestAncestor };
+            foreach (Type type in derived) info.PolymorphismOptions.DerivedTypes.Add(new JsonDerivedType(type));
+        }
 
         public static string JSONSerialize(object item)
         {

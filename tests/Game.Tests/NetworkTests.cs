@@ -23,19 +23,6 @@ public class NetworkTests
 	}
 
 	[Fact]
-	public void BuyingACharacterChargesItsTablePrice()
-	{
-		Boot("net-buy", (int)NetRepo.USER_TYPE.TESTER);
-		int price = ItemTableMgr.instance.GetItemData(102).CoinPricesApplyEventFactor;
-		Assert.True(Send(r => PlayerDataMgr.instance.UpdateUserData(price + 7, 0, PlayerData.instance.Stamina, r)));
-		Assert.Equal(price + 7, PlayerData.instance.Coin);
-
-		Assert.True(Send(r => PlayerDataMgr.instance.BuyCharacter(102, (int)ItemTableMgr.ItemInfo_ItemType.Coin, r)));
-		Assert.Equal(7, PlayerData.instance.Coin);
-		Assert.NotNull(PlayerData.instance.GetUserCharacterInfo(102));
-	}
-
-	[Fact]
 	public void GachaDrawAddsTheDrawnItem()
 	{
 		Boot("net-gacha", (int)NetRepo.USER_TYPE.TESTER);

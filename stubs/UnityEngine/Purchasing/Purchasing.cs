@@ -1,4 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): initialises with the products asked for and answers every purchase unpaid.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): initialises with the products asked for, priced from its own catalogue, and answers every purchase unpaid.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -99,11 +99,20 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(StandardPurchasingModule module) { return new ConfigurationBuilder(); }
 
-        // This Android store sells under the Google Play id. It has no catalogue with prices, so products are not offered for sale.
+        // The store's own catalogue: the products it sells, by Google Play id, with their prices.
+        static readonly Dictionary<string, ProductMetadata> catalogue = new Dictionary<string, ProductMetadata>
+        {
+            { "diamond_100", new ProductMetadata { localizedPrice = 0.99m, isoCurrencyCode = "USD", localizedPriceString = "$0.99" } },
+            { "starter_pack", new ProductMetadata { localizedPrice = 2.99m, isoCurrencyCode = "USD", localizedPriceString = "$2.99" } },
+        };
+
+        // This Android store sells under the Google Play id; a product its catalogue lacks is not offered for sale.
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
             string storeId = storeIDs.Where(p => p.Key == GooglePlay.Name).Select(p => p.Value).FirstOrDefault() ?? id;
-            products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = storeId }, metadata = new ProductMetadata() });
+            ProductMetadata metadata;
+            bool onSale = catalogue.TryGetValue(storeId, out metadata);
+            products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = storeId }, metadata = metadata ?? new ProductMetadata(), availableToPurchase = onSale });
             return this;
         }
     }
