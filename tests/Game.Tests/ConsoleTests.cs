@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using RennoTro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The console as a player drives the game's screens with it.
