@@ -87,6 +87,28 @@ public class TableTests : IClassFixture<LoadedTables>
 	}
 
 	[Fact]
+	public void EveryOfferedLanguageNamesItselfAndHasItsOwnLobbyTextAndItemName()
+	{
+		string invite = LocalizationMgr.GetMessage(10103), sword = ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001);
+		try
+		{
+			foreach (string name in new[] { "Korean", "Japanese", "Spanish", "Portuguese", "French", "Russian", "Italian", "Turkey", "Taiwan" })
+			{
+				GameDefine.SelectedLanguage = Enum.Parse<LocalizationMgr.ELanguage>(name);
+				Assert.NotEmpty(StringConfigTableMgr.instance.GetStringConfigData("LanguageNew_" + name));
+				Assert.NotEmpty(LocalizationMgr.GetMessage(10103));
+				Assert.NotEqual(invite, LocalizationMgr.GetMessage(10103));
+				Assert.NotEmpty(ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001));
+				Assert.NotEqual(sword, ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001));
+			}
+		}
+		finally
+		{
+			GameDefine.SelectedLanguage = LocalizationMgr.ELanguage.English;
+		}
+	}
+
+	[Fact]
 	public void EachStepNotifiesOnlyItsOwnListeners()
 	{
 		int first = 0, second = 0;
