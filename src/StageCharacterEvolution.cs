@@ -188,7 +188,7 @@ public class StageCharacterEvolution : Stage
 			{
 				NeedPrice = true;
 			}
-			itemType = ItemTableMgr.ItemInfo_ItemType.Cash;
+			itemType = ItemTableMgr.ItemInfo_ItemType.Coin;
 			shoptype = "Gold";
 		}
 		
@@ -213,7 +213,7 @@ public class StageCharacterEvolution : Stage
 				{
 					// 강화 네트워킹 시작
 	
-					MonoSingleton<PlayerDataMgr>.instance.EvolveCharacter( MonoSingleton<PlayerData>.instance.GetUserItem( StageSetCharacter.Instance.characterIndex ), 0, (Packet p, bool success) => {
+					MonoSingleton<PlayerDataMgr>.instance.EvolveCharacter( MonoSingleton<PlayerData>.instance.GetUserItem( StageSetCharacter.Instance.characterIndex ), (int)itemType, (Packet p, bool success) => {
 						// Success alone is not enough: the local item must also report IsEvolve ==
 						// 1. Otherwise nothing else happens and no result popup opens.
 						if( success && MonoSingleton<PlayerData>.instance.GetUserItem( StageSetCharacter.Instance.characterIndex ).IsEvolve == 1 )

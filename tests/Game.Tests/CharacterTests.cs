@@ -59,6 +59,20 @@ public class CharacterTests
 	}
 
 	[Fact]
+	public void AwakeningIsPaidInTheCurrencyOfTheButtonPressed()
+	{
+		Account account = OpenCharacterScreen("char-awaken", a => { a.Coin = 200; a.Cash = 50; a.Grant(102, 1); a.Grant(150101, 10); a.Grant(150102, 10); a.Characters.ForEach(ch => ch.bl = 1); });
+		long coin = account.Coin, cash = account.Cash;
+		Run("tap Button_Evolution\nwait 1\ntap sp_btn_Common\nwait 1\ntap Button_OK\nwait 2\ntap Button_Confirm\nwait 1");
+		Assert.Equal(new long[] { 1, coin - 200, cash }, new[] { account.Characters[0].e, account.Coin, account.Cash });
+
+		// Jake with diamonds: his pieces and the coins stay
+		Run("tap sp_img_CharIcon#2\nwait 1\ntap Button_Evolution\nwait 1\ntap sp_btn_Special\nwait 1\ntap Button_OK\nwait 2");
+		Assert.Equal(new long[] { 1, coin - 200, cash - 50, 10 }, new[] { account.Characters[1].e, account.Coin, account.Cash, account.Has(150102) });
+		Assert.Equal("Awakened sword", Stage<StageCharacterEvolutionResult>().sp_txt_SkillName.text);
+	}
+
+	[Fact]
 	public void BreakingFinnsLimitRaisesHisCapAndOpensItsSkill()
 	{
 		Account account = OpenCharacterScreen("char-break", a => { a.Grant(150101, 4); });

@@ -84,8 +84,9 @@ public class LobbyPopupTests : IDisposable
 		string shown = null;
 		Action look = () =>
 		{
+			StageToolTip tip = UnityEngine.Object.FindObjectOfType<StageToolTip>();
 			if (Stages.CurPopupName == "StageToolTip")
-				shown = UnityEngine.Object.FindObjectOfType<StageToolTip>().sp_txt_ItemName.text;
+				shown = tip.sp_txt_ItemName.text + ", " + tip.sp_txt_typeName.text;
 		};
 		EngineLoop.FrameDone += look;
 		try
@@ -96,7 +97,7 @@ public class LobbyPopupTests : IDisposable
 		{
 			EngineLoop.FrameDone -= look;
 		}
-		Assert.Equal("Finn piece", shown);
+		Assert.Equal("Finn piece, Material", shown);
 		Assert.Equal("StageItemInven", Stages.CurPopupName);
 	}
 
