@@ -546,13 +546,18 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 		return result;
 	}
 
-	// The item's own values for this effect; a character (or id 0, the team) adds its treasures'.
+	// The item's own values for this effect; a character (or id 0, the team) adds its treasures', a
+	// character the abilities its equipped buddy has gained, as the run takes the buddy (not while evolving).
 	public List<ItemAbilityValueInfo> GetAdditiveAbilityList(int characterId, int targetItemId, Ability_Effect effect, long value, Ability_TriggerCondition condition = Ability_TriggerCondition.None)
 	{
 		List<ItemAbilityValueInfo> result = GetApplyAbilityCharacterSkillByCondition(characterId, effect, condition);
 		ItemInfo item;
 		if (characterId == 0 || (m_itemTable.TryGetValue(characterId, out item) && item.ItemType == ItemInfo_ItemType.Character))
 			result.AddRange(GetApplyAbilityTreasureItem(effect, condition));
+		PlayerData.UserBuddyItem buddy = PlayerData.instance.GetEquipBuddy(characterId);
+		if (buddy != null && !buddy.isEvolve)
+			foreach (int abilityItemId in new[] { buddy.Level0_AbilityID, buddy.Level1_AbilityID, buddy.Level2_AbilityID })
+				addAbilityValues(result, abilityItemId, null, matching(effect, condition));
 		return result;
 	}
 

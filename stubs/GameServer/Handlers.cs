@@ -256,7 +256,7 @@ public static partial class Handlers
 		return new CN.GAMESTART { PlayCode = c.A.PlayCode, DateNameOfDB = DateTime.Now.ToString("yyyyMMdd") };
 	}
 
-	// The client's report is trusted: its pickups, coin and exp are granted as sent. Play code 0 is a tutorial run.
+	// The client's report is trusted: its pickups, coin and exp are granted as sent, and the random booster it ran with is spent. Play code 0 is a tutorial run.
 	static HttpNetwork.Packet GameResult(Ctx c)
 	{
 		Account a = c.A;
@@ -264,6 +264,11 @@ public static partial class Handlers
 		if (playCode != 0 && playCode != a.PlayCode)
 			return Err(new CN.GAMERESULT(), Invalid);
 		a.PlayCode = 0;
+		if (c.Int("userandomitem") != 0)
+		{
+			a.Pay(RandomBoosterId, 1);
+			a.RandomBooster = 0;
+		}
 		List<long[]> pickups = c.Items("result_json");
 		foreach (long[] item in pickups)
 			a.Grant((int)item[0], item[1]);

@@ -310,7 +310,7 @@ public static partial class Handlers
 		return new CN.BuyShopInfo { buddy_info = c.A.Buddies.Skip(before).Select(b => new CN.BuyShopBuddyInfo { i = b.i, a0 = b.a0 }).ToArray() };
 	}
 
-	// A random booster turns into one of the other boosters; buying it again (randombuycount 2) is discounted.
+	// A random booster draws an InGameRandomItem row by its Chance, which the next run applies; buying it again (randombuycount 2) is discounted.
 	static HttpNetwork.Packet BuyConsumableItem(Ctx c)
 	{
 		int id = c.Int("itemid"), count = Math.Max(1, c.Int("count"));
@@ -326,8 +326,9 @@ public static partial class Handlers
 		CN.BuyItemInfo p = new CN.BuyItemInfo();
 		if (id == RandomBoosterId)
 		{
-			List<JsonData> boosters = c.T.Rows("Item").FindAll(r => Tables.S(r, "ItemType") == "ConsumableItem" && Tables.I(r, "Price") > 0 && Tables.I(r, "ItemId") != RandomBoosterId);
-			c.A.RandomBooster = boosters.Count == 0 ? 0 : (int)Tables.I(boosters[c.S.Roll(boosters.Count)], "ItemId");
+			List<JsonData> rows = c.T.Rows("InGameRandomItem");
+			long roll = c.S.Roll((int)rows.Sum(r => Tables.I(r, "Chance")));
+			c.A.RandomBooster = (int)Tables.I(rows.Find(r => (roll -= Tables.I(r, "Chance")) < 0), "InGameRandomItemId");
 			p.randomItem = true;
 			p.ranodItemId = c.A.RandomBooster;
 		}

@@ -38,6 +38,30 @@ public class AdventureRunTests
 	}
 
 	[Fact]
+	public void ARandomBoosterBoughtInTheRunLobbyFillsTheTagMeterOfTheNextRunWhichSpendsIt()
+	{
+		Account account = ScreenTest.NewAccount("random-booster", 300, 0);
+		ScreenTest.Boot(account, "tap Button_Run\nwait 3\ntap Button_OK\ntap BoosterRandom\nwait 1\ntap sp_btn_BuyBtn\nwait 3");
+		StageAdventureRunLobby lobby = Object.FindObjectOfType<StageAdventureRunLobby>();
+		Assert.Equal("Random boost: Tag booster", lobby.sp_txt_RamdomBoostMarkTitle.text);
+		Assert.Equal("1", lobby.sp_txt_RandomBoostCount.text);
+
+		ScreenTest.Run("tap Button_AdventureRun");
+		TestEnv.RunUntil(() => InGameManager.Instance != null && InGameManager.Instance.isPlaying, 10f);
+		ScreenTest.Run("wait 1");
+		TomInGameManager run = (TomInGameManager)InGameManager.Instance;
+		Assert.True(run.GetCharacterChargingMeter() > 0f);
+		Assert.Equal(run.MaxSkillMeter, run.GetCharacterChargingMeter());
+
+		ScreenTest.Run("tap Button_Pause\nwait 1\ntap Button_Quit\nwait 1\ntap Button_OK");
+		TestEnv.RunUntil(() => Stages.CurStageName == "StageResult", 10f);
+		ScreenTest.Run("wait 3\n" + TestEnv.ResultOK + "wait 3\ntap Button_Run\nwait 3");
+		Assert.Equal(0, account.RandomBooster);
+		Assert.Equal(0, account.Has(300004));
+		Assert.Equal("0", lobby.sp_txt_RandomBoostCount.text);
+	}
+
+	[Fact]
 	public void JakeInTheSecondSlotRunsOnAfterFinnDies()
 	{
 		string player = "relay-" + System.Guid.NewGuid().ToString("N");
