@@ -310,7 +310,7 @@ public static partial class Handlers
 		return new CN.BuyShopInfo { buddy_info = c.A.Buddies.Skip(before).Select(b => new CN.BuyShopBuddyInfo { i = b.i, a0 = b.a0 }).ToArray() };
 	}
 
-	// A random booster draws an InGameRandomItem row by its Chance, which the next run applies; buying it again (randombuycount 2) is discounted.
+	// A random booster draws an InGameRandomItem row by its Chance, which the next run applies; buying it again (randombuycount 2) is discounted and draws again in its place.
 	static HttpNetwork.Packet BuyConsumableItem(Ctx c)
 	{
 		int id = c.Int("itemid"), count = Math.Max(1, c.Int("count"));
@@ -322,7 +322,8 @@ public static partial class Handlers
 			price = price * (100 - c.T.Config("RandomBoosterDiscountRateWhenBuyAgain")) / 100;
 		if (!c.A.Pay((int)Tables.I(row, "PriceItemId"), price))
 			return Err(new CN.BuyItemInfo(), NotEnough);
-		c.A.Grant(id, count);
+		if (id != RandomBoosterId || c.A.RandomBooster == 0)
+			c.A.Grant(id, count);
 		CN.BuyItemInfo p = new CN.BuyItemInfo();
 		if (id == RandomBoosterId)
 		{
