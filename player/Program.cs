@@ -23,6 +23,7 @@ public static class Program
 			return tests.RunToEnd();
 		}
 		EngineConsole.Run(Console.In);
+		EngineConsole.Quit();
 		return 0;
 	}
 

@@ -470,7 +470,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 		BuildUI.Instance.LoadPrefabFromListOrAB("SubUICharacterLevelUpPotionCount", null, false);
 
 		// The stages that a run, a saved result or the back key look up before they are first opened stand ready on their canvases.
-		foreach (string stage in new[] { "StageInGame", "StageInGameTimeCount", "StageInGameContinue", "StageInGamePause", "StageInGameLoading", "StageAttendance", "StageBM", "StageImgNotice" })
+		foreach (string stage in new[] { "StageInGame", "StageInGameTimeCount", "StageInGameContinue", "StageInGamePause", "StageInGameLoading", "StageAttendance", "StageBM", "StageImgNotice", "StageResult" })
 			BuildUI.Instance.LoadAndAttachPrefab(stage, stage, false, UIBUilderInfo.GetCanvasNameOfStage(stage));
 		
 		

@@ -98,12 +98,30 @@ public class RunTests
 		Assert.Equal("StageInGamePause", stages.CurStageName);
 		float z = Runner.GetPosition().z;
 
-		EngineConsole.Run(new StringReader("wait 1\ntap Button_Continue\nwait 1\n"));
+		// The back key during the countdown is ignored, here in the launch's first run too.
+		EngineConsole.Run(new StringReader("wait 1\ntap Button_Continue\nwait 1\nkey Escape\n"));
 		Assert.Equal("StageInGameTimeCount", stages.CurStageName);
 		Assert.Equal(z, Runner.GetPosition().z);
 		TestEnv.RunUntil(() => stages.CurStageName == "StageInGame", 10f);
 		TestEnv.RunUntil(() => false, 2f);
 		Assert.True(Runner.GetPosition().z > z + 10f);
+	}
+
+	// The player quits mid-run: the device's pause and quit save the run as it stands, and the next launch sends its score.
+	[Fact]
+	public void QuitMidRunSavesTheRunAndTheNextLaunchSendsItsScore()
+	{
+		string player = StartRun(null);
+		TestEnv.RunUntil(() => false, 4f);
+		long score = OngoingGameDataMgr.instance.GetScore();
+		EngineConsole.Quit();
+
+		TestEnv.Reset(true);
+		TestEnv.BootToLobby(player);
+		TestEnv.RunUntil(() => MonoSingleton<StageMgr>.instance.CurPopupName == "StageResult", 10f);
+		EngineConsole.Run(new StringReader("tap Button_OK\nwait 2\n"));
+		Account account = TestEnv.Server.Accounts.Find(a => a.PlatformId == player);
+		Assert.Equal(score, account.Scores[account.Scores.Count - 1].Value);
 	}
 
 	[Fact]

@@ -50,8 +50,27 @@ namespace UnityEngine
                     else Console.WriteLine("error: wait needs seconds");
                     break;
                 case "screen": PrintScreen(); break;
+                case "background":
+                    if (!Seconds(rest, out seconds)) { Console.WriteLine("error: background SECONDS"); break; }
+                    // As on a phone: the app is paused, no frame runs while the clock goes on, then it resumes.
+                    SendToAll("OnApplicationPause", true);
+                    Time.unscaledNow += seconds;
+                    SendToAll("OnApplicationPause", false);
+                    break;
                 default: Console.WriteLine("error: unknown command " + command); break;
             }
+        }
+
+        // What Unity sends on a phone when the player quits: the app is paused, then told it quits.
+        public static void Quit()
+        {
+            SendToAll("OnApplicationPause", true);
+            SendToAll("OnApplicationQuit", null);
+        }
+
+        static void SendToAll(string message, object arg)
+        {
+            foreach (GameObject root in EngineLoop.roots.ToArray()) root.BroadcastMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
         static bool Seconds(string text, out float seconds)
