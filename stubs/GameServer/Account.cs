@@ -253,7 +253,7 @@ public class Account
 		get { return socialDay == DateTime.Today ? socialOfDay : 0; }
 	}
 
-	// Social points from friends, within the daily and total caps.
+	// Social points earned by sending hearts, within the daily and total caps.
 	public void AddSocial(int points)
 	{
 		int gain = Math.Max(0, Math.Min(points, T.Config("MaxSocialpointDaily") - SocialToday));

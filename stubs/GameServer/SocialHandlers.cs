@@ -189,18 +189,18 @@ public static partial class Handlers
 		return infos.ToArray();
 	}
 
-	static CN.FriendList FriendList(Ctx c)
+	static CN.FriendList FriendList(Ctx c, int sent = 0)
 	{
 		return new CN.FriendList
 		{
 			socialofday = c.A.SocialToday, friendlist = Infos(c, c.A.Friends), issuccess = true, totalpagecount = 1, totaldfcount = c.A.Friends.Count,
-			sendfriendcount = c.A.SocialSent.Values.Count(t => t >= DateTime.Today),
+			sendfriendcount = sent,
 		};
 	}
 
 	static CN.FriendInfo[] Recommended(Ctx c)
 	{
-		return Infos(c, c.S.Accounts.Where(x => x != c.A && !c.A.Friends.Contains(x.UserId) && !x.Requests.Contains(c.A.UserId)).Take(10).Select(x => x.UserId));
+		return Infos(c, c.S.Accounts.Where(x => x != c.A && !c.A.Friends.Contains(x.UserId) && !x.Requests.Contains(c.A.UserId) && !c.A.Requests.Contains(x.UserId)).Take(10).Select(x => x.UserId));
 	}
 
 	static CN.RecommendFriendList RecommendList(Ctx c, int done, int failed)
@@ -216,7 +216,7 @@ public static partial class Handlers
 	static HttpNetwork.Packet ApplyGameFriend(Ctx c)
 	{
 		foreach (Account f in c.Ids("applyid").Select(id => ById(c, id)))
-			if (f != null && f != c.A && !f.Friends.Contains(c.A.UserId) && !f.Requests.Contains(c.A.UserId) && f.Requests.Count < c.T.Config("MaxWaitingFriendNumber"))
+			if (f != null && f != c.A && !f.Friends.Contains(c.A.UserId) && !f.Requests.Contains(c.A.UserId) && !c.A.Requests.Contains(f.UserId) && f.Requests.Count < c.T.Config("MaxWaitingFriendNumber"))
 				f.Requests.Add(c.A.UserId);
 		return new CN.RecommendFriendRefresh { recommendfriends = Recommended(c) };
 	}
@@ -227,7 +227,7 @@ public static partial class Handlers
 		foreach (long id in c.Ids("acceptfriends"))
 		{
 			Account f = ById(c, id);
-			if (f != null && c.A.Requests.Remove(f.UserId) && c.A.Friends.Count < c.T.Config("MaxGameFriendNumber"))
+			if (f != null && c.A.Requests.Remove(f.UserId) && !c.A.Friends.Contains(f.UserId) && c.A.Friends.Count < c.T.Config("MaxGameFriendNumber"))
 			{
 				c.A.Friends.Add(f.UserId);
 				f.Friends.Add(c.A.UserId);
@@ -265,10 +265,10 @@ public static partial class Handlers
 		return new CN.RecommendFriendRefresh { recommendfriends = Recommended(c) };
 	}
 
-	// Each friend past the cool-down gets SocialPointFromSending.
+	// The sender gets SocialPointFromSending for each friend past the cool-down, within its daily limit; the reply counts the friends reached.
 	static HttpNetwork.Packet SendSocialPoint(Ctx c)
 	{
-		int points = c.T.Config("SocialPointFromSending"), cooldown = c.T.Config("CoolTime_SendSocialPointToFriend");
+		int points = c.T.Config("SocialPointFromSending"), cooldown = c.T.Config("CoolTime_SendSocialPointToFriend"), reached = 0;
 		foreach (long id in c.Ids("frienduserid"))
 		{
 			Account f = ById(c, id);
@@ -276,9 +276,10 @@ public static partial class Handlers
 			if (f == null || !c.A.Friends.Contains(f.UserId) || c.A.SocialSent.TryGetValue(f.UserId, out sent) && sent.AddSeconds(cooldown) > DateTime.Now)
 				continue;
 			c.A.SocialSent[f.UserId] = DateTime.Now;
-			f.AddSocial(points);
+			c.A.AddSocial(points);
+			reached++;
 		}
-		return FriendList(c);
+		return FriendList(c, reached);
 	}
 
 	static HttpNetwork.Packet LogoutFaceBook(Ctx c)

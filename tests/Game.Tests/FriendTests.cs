@@ -24,13 +24,47 @@ public class FriendTests
 		Assert.Contains(b.UserId, a.Friends);
 		Assert.Equal(b.UserId, PlayerData.instance.GetAllFriendList().Single().UserId);
 
-		int points = b.SocialPoint;
+		int points = a.SocialPoint;
 		Tap("sp_btn_Send");
-		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), b.SocialPoint);
+		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), a.SocialPoint);
 		Assert.False(UnityEngine.Object.FindObjectOfType<ListItemFriend>().sp_btn_Send.interactable);
 		Tap("Button_SendToAll");
 		Assert.Equal("StageBasicPopup", StageMgr.instance.CurStageOrPopup);
-		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), b.SocialPoint);
+		Assert.Equal(points + ConfigTableMgr.instance.GetConfigData("SocialPointFromSending"), a.SocialPoint);
+	}
+
+	[Fact]
+	public void APlayerWhoAskedYouIsNeitherRecommendedNorAskedBackAndBecomesYourFriendOnce()
+	{
+		Account a = NewAccount("friend-once-a"), b = NewAccount("friend-once-b");
+		BootAs(a);
+		Tap("Button_AddFriend", "Btn_RecommendedTab");
+		ListItemFriend row = UnityEngine.Object.FindObjectsOfType<ListItemFriend>().First(r => r.m_FriendsInfo != null && r.m_FriendsInfo.UserId == b.UserId);
+		a.Requests.Add(b.UserId);
+		row.sp_btn_Request.onClick.Invoke();
+		Tap("Btn_RecommendedTab");
+		Assert.DoesNotContain(a.UserId, b.Requests);
+		Assert.DoesNotContain(PlayerData.instance.GetRecommendFriendList(), f => f.UserId == b.UserId);
+
+		Tap("sp_btn_Accept");
+		Assert.Equal(new[] { b.UserId }, a.Friends);
+		Assert.Equal(new[] { a.UserId }, b.Friends);
+	}
+
+	[Fact]
+	public void SendingToAllCountsTheFriendsReachedAndGivesTheSenderThePointsThePopupNames()
+	{
+		Account a = NewAccount("friend-all-a"), b = NewAccount("friend-all-b"), c = NewAccount("friend-all-c");
+		MakeFriends(a, b);
+		MakeFriends(a, c);
+		a.SocialSent[b.UserId] = DateTime.Now;
+		BootAs(a);
+		Tap("Button_AddFriend", "Btn_FriendsTab", "Button_SendToAll");
+		int points = ConfigTableMgr.instance.GetConfigData("SocialPointFromSending");
+		Assert.Equal(LocalizationMgr.GetMessage(50036, 1, points), ScreenTest.PopupText());
+		Assert.Equal(points, a.SocialPoint);
+		Assert.Equal(points, PlayerData.instance.m_SocialPoint);
+		Assert.Equal(0, c.SocialPoint);
 	}
 
 	[Fact]
