@@ -16,6 +16,8 @@ public class GameServer : LoopbackServer
 	public readonly Tables Tables;
 	// Whether the options show the credits button (the login's cr_btn); GAME_SERVER_CREDITS=0 hides it.
 	public readonly bool CreditButton = Environment.GetEnvironmentVariable("GAME_SERVER_CREDITS") != "0";
+	// Whether the lobby shows its Google set, with the achievements' Button_Google (the login's fb_btn); GAME_SERVER_FACEBOOK_CONNECT=0 shows the Facebook-page set.
+	public readonly bool FacebookConnect = Environment.GetEnvironmentVariable("GAME_SERVER_FACEBOOK_CONNECT") != "0";
 	readonly string patchDir;
 	readonly Random random = new Random();
 	int nextUserId = 1000;

@@ -161,7 +161,7 @@ public static partial class Handlers
 			characterid = a.Characters.Find(x => x.u == a.CharacterUid).i, RelayCharacterId = a.Relay, facebookid = a.FacebookId,
 			dailyquestids = DailyQuestIds(c), pushid = a.PushId, iap_payload = "", rankingreward = a.Medal,
 			friendgiftrefreshtime = DateTime.Today.AddDays(1), randombooster = a.RandomBooster, myepisodebestscore = BestScores(a),
-			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0,
+			freegachalist = a.FreeGacha.ToArray(), v_cnt1 = AdCount(a, 1), v_cnt2 = AdCount(a, 2), ad_btn = 1, cr_btn = c.S.CreditButton ? 1 : 0, fb_btn = c.S.FacebookConnect ? 1 : 0,
 			sec = a.RewardAdTime == DateTime.MinValue ? 0 : (float)(DateTime.Now - a.RewardAdTime).TotalSeconds,
 			relay_type = int.Parse(Environment.GetEnvironmentVariable("GAME_SERVER_RELAY_TYPE") ?? "1"), cc = Environment.GetEnvironmentVariable("GAME_SERVER_COUNTRY") ?? "",
 			attendancerewards = new[] { new CN.AttendanceRewawrdInfo { i = attendance.Count > 0 ? (int)Tables.I(attendance[0], "AttendanceId") : 0, r = a.AttendanceCount } },

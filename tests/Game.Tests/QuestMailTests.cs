@@ -59,6 +59,30 @@ public class QuestMailTests
 		Assert.Equal(1, PlayerData.instance.GetUserConsumableInfo_Id(300002).Number);
 	}
 
+	[Fact]
+	public void AClaimedQuestsAchievementShowsInTheLobbyAfterTheNextLaunch()
+	{
+		Account account = Boot("quest-achievement");
+		Assert.Equal("Achievements: none", ShowAchievements());
+		account.Quests.Find(q => q.q == 1).v = 100;
+		Assert.True(Claim(1));
+
+		TestEnv.Reset(true);
+		TestEnv.BootToLobby(account.PlatformId);
+		Assert.Equal("Achievements: ach_first_run 10", ShowAchievements());
+	}
+
+	// What the lobby's Button_Google shows.
+	static string ShowAchievements()
+	{
+		StringWriter shown = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(shown);
+		EngineConsole.Run(new StringReader("tap Button_Google\n"));
+		Console.SetOut(console);
+		return shown.ToString().Split('\n').Single(l => l.StartsWith("Achievements")).Trim();
+	}
+
 	// A new player at the lobby, the attendance popup closed; the server's account of that player.
 	static Account Boot(string name)
 	{
