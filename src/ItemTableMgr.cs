@@ -547,7 +547,8 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 	}
 
 	// The item's own values for this effect; a character (or id 0, the team) adds its treasures', a
-	// character the abilities its equipped buddy has gained, as the run takes the buddy (not while evolving).
+	// character the abilities its equipped buddy has gained, as the run takes the buddy (not while evolving):
+	// its base ability raised by the soulmate and master bonuses, as the item screen shows it.
 	public List<ItemAbilityValueInfo> GetAdditiveAbilityList(int characterId, int targetItemId, Ability_Effect effect, long value, Ability_TriggerCondition condition = Ability_TriggerCondition.None)
 	{
 		List<ItemAbilityValueInfo> result = GetApplyAbilityCharacterSkillByCondition(characterId, effect, condition);
@@ -556,8 +557,16 @@ public class ItemTableMgr : MonoSingleton<ItemTableMgr>, ILoadData
 			result.AddRange(GetApplyAbilityTreasureItem(effect, condition));
 		PlayerData.UserBuddyItem buddy = PlayerData.instance.GetEquipBuddy(characterId);
 		if (buddy != null && !buddy.isEvolve)
-			foreach (int abilityItemId in new[] { buddy.Level0_AbilityID, buddy.Level1_AbilityID, buddy.Level2_AbilityID })
+		{
+			int start = result.Count;
+			addAbilityValues(result, buddy.Level0_AbilityID, null, matching(effect, condition));
+			int bonus = (buddy.IsSoulMate ? MonoSingleton<ConfigTableMgr>.instance.GetConfigData("SoulMateIncreaseValue") : 0)
+				+ (PlayerData.instance.IsBuddyMaster(buddy.UID) ? MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MasterIncreaseValue") : 0);
+			for (int i = start; i < result.Count; i++)
+				result[i].Value2 += (int)Math.Round(result[i].Value2 * Utils.RoundValue(bonus * 0.0001f, 2));
+			foreach (int abilityItemId in new[] { buddy.Level1_AbilityID, buddy.Level2_AbilityID, buddy.Level3_AbilityID })
 				addAbilityValues(result, abilityItemId, null, matching(effect, condition));
+		}
 		return result;
 	}
 

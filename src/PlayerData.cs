@@ -627,10 +627,11 @@ public class PlayerData : MonoSingleton<PlayerData>
         return m_BuddyList.Find(buddy => buddy.IsEquiped && buddy.CharacterId == characterId);
     }
 
+    // A master buddy is one at its top level: BuddyEvolve has no step after its own.
     public bool IsBuddyMaster(long uid)
     {
         UserBuddyItem buddy = GetBuddyDataByUID(uid);
-        return buddy != null && buddy.IsSoulMate;
+        return buddy != null && MonoSingleton<BuddyEvolveTableMgr>.instance.GetEvolveInfobyEvolveStep(buddy.EvolveLevel + 1) == null;
     }
 
     // A buddy can evolve when it is not evolving now and the player holds the evolve cost item.

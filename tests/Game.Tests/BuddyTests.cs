@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using RennoTro;
 using UnityEngine;
 using Xunit;
@@ -32,6 +33,9 @@ public class BuddyTests
 		Assert.Equal(101, gunter.ci);
 		Assert.Equal(account.Characters[0].u, gunter.cu);
 		Assert.Equal(0, gunter.eq);
+		// imprinting makes him Finn's soulmate, not a master: the soulmate's bonus alone raises 5 % to 6 %
+		Assert.Equal("Coin bonus 6 %", Stage<StageItemInven>().sp_txt_BuddySkillDesc.text);
+		Assert.False(Object.FindObjectOfType<ListItemBuddy>().sp_obj_MasterIcon.activeSelf);
 
 		Run("tap Button_Close\nwait 2\ntap Button_Character\nwait 2\ntap Btn_Buddy_Equip\nwait 1\ntap sp_img_BuddyIcon\nwait 2");
 		Assert.Equal(1, gunter.eq);
@@ -45,33 +49,74 @@ public class BuddyTests
 		Account account = NewAccount("buddy-evolve", 0, 0);
 		account.Grant(1000001, 1);
 		CustomNetwork.Buddyinfo gunter = account.Buddies[0];
-		account.Grant(1001001, 2);
+		account.Grant(1001001, 5);
 		Boot(account, "tap Button_Item\nwait 2\ntap BuddyTab_Off\nwait 2\ntap sp_img_BuddyIcon\nwait 1\ntap sp_btn_BuddyEvolve\nwait 1\ntap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(1, gunter.e);
-		Assert.Equal(1, account.Has(1001001));
+		Assert.Equal(4, account.Has(1001001));
 		Run("tap sp_btn_Cancel\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(0, gunter.e);
 		Run("tap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(1, gunter.e);
-		Assert.Equal(0, account.Has(1001001));
+		Assert.Equal(3, account.Has(1001001));
 
 		// finishing at once costs the diamonds the screen shows: refused without them
 		Run("tap sp_btn_InstantlyUpgrade\nwait 1");
 		Assert.Equal(LocalizationMgr.GetMessage(50025, "Diamond"), PopupText());
 		Run("tap Button_Cancel\nwait 1");
-		account.Cash = 5;
+		account.Cash = 10;
 		Refresh(PlayerDataMgr.instance.GetCashCoin);
 		string price = Stage<StageBuddyEvolve>().sp_txt_InstantlyDigit.text;
 		Run("tap sp_btn_InstantlyUpgrade\nwait 1\ntap Button_OK\nwait 2");
 		Assert.Equal(0, gunter.e);
 		Assert.Equal(1, gunter.l);
-		Assert.Equal(1000001, gunter.a1);
-		Assert.Equal(5 - long.Parse(price), account.Cash);
+		Assert.Equal(1100001, gunter.a1);
+		Assert.Equal(10 - long.Parse(price), account.Cash);
+		Assert.False(Stage<StageBuddyEvolve>().sp_obj_MaxLevel.activeSelf);
+
+		// two more evolutions reach the top level, with its skill, the master's max-level mark and no level badge
+		string evolve = "tap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2\ntap sp_btn_InstantlyUpgrade\nwait 1\ntap Button_OK\nwait 2\n";
+		Run(evolve + evolve);
+		Assert.Equal(3, gunter.l);
+		Assert.Equal("Lv.3 special skill: Buddy heal +10 %", Stage<StageBuddyEvolve>().sp_txt_level3Ability.text);
+		Assert.True(Stage<StageBuddyEvolve>().sp_obj_MaxLevel.activeSelf);
+		Assert.False(Stage<StageBuddyEvolve>().sp_obj_Evolve.activeSelf);
 
 		Run("tap Button_Close\nwait 1\ntap Button_Close\nwait 4");
 		Assert.Equal("StageEvolveCompleteBuddy", StageMgr.instance.CurPopupName);
 		Assert.Equal("Gunter", Stage<StageEvolveCompleteBuddy>().sp_txt_BuddyName.text);
 		Run("tap Button_OK\nwait 2\ntap Button_Quest\nwait 2\ntap Button_Close\nwait 4");
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageOrPopup);
+	}
+
+	// Finn runs with Gunter at level 3, his soulmate and master: the buddy gauge fills to MAX, a tap on
+	// Buddy_Bg heals Finn by the skill's 10 HP, and the run's coins gain the 7 % that the item screen shows.
+	[Fact]
+	public void ALevelThreeBuddysSkillFiresFromTheBuddyButtonInARun()
+	{
+		Account account = NewAccount("buddy-skill", 0, 0);
+		account.Grant(1000001, 1);
+		CustomNetwork.Buddyinfo gunter = account.Buddies[0];
+		gunter.l = 3;
+		gunter.a1 = 1100001;
+		gunter.a2 = 1100002;
+		gunter.a3 = 1100003;
+		gunter.s = gunter.eq = 1;
+		gunter.cu = account.Characters[0].u;
+		gunter.ci = 101;
+		RunTests.StartRun(null, account.PlatformId);
+		StageInGame hud = Stage<StageInGame>();
+		TestEnv.RunUntil(() => hud.sp_txt_BuddyMax.gameObject.activeSelf, 10f);
+		Assert.True(hud.sp_txt_BuddyMax.gameObject.activeSelf);
+
+		TomRunnerController finn = InGameManager.Instance.GetMainCharacter();
+		float hp = finn.GetHP();
+		Run("tap Buddy_Bg");
+		Assert.InRange(finn.GetHP() - hp, 9.5f, 10f);
+
+		List<OngoingGameDataMgr.ResultAccount> coinBonus = null;
+		TestEnv.RunUntil(() => (coinBonus = OngoingGameDataMgr.instance.GetResultAccountList(OngoingGameDataMgr.ResultAccountType.Coin)) != null, 90f);
+		int bonus = coinBonus.Find(a => a.ItemId == 1000001).Value;
+		int picked = OngoingGameDataMgr.instance.GetOnGoingGameData().Coin - bonus;
+		Assert.Equal(picked * 7 / 100, bonus);
 	}
 }
