@@ -328,9 +328,7 @@ public static partial class Handlers
 		CN.BuyItemInfo p = new CN.BuyItemInfo();
 		if (id == RandomBoosterId)
 		{
-			List<JsonData> rows = c.T.Rows("InGameRandomItem");
-			long roll = c.S.Roll((int)rows.Sum(r => Tables.I(r, "Chance")));
-			c.A.RandomBooster = (int)Tables.I(rows.Find(r => (roll -= Tables.I(r, "Chance")) < 0), "InGameRandomItemId");
+			c.A.RandomBooster = (int)Tables.I(Pick(c, c.T.Rows("InGameRandomItem"), "Chance"), "InGameRandomItemId");
 			p.randomItem = true;
 			p.ranodItemId = c.A.RandomBooster;
 		}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using RennoTro;
 using UnityEngine;
@@ -87,9 +88,11 @@ public class TableTests : IClassFixture<LoadedTables>
 	}
 
 	[Fact]
-	public void EveryOfferedLanguageNamesItselfAndHasItsOwnLobbyTextAndItemName()
+	public void EveryOfferedLanguageNamesItselfAndHasItsOwnLobbyTextAndItemQuestAndAbilityNames()
 	{
-		string invite = LocalizationMgr.GetMessage(10103), sword = ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001);
+		var names = new[] { (ItemLocalizationTableMgr.TableName.ItemName, 500001), (ItemLocalizationTableMgr.TableName.QuestName, 101), (ItemLocalizationTableMgr.TableName.AbilityName, 41) };
+		string invite = LocalizationMgr.GetMessage(10103);
+		string[] english = names.Select(n => ItemLocalizationTableMgr.instance.GetTranslateString(n.Item1, n.Item2)).ToArray();
 		try
 		{
 			foreach (string name in new[] { "Korean", "Japanese", "Spanish", "Portuguese", "French", "Russian", "Italian", "Turkey", "Taiwan" })
@@ -98,8 +101,11 @@ public class TableTests : IClassFixture<LoadedTables>
 				Assert.NotEmpty(StringConfigTableMgr.instance.GetStringConfigData("LanguageNew_" + name));
 				Assert.NotEmpty(LocalizationMgr.GetMessage(10103));
 				Assert.NotEqual(invite, LocalizationMgr.GetMessage(10103));
-				Assert.NotEmpty(ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001));
-				Assert.NotEqual(sword, ItemLocalizationTableMgr.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemName, 500001));
+				for (int i = 0; i < names.Length; i++)
+				{
+					Assert.NotEmpty(ItemLocalizationTableMgr.instance.GetTranslateString(names[i].Item1, names[i].Item2));
+					Assert.NotEqual(english[i], ItemLocalizationTableMgr.instance.GetTranslateString(names[i].Item1, names[i].Item2));
+				}
 			}
 		}
 		finally
