@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 using RennoTro;
 using UnityEngine;
@@ -87,12 +86,43 @@ public class TableTests : IClassFixture<LoadedTables>
 		Assert.Equal(maps, EpisodeTableMgr.instance.GetEpisodeMapNames(1, true));
 	}
 
-	[Fact]
-	public void EveryOfferedLanguageNamesItselfAndHasItsOwnLobbyTextAndItemQuestAndAbilityNames()
+	// Each sheet whose texts a manager's BeforehandTranslate replaces: its id and step columns,
+	// and each translated column with the ItemLocalization table it is looked up in.
+	static readonly (string sheet, string id, string step, (string column, ItemLocalizationTableMgr.TableName table)[] texts)[] translatedSheets =
 	{
-		var names = new[] { (ItemLocalizationTableMgr.TableName.ItemName, 500001), (ItemLocalizationTableMgr.TableName.QuestName, 101), (ItemLocalizationTableMgr.TableName.AbilityName, 41) };
+		("Item", "ItemId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.ItemName), ("Description", ItemLocalizationTableMgr.TableName.ItemDescription) }),
+		("Ability", "AbilityId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.AbilityName) }),
+		("ItemAbility", "ItemAbilityId", null, new[] { ("AbilitySkillDescription", ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription), ("AbilitySkillCaptionDescription", ItemLocalizationTableMgr.TableName.AbilitySkillCaptionDescription) }),
+		("Quest", "Id", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.QuestName), ("Description", ItemLocalizationTableMgr.TableName.QuestDescription) }),
+		("Gacha", "GachaId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.GachaName), ("Description", ItemLocalizationTableMgr.TableName.GachaDescription) }),
+		("Shop", "ShopId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.ShopName), ("Description", ItemLocalizationTableMgr.TableName.ShopDescription) }),
+		("MedalShop", "MedalShopId", null, new[] { ("Description", ItemLocalizationTableMgr.TableName.MedalShopDescription) }),
+		("TeamEffect", "TeamEffectId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.TeamEffectName), ("Description", ItemLocalizationTableMgr.TableName.TeamEffectDescription) }),
+		("Episode", "Id", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.Episode), ("Description1", ItemLocalizationTableMgr.TableName.EpisodeDesc1), ("Description2", ItemLocalizationTableMgr.TableName.EpisodeDesc2) }),
+		("EpisodeStage", "StageId", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.EpisodeStageName) }),
+		("Tutorial", "QuestId", "Step", new[] { ("Text", ItemLocalizationTableMgr.TableName.TutorialText) }),
+		("InAppPurchase", "Id", null, new[] { ("Name", ItemLocalizationTableMgr.TableName.InAppName), ("Description", ItemLocalizationTableMgr.TableName.InAppDescription) }),
+	};
+
+	[Fact]
+	public void EveryOfferedLanguageNamesItselfAndHasItsOwnLobbyTextAndEveryTranslatedTableText()
+	{
+		var texts = new List<(ItemLocalizationTableMgr.TableName table, int id, int step)>();
+		foreach (var sheet in translatedSheets)
+		{
+			string file = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "googledatatable.unity3d", sheet.sheet + ".json"));
+			foreach (JsonElement row in JsonDocument.Parse(file).RootElement.EnumerateArray())
+			{
+				foreach (var text in sheet.texts)
+				{
+					if (row.TryGetProperty(text.column, out JsonElement value) && value.GetString() != "")
+					{
+						texts.Add((text.table, row.GetProperty(sheet.id).GetInt32(), sheet.step == null ? 0 : row.GetProperty(sheet.step).GetInt32()));
+					}
+				}
+			}
+		}
 		string invite = LocalizationMgr.GetMessage(10103);
-		string[] english = names.Select(n => ItemLocalizationTableMgr.instance.GetTranslateString(n.Item1, n.Item2)).ToArray();
 		try
 		{
 			foreach (string name in new[] { "Korean", "Japanese", "Spanish", "Portuguese", "French", "Russian", "Italian", "Turkey", "Taiwan" })
@@ -101,10 +131,9 @@ public class TableTests : IClassFixture<LoadedTables>
 				Assert.NotEmpty(StringConfigTableMgr.instance.GetStringConfigData("LanguageNew_" + name));
 				Assert.NotEmpty(LocalizationMgr.GetMessage(10103));
 				Assert.NotEqual(invite, LocalizationMgr.GetMessage(10103));
-				for (int i = 0; i < names.Length; i++)
+				foreach (var text in texts)
 				{
-					Assert.NotEmpty(ItemLocalizationTableMgr.instance.GetTranslateString(names[i].Item1, names[i].Item2));
-					Assert.NotEqual(english[i], ItemLocalizationTableMgr.instance.GetTranslateString(names[i].Item1, names[i].Item2));
+					Assert.True(ItemLocalizationTableMgr.instance.GetTranslateString(text.table, text.id, text.step) != "", name + " has no " + text);
 				}
 			}
 		}

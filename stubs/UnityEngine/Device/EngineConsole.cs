@@ -135,6 +135,8 @@ namespace UnityEngine
             EngineLoop.Step();
             Input.SetTouch(Centre, TouchPhase.Stationary);
             EngineLoop.RunFor(seconds);
+            // What shows only while the finger is down (a tooltip) is printed before the release.
+            if (seconds > 0f) PrintScreen();
             Input.SetTouch(Centre, TouchPhase.Ended);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerUpHandler);
             ExecuteEvents.Execute(target, data, ExecuteEvents.pointerClickHandler);
