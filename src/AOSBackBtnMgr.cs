@@ -46,6 +46,7 @@ public class AOSBackBtnMgr : MonoBehaviour
 				}
 
 				StageMgr.instance.CloseCurPopup(true, true);
+				return;
 			}
 			
 			// These overlay checks run only when a StageResult object exists; the web view check
