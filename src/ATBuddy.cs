@@ -172,6 +172,7 @@ public class ATBuddy : ATInGameObjectAbility
 					break;
 				}
 				
+				curAbilityEffect = AbilityInfo.ListItemAbility[0].Ability.Effect;
 				curAbilityTriggerCondition = AbilityInfo.ListItemAbility[0].Ability.TriggerCondition;
 			}
 		}
