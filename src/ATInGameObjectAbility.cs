@@ -298,9 +298,9 @@ public class ATInGameObjectAbility : ATInGameObject
             }
             if (val > 0)
             {
-                // The increment happens before use here, so the slot number is one above the
-                // counter value at entry, unlike the other Add methods.
-                BuffList[buffType].Add(AddToActionPool(new TagBuff(list[0].ItemAbilityId, (list[0].MinCoolTime > 0) ? ++cooltimeIndex : -1, buffType, callbackcondition, val, list[0].EffectiveTime, list[0].MinCoolTime, list[0].MaxCoolTime, 0, 0,0,list[0].UseAblePercent)));
+                // The increment happens after use here, so the slot number is the counter value
+                // at entry, as in the other Add methods.
+                BuffList[buffType].Add(AddToActionPool(new TagBuff(list[0].ItemAbilityId, (list[0].MinCoolTime > 0) ? cooltimeIndex++ : -1, buffType, callbackcondition, val, list[0].EffectiveTime, list[0].MinCoolTime, list[0].MaxCoolTime, 0, 0,0,list[0].UseAblePercent)));
             }
         }
     }
@@ -349,7 +349,7 @@ public class ATInGameObjectAbility : ATInGameObject
         }
         // The first pickup of this type creates the buff list and then starts its first entry.
         bool ret = AddItemBuffData(buffType, callback, itemAbilityInfo, true,addTime);
-        if (ret) BuffList[buffType][0].ExecuteBuff();
+        if (ret && BuffList[buffType].Count > 0) BuffList[buffType][0].ExecuteBuff();
 
         return ret;
     }
