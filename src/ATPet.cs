@@ -46,9 +46,9 @@ public class ATPet : ATInGameObject
     {
         protected override bool CheckExecutionTrigger()
         {
-            // Each trigger check moves the pet to 2 units above and 0.3 to the right of where it
-            // already is, at speed 100.
-            this.GetOwner().Move(this.GetOwner().GetPosition() + Vector3.up * 2.0f + Vector3.right * 0.3f, 100.0f);
+            // Each trigger check moves the pet to 2 units above and 0.3 to the right of the main
+            // runner, at speed 100.
+            this.GetOwner().Move(((ATBattleManager)ATBattleManager.Instance).GetMain().GetPosition() + Vector3.up * 2.0f + Vector3.right * 0.3f, 100.0f);
 
             return base.CheckExecutionTrigger();
         }
