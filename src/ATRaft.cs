@@ -65,11 +65,12 @@ public class ATRaft : TomInGameObject
 
     private void SetCrash(bool bCrash)
     {
-        // Only BeforeCrash is checked, so AfterCrash must exist whenever BeforeCrash does.
+        // BeforeCrash gates the toggle; AfterCrash is toggled only when it exists.
         if (BeforeCrash != null)
         {
             BeforeCrash.SetActive(!bCrash);
-            AfterCrash.SetActive(bCrash);
+            if (AfterCrash != null)
+                AfterCrash.SetActive(bCrash);
         }
     }
 
