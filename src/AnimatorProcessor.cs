@@ -115,7 +115,7 @@ public class AnimatorProcessor : MonoBehaviour
 					dragging = true;
 				}
 			}
-			else
+			else if(!Input.GetMouseButtonUp(0))
 			{
 				dragging = false;
 			}
