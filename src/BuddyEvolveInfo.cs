@@ -57,7 +57,7 @@ public class BuddyEvolveInfo
                             // Single-value entries are dropped when the Chance column is empty.
                             if (!string.IsNullOrEmpty(chance))
                             {
-                                if (chances.Count > 0 && chances[0] != null && chances[0].Length > 0)
+                                if (chances.Count > i && chances[i] != null && chances[i].Length > 0)
                                 {
                                     // The chance lookup uses index i, so Chances needs at least as
                                     // many entries as Items.
