@@ -89,8 +89,9 @@ public class ConfigTableMgr : RennoTro.MonoSingleton<ConfigTableMgr>, ILoadData
 
     public void ClearData()
     {
-		// Throws if no non-empty sheet was ever loaded, since the table is still null.
-		m_configTable.Clear();
+		// Does nothing if no non-empty sheet was ever loaded, since the table is still null.
+		if (m_configTable != null)
+			m_configTable.Clear();
     }
 
     #endregion
