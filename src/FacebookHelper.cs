@@ -186,10 +186,7 @@ public class FacebookHelper : MonoBehaviour
                                         MonoSingleton<UserBehaviorMgr>.instance.ImmediatelyCompleteUserBehavior(questInfoTemp.Id, new System.Action<bool>(result2 =>
                                         {
                                             // @@ 로딩 표시 끝
-                                            if (result2)
-                                            {
-                                                MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);  //튜토리얼 땜에 넣어준다.
-                                            }
+                                            MonoSingleton<StageMgr>.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);  //튜토리얼 땜에 넣어준다.
 
                                         }));
                                     }
