@@ -109,7 +109,7 @@ public class GAHelper : MonoBehaviour {
     {
         if (ga != null)
         {
-            ga.LogScreen(new AppViewHitBuilder().SetScreenName(name).SetCustomMetric(value, "value"));
+            ga.LogScreen(new AppViewHitBuilder().SetScreenName(name).SetCustomMetric(1, value.ToString()));
 
         }
     }
