@@ -222,7 +222,8 @@ public class InGameDropItemTableMgr : RennoTro.MonoSingleton<InGameDropItemTable
     /// </summary>
     public int GetDropItemIndex(int itemId, int level = 1)
     {
-        int itemIndex = GetDropItem(itemId, level).DropItemId;
+        InGameDropItemInfo dropItem = GetDropItem(itemId, level);
+        int itemIndex = dropItem != null ? dropItem.DropItemId : 0;
         return itemIndex;
     }
 }
