@@ -205,15 +205,16 @@ public struct StatInfo
 			if (item.AbilityId != 0 && item.AbilityId <= 10)
 			{
 				
+				int statLevel = enhanceLevel;
 				if (info != null)
 				{
 					var data = info.CharacterSkillList.Find(item1 => item1.ItemAbilityId == item.ItemAbilityId);
-					// The assignment changes the shared parameter, so a level found for one skill
-					// carries over to later rows that have no owned skill entry.
-					enhanceLevel = data == null ? enhanceLevel : data.EnhanceLevel;
+					// Each row starts from the level passed in, so rows that have no owned skill
+					// entry keep that level.
+					statLevel = data == null ? enhanceLevel : data.EnhanceLevel;
 				}
 				
-				itemabilityInfo[((ItemTableMgr.StatType)item.AbilityId)] = new InGameAbilityValueInfo(itemid, enhanceLevel, item);
+				itemabilityInfo[((ItemTableMgr.StatType)item.AbilityId)] = new InGameAbilityValueInfo(itemid, statLevel, item);
 			}
 		}
 	}
