@@ -265,7 +265,7 @@ public class ItemLocalizationTableMgr : RennoTro.MonoSingleton<ItemLocalizationT
 	public string[] GetFormatsString(string[] _list, PlayerData.UserTreasureItem _item, ItemInfo iteminfo, int abilityindex = 0, int subStep = 0)
 	{
 		int cursor = 0;
-		int nextIndex = 0;
+		int nextIndex = -1;
 		ItemInfo itemInfo;
 		int enhancelevel = 0;
 		if(_item == null)
@@ -287,6 +287,14 @@ public class ItemLocalizationTableMgr : RennoTro.MonoSingleton<ItemLocalizationT
 
 		for(int i = 0; i < _list.Length; i++)
 		{
+			// Quotes are removed before parsing; an entry that ends up empty stops the loop and
+			// returns the list with only some codes replaced.
+			_list[i] = _list[i].Replace("\"", string.Empty);
+
+			if(_list[i] == string.Empty){
+				CLog.LogError("ItemLocal => " + abilityindex + " Error");
+				return _list;
+			}
 
 			// For subStep 2, a code repeated right after itself is filled at the max enhance level
 			// and any other code at level 0; e.g. codes 9,9 show the level-0 value then the max
@@ -305,18 +313,8 @@ public class ItemLocalizationTableMgr : RennoTro.MonoSingleton<ItemLocalizationT
 				penaltyId = int.Parse(_list[i]);
 			}
 
-			// The lookup runs before the empty-entry check and assumes an ability with this id
-			// exists.
+			// The lookup assumes an ability with this id exists.
 			ItemAbilityValueInfo ability = itemInfo.ListItemAbility.Find((ItemAbilityInfo item) => item.ItemAbilityId == abilityindex).GetAbilityValueInfo(enhancelevel);
-
-			// Quotes are removed before parsing; an entry that ends up empty stops the loop and
-			// returns the list with only some codes replaced.
-			_list[i] = _list[i].Replace("\"", string.Empty);
-
-			if(_list[i] == string.Empty){
-				CLog.LogError("ItemLocal => " + abilityindex + " Error");
-				return _list;
-			}
 			
 			// Each Value code without a treasure skill takes the next evolve result in order, so
 			// the sheet needs at least as many results as Value codes.
@@ -491,9 +489,10 @@ public class ItemLocalizationTableMgr : RennoTro.MonoSingleton<ItemLocalizationT
 				}
 
 				// Append mode ends only once the next run's name is not registered.
-				if(i > 0 && !infos[i-1].TableName.Equals(currentTableName) && !returnTable.ContainsKey(info.TableName))
+				if(i + 1 < infos.Length && !infos[i].TableName.Equals(currentTableName) && !returnTable.ContainsKey(new ItemLocalizationInfo(infos[i+1]).TableName))
 				{
 					isAppending = false;
+					subTable = new Dictionary<table, ItemLocalizationInfo>();
 				}
 			}
 		}
