@@ -50,10 +50,7 @@ public class ListItemAttendance : ListItem
 
         // Indices are zero-based: with a count of 3, items 0 to 2 are marked as received and item
         // 2 animates.
-        if (_index < MonoSingleton<PlayerData>.instance.m_AttendanceReceiveRewardCount)
-        {
-            IsActiveReward(true);
-        }
+        IsActiveReward(_index < MonoSingleton<PlayerData>.instance.m_AttendanceReceiveRewardCount);
 
         if (_index == MonoSingleton<PlayerData>.instance.m_AttendanceReceiveRewardCount - 1)
         {
