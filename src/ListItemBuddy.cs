@@ -54,6 +54,8 @@ public class ListItemBuddy : ListItem
 
 
     private PlayerData.UserBuddyItem UserBuddyItemInfo = null;
+    // UID of the buddy the player picked; the highlight follows it when the cells are refilled.
+    static long PickedUID;
     /// <summary>
     /// Maps the name of a clickable child to an index; only the icon is listed.
     /// </summary>
@@ -84,6 +86,7 @@ public class ListItemBuddy : ListItem
                     }
 
                     sp_obj_SeletImg.SetActive(true);
+                    PickedUID = UserBuddyItemInfo != null ? UserBuddyItemInfo.UID : 0;
 
                     StageItemInven.SelectUserBuddySell = this;
 
@@ -116,6 +119,10 @@ public class ListItemBuddy : ListItem
 
     public void SetBuddySell(PlayerData.UserBuddyItem buddyItemInfo)
     {
+        // While a pick stands, only the cell that now holds the picked buddy keeps the highlight.
+        if (StageItemInven.SelectUserBuddySell != null)
+            sp_obj_SeletImg.SetActive(buddyItemInfo != null && buddyItemInfo.UID == PickedUID);
+
         UserBuddyItemInfo = buddyItemInfo;
 
         if (sp_img_BuddyIcon != null && UserBuddyItemInfo != null)
