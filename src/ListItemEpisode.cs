@@ -472,7 +472,7 @@ public class ListItemEpisode : ListItem
             LastDistacen = ES.LastDistance;
             // LongestDistance is used as a point index and clamped to the last point, e.g. 12 with
             // 10 points gives 9.
-            LongestDin = m_OnMapPoint.Count < ES.LongestDistance ? m_OnMapPoint.Count - 1 : ES.LongestDistance;
+            LongestDin = m_OnMapPoint.Count <= ES.LongestDistance ? m_OnMapPoint.Count - 1 : ES.LongestDistance;
         }
         var QuestList = MonoSingleton<QuestTableMgr>.instance.GetQuestListByEpisode(m_ItemInfo.Id);
         for (int i = 0; i < QuestList.Count; i++)
