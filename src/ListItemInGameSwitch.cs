@@ -300,7 +300,7 @@ public class ListItemInGameSwitch : ListItem
                 int value = tagHealRecoveryPoint;
                 if (targetRunner.GetTagHealValue() + tagHealRecoveryPoint > tagHealRecoveryMax)
                 {
-                    value = targetRunner.GetTagHealValue() + tagHealRecoveryPoint - tagHealRecoveryMax;
+                    value = tagHealRecoveryMax - targetRunner.GetTagHealValue();
                 }
                 if (value > 0)
                 {
