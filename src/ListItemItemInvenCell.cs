@@ -196,7 +196,7 @@ public class ListItemItemInvenCell : ListItem, IPointerDownHandler, IPointerUpHa
             // tooltip early.
             elapsedTime_pointerDown += Time.smoothDeltaTime;
         }
-        if (OpenPopup == false && elapsedTime_pointerDown > 0.5f)
+        if (OpenPopup == false && itemData != null && elapsedTime_pointerDown > 0.5f)
         {
             MonoSingleton<StageMgr>.instance.OpenPopup("StageToolTip",
             UTIL.Hash(
