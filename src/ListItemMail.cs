@@ -68,6 +68,7 @@ public class ListItemMail : ListItem
         itemData = item;
         _index = index;
         MailType = type;
+        remainTime = DateTime.MinValue;
 
         SetItemMailData();
     }
@@ -149,6 +150,10 @@ public class ListItemMail : ListItem
             {
                 sp_txt_RewardName.gameObject.SetActive(false);
                 sp_img_Icon.gameObject.SetActive(false);
+                sp_img_CharIcon.gameObject.SetActive(false);
+                sp_obj_TiKetGacha.SetActive(false);
+                sp_btn_Collect.gameObject.SetActive(false);
+                sp_btn_Use.gameObject.SetActive(false);
             }
         }
     }
