@@ -135,7 +135,7 @@ public class ListItemRankingBoast : RennoTro.ListItem
 			sp_txt_Score.text = friendsinfo.BestScroe.ToString();
 			sp_btn_Select.interactable = CheckSendMessage(m_UserFriends.PlatformId);
 			KakaoFriendInfo platformFriendInfo = RennoTro.MonoSingleton<PlayerData>.instance.GetPlatformFriendInfo(m_UserFriends.PlatformId);
-			SetButtonAble(RennoTro.MonoSingleton<PlayerData>.instance.IsAllowToSendKakaoMsg(platformFriendInfo) && platformFriendInfo.allowed_msg);
+			SetButtonAble(sp_btn_Select.interactable && RennoTro.MonoSingleton<PlayerData>.instance.IsAllowToSendKakaoMsg(platformFriendInfo) && platformFriendInfo.allowed_msg);
 		}
 	}
 
