@@ -186,9 +186,9 @@ public class ListItemSetMyCharacter : ListItem {
 				if (MonoSingleton<StageMgr>.instance.CurPopupName == string.Empty) {
 					CharacterRefresh ();
 					StageLobby.instance.ChangeTagCharacter = true;
-				} else if (charInfo.LevelLimit != m_Setdefalt) {
+				} else if (charInfo != null && charInfo.LevelLimit != m_Setdefalt) {
 					CharacterRefresh ();
-				} else if(charInfo.LevelLimit == m_Setdefalt ){
+				} else if(charInfo != null && charInfo.LevelLimit == m_Setdefalt ){
 					StageSetCharacter.Instance.SetButtonState (null, true, false);
 				}
 
