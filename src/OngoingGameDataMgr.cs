@@ -219,6 +219,7 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         {
             ongoingGameData = new OngoingGameData();
             saveData();
+            if (_callback != null) _callback();
         }
     }
 
@@ -640,6 +641,12 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
                     {
                         GAMERESULT rinfo = packet as GAMERESULT;
                         StartCoroutine(PlayGachaEffect(rinfo));
+                    }
+                    else
+                    {
+                        ongoingGameData = new OngoingGameData();
+                        saveData();
+                        if (callback != null) callback();
                     }
 
                     
