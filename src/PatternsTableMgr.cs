@@ -815,7 +815,7 @@ public class PatternsTableMgr : RennoTro.MonoSingleton<PatternsTableMgr>, ILoadD
         PatternSettingInfo data = GetSettingData(PatternModeSettingType.WaterPatternSetting, enterPortalNumber, large);
         if (data == null)
         {
-            return (WaterPatternSettingInfo)m_inGamepatternSetting[PatternModeSettingType.WaterPatternSetting][large == true ? "EndWaterWave_Big" : "EndWaterhWave"];
+            return (WaterPatternSettingInfo)m_inGamepatternSetting[PatternModeSettingType.WaterPatternSetting][large == true ? "EndWaterWave_Big" : "EndWaterWave"];
         }
         return (WaterPatternSettingInfo)data;
     }
