@@ -235,7 +235,7 @@ public class PlatformBuilder : MonoBehaviour
 
 				// When the oldest live piece is a portal phase, one more entry is dropped from the
 				// queue, so the piece after the portal is not repeated.
-				if (DynamicPlatform.Instance.CompareTheOldestPlatformName(portalPhaseName))
+				if (DynamicPlatform.Instance.CompareTheOldestPlatformName(portalPhaseName) && m_platformQueue.Count > 1)
 				{
 					m_platformQueue.Dequeue();
 				}
@@ -1212,7 +1212,7 @@ public class PlatformBuilder : MonoBehaviour
 					string[] curItem = splitObjectDataToArray(item_o[x]);
 					string[] nextItem = splitObjectDataToArray(nextitemRow[x]);
 					
-					if (string.IsNullOrEmpty(curItem[i]))
+					if (string.IsNullOrEmpty(curItem[i]) || parentobj == null)
 						continue;
 					
 					ItemInfo info = ingameManager.GetItemInfo(curObj[i]);
@@ -1495,6 +1495,7 @@ public class PlatformBuilder : MonoBehaviour
 		    if (curInfo == null)
 		    {
 			    CLog.LogError(curItem);
+			    return resultObj;
 		    }
 		    // Only items that CheckReplaceSecondObstacleItem accepts may displace a queued coin;
 		    // Spring never does.
