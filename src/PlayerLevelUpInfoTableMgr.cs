@@ -71,7 +71,7 @@ public class PlayerLevelUpInfoTableMgr : MonoSingleton< PlayerLevelUpInfoTableMg
 
         PlayerLevelUpInfo playerLevelUpNeedInfo = GetPlayerLevelInfoFromLevel(level);
 
-        if (playerLevelUpNeedInfo == null)
+        if (playerLevelUpNeedInfo == null || playerLevelUpNeedInfo.Exp == 0)
         {
             return 0;
         }
