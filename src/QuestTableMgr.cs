@@ -99,6 +99,7 @@ public class QuestInfo
         LobbyIcon = csvinfo.LobbyIcon;
         LinkedPopup_LobbyIcon = csvinfo.LinkedPopup_LobbyIcon;
         IconSize = csvinfo.IconSize;
+        Description = csvinfo.Description;
     }
 }
 
