@@ -98,11 +98,11 @@ namespace RennoTro
             Dictionary<string, AudioClip> dic = new Dictionary<string, AudioClip>();
             foreach (AudioClip ac in AudioClipList)
             {
-                dic.Add(ac.name, ac);
+                dic[ac.name] = ac;
             }
             if (AudioClipList.Count != 0)
             {
-                dicBgm.Add(eThema, dic);
+                dicBgm[eThema] = dic;
                 curThema = eThema;
             }
         }
@@ -343,7 +343,7 @@ namespace RennoTro
                     dic[ac.name] = ac;
                 }
             }
-            if (dicSounds.ContainsKey(sType) == false)
+            if (dicSounds.ContainsKey(sType) == false || dicSounds[sType].Count == 0)
             {
                 dicSounds[sType] = dic;
             }
@@ -388,11 +388,7 @@ namespace RennoTro
             dicSoundCategory.TryGetValue(sType, out sCategory);
             foreach (AudioSource AC in sCategory.AudioList)
             {
-                if (!AC.isPlaying)
-                {
-                    return false;
-                }
-                else
+                if (AC.isPlaying && AC.clip == ac)
                 {
                     return true;
                 }
@@ -469,7 +465,7 @@ namespace RennoTro
             dicSoundCategory.TryGetValue(sType, out sCategory);
             foreach (AudioSource AC in sCategory.AudioList)
             {
-                if (Name == AC.name)
+                if (AC.clip != null && Name == AC.clip.name)
                 {
                     AC.Stop();
                 }
@@ -663,7 +659,7 @@ namespace RennoTro
                 {
                     if (loadDicObject.ContainsKey(_objName[i]))
                     {
-                        dicObject.Add(_objName[i], loadDicObject[_objName[i]]);
+                        dicObject[_objName[i]] = loadDicObject[_objName[i]];
                     }
                 }
             }
