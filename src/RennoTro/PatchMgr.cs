@@ -52,7 +52,10 @@ namespace RennoTro
             errorCode = enumError.None;
             curFileProgress = 0f;
             allFileProgress = 0f;
-
+            elapseTimeFromConnectPatchServer = 0;
+            openedPopupForFailConnectPatchServer = false;
+            startConnectPatchServer = false;
+            finishConnectPatchServer = false;
         }
 
         private float elapseTimeFromConnectPatchServer = 0;
@@ -71,7 +74,8 @@ namespace RennoTro
             }
 
             //  패치 서버가 계속 연결 시도 중이지만 MaxWaitingTime_ConnectPatchServer 시간내에 연결이 안됨
-            if (elapseTimeFromConnectPatchServer > GameDefine.MaxWaitingTime_ConnectPatchServer)
+            if (elapseTimeFromConnectPatchServer > GameDefine.MaxWaitingTime_ConnectPatchServer
+                && openedPopupForFailConnectPatchServer == false)
             {
                 openedPopupForFailConnectPatchServer = true;      // 문구를 출력한 후 다시는 체크하지 않는다.
 
@@ -179,9 +183,6 @@ namespace RennoTro
 
             curFileProgress = 1f;
             allFileProgress = (curIdx + curFileProgress) / allCount;
-
-
-            www.Dispose();
         }
 
 
@@ -232,6 +233,7 @@ namespace RennoTro
                 {
                     errorCode = enumError.PatchFileDownLoadError;
                     CLog.Log("PatchMgr.cs downloadFiles / " + wwwFile.error + ": " + wwwFile.url);
+                    wwwFile.Dispose();
                     break;
                 }
 
@@ -245,6 +247,7 @@ namespace RennoTro
                 System.IO.BinaryWriter bw = new System.IO.BinaryWriter(f);
 
                 bw.Write(wwwFile.bytes);
+                wwwFile.Dispose();
 
                 bw.Close();
                 f.Close();
@@ -271,6 +274,8 @@ namespace RennoTro
                 {
                     yield return null;
                 } while (isDownloadingPatchfileNow);
+                if (errorCode != enumError.None)
+                    break;
                 if (!IsInPatchFolder(fileInfo))
                 {
                     errorCode = enumError.PatchFileDownLoadError;
@@ -315,7 +320,7 @@ namespace RennoTro
             {
                 errorCode = enumError.PatchFileDownLoadError;
                 CLog.LogError($"PatchMgr.cs downloadFiles error / file name = {curDownFile} , error = {e.Error.Message}");
-                StopCoroutine(downloadPatchFiles());
+                isDownloadingPatchfileNow = false;
             }
 
         }
