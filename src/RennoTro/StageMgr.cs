@@ -501,7 +501,7 @@ namespace RennoTro {
             if ( stackPopup.Count > 0 ) {
                 if ( justWantToClosePopup ) {
                     this.SetClosePopupName ();
-                } else {
+                } else if ( calledCouroutineOpenPopup == false ) {
                     popupInfo prevPopupInfo = stackPopup.Pop ();
                     this.OpenPopup ( prevPopupInfo.name, prevPopupInfo.hash, prevPopupInfo.callback );
                 }
