@@ -1339,10 +1339,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                             if (GameDefine.bUseFaceBook == true)
                             {
                                 PlayerData.instance.UpdateFaceBooKFriendList(login.platformfriendlist);
-
-                                CommonPacketHandler(p, resultFunc);
-                                StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                             }
+
+                            CommonPacketHandler(p, resultFunc);
+                            StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         }
                         else
                         {
@@ -2280,6 +2280,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                             }
 
                             CommonPacketHandler(p, resultFunc);
+                        }
+                        else
+                        {
+                            PlayerDataMgr.instance.NetworkErrorMsg(p.ERROR, resultFunc);
                         }
                     });
                 }
