@@ -124,7 +124,7 @@ public class SoundTableMgr : MonoSingleton<SoundTableMgr>, ILoadData
     /// </summary>
     public List<string> GetSoundDataList(Sound_Type type)
     {
-        if(m_soundTable.ContainsKey(type) == false)
+        if(m_soundTable == null || m_soundTable.ContainsKey(type) == false)
         {
             return null;
         }
@@ -138,7 +138,10 @@ public class SoundTableMgr : MonoSingleton<SoundTableMgr>, ILoadData
 
     public void ClearData()
     {
-        m_soundTable.Clear();
+        if (m_soundTable != null)
+        {
+            m_soundTable.Clear();
+        }
     }
 
 }
