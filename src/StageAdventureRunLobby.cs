@@ -1458,6 +1458,11 @@ public class StageAdventureRunLobby : RennoTro.Stage, IListener
         float IndexHeight;
         float item_Height;
 
+        if (MonoSingleton<PlayerData>.instance.GetFriendMyRank() == null)
+        {
+            return;
+        }
+
         Pos = nowHolder.GetComponent<GridLayoutGroup>().cellSize.y;
         skipNum = FriendsRankingSortDataList.FindIndex((PlayerData.UserFriend item) => item.UserId == MonoSingleton<PlayerData>.instance.GetFriendMyRank().UserId);
         IndexHeight = Pos;
