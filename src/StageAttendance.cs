@@ -80,7 +80,7 @@ public class StageAttendance : Stage
             List<AttendanceRewardInfo> Step_RewardList = MonoSingleton<AttendanceRewardTableMgr>.instance.GetAttendanceRewardInfoList(attendancetype, id);
             foreach (AttendanceRewardInfo item in Step_RewardList)
             {
-                if (m_DayList.GetList().Count >= i)
+                if (m_DayList.GetList().Count <= i)
                     m_DayList.Add(sp_obj_Holder, "ListItemAttendance");
 
                 m_DayList.GetList()[i].SettingRewardInfo(item, i);
