@@ -38,7 +38,7 @@ public class StageBoastRareCharacter : RennoTro.Stage
     public override void init()
     {
         scrollView = sp_obj_ScrollView.GetComponent<LoopVerticalScrollRect>();
-        m_AddAndRemoveFriends += AddAndRemoveFriends;
+        m_AddAndRemoveFriends = AddAndRemoveFriends;
         LocalInit();
         ClearUI();
     }
