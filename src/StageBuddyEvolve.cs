@@ -524,6 +524,8 @@ public class StageBuddyEvolve : Stage
 			this.sp_btn_Upgrade.gameObject.SetActive (!buddyData.isEvolve);
 			this.sp_btn_Cancel.gameObject.SetActive (buddyData.isEvolve);
 			this.sp_btn_InstantlyUpgrade.gameObject.SetActive (buddyData.isEvolve);
+			this.sp_btn_Cancel.interactable = true;
+			this.sp_btn_InstantlyUpgrade.interactable = true;
 			this.SetBtnData (buddyData);
 
 		}
@@ -648,7 +650,7 @@ public class StageBuddyEvolve : Stage
 
 	/// <summary>
 	/// Locks every action once the timer reaches zero, while waiting for a refreshed state.
-	/// SetBuddyData does not reset interactable on Cancel or Instant.
+	/// SetBuddyData makes Cancel and Instant interactable again on each refresh.
 	/// </summary>
 	private void DisableEvolveBtn(){
 		this.sp_btn_Cancel.interactable = false;
@@ -666,10 +668,9 @@ public class StageBuddyEvolve : Stage
 	private int GetEvolveStepDia(PlayerData.UserBuddyItem item){
 		var EvolveDate=this.BuddyData.Evolve_sDate.AddSeconds (BuddyData.Evolve_time);
 		var ldiff = (EvolveDate-MonoSingleton<PlayerData>.instance.m_ServerDateTime);
-		// Offset between the local clock and the cached server time; it is subtracted from the
-		// server-based remainder below. If the offset is already at least as large as the
-		// remainder, haveTime stays 0.
-		var duetime = ( DateTime.Now -MonoSingleton<PlayerData>.instance.m_ServerDateTime);
+		// Time since the cached server time by the UTC clock; subtracting it from the remainder
+		// leaves EvolveDate - UtcNow. If it is already at least the remainder, haveTime stays 0.
+		var duetime = ( DateTime.UtcNow -MonoSingleton<PlayerData>.instance.m_ServerDateTime);
 		double haveTime = 0;
 		if (duetime < ldiff) {
 			ldiff -= duetime;
@@ -702,6 +703,9 @@ public class StageBuddyEvolve : Stage
 			minDia = 1;
 			maxTime = MonoSingleton<ConfigTableMgr> .instance.GetConfigData("EvolveSteptime1");
 			minTime =  60;
+		}
+		if (haveTime <= 0) {
+			return 0;
 		}
 		// Linear interpolation between the bracket's two points (minTime, minDia) and (maxTime,
 		// maxDia), rounded to whole units. Example: minTime 60, minDia 1, maxTime 3600, maxDia 10
