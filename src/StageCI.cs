@@ -171,9 +171,10 @@ public class StageCI : Stage , IListener
     {
         m_bFinishGetHash = false;
         yield return null;
-        // The result is stored on the UI builder. If init found no builder, this line throws and
-        // the flag stays false.
-        uiBuilderOutGame.hash = GetApplicationHash(HASH_ALGORITHM.MD5, true);
+        // The result is stored on the UI builder. If init found no builder, no hash is stored and
+        // the flag is still set.
+        if (uiBuilderOutGame != null)
+            uiBuilderOutGame.hash = GetApplicationHash(HASH_ALGORITHM.MD5, true);
         m_bFinishGetHash = true;
     }
 
