@@ -53,7 +53,8 @@ public class StageCharacterEvolutionResult : Stage
 		ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(charIndex);
 		// Uses the same ability filter as StageCharacterEvolution.RefreshInfo (OpenIfEvolved == 1
 		// and a SkillLevel type), so both popups show the same skill.
-		AbilityInfo abilityInfo = MonoSingleton<ItemTableMgr>.instance.GetAbilityData( itemData.ListItemAbility.Find( items => ( items.OpenIfEvolved == 1 ) && ( items.EnhanceType ==  ItemTableMgr.ItemAbility_EnhanceType.SkillLevel ) ).AbilityId );
+		var evolveAbility = itemData.ListItemAbility != null ? itemData.ListItemAbility.Find( items => ( items.OpenIfEvolved == 1 ) && ( items.EnhanceType ==  ItemTableMgr.ItemAbility_EnhanceType.SkillLevel ) ) : null;
+		AbilityInfo abilityInfo = evolveAbility != null ? MonoSingleton<ItemTableMgr>.instance.GetAbilityData( evolveAbility.AbilityId ) : null;
 		if( abilityInfo != null )
 		{
 			sp_txt_SkillName.text = abilityInfo.Name;
