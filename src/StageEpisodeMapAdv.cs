@@ -87,6 +87,7 @@ public class StageEpisodeMapAdv : Stage
 	{
 		// Adds the episode list on every opening, reusing existing list items. The scroll position
 		// is taken from CurEpisodeID, not from SelectEpisordId.
+		this.PopupCallback = callback;
 		this.SelectEpisordId = RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID;
 		this.AddEpisode();
 		BuildUI.Instance.SetCanvasSortOder(base.gameObject.name, false);
