@@ -306,6 +306,7 @@ public class StageGachaAndUnLockResult : Stage
                 MonoSingleton<Active_CharacterController>.instance.ShowBuyBuddyShop(m_ItemInfo.ItemId);//착용되어있지 않는 버디라면 아이템 아이디로 보여지게..
                 sp_txt_CharTitle.text =LocalizationMgr.GetMessage(10390);//버디 수령
                 sp_obj_BuddyBuying.SetActive(false);
+                sp_obj_GachaCharacter.SetActive(false);
                 sp_obj_Character.SetActive(true);
                 sp_obj_Gacha.SetActive(false);
                 sp_obj_MasterBuddy.SetActive(false);
