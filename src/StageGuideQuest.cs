@@ -337,14 +337,14 @@ public class StageGuideQuest : Stage, IListener
         if (sp_img_Reward1.gameObject.activeSelf)
         {
             ItemInfo item = MonoSingleton<ItemTableMgr>.instance.GetItemData(Info.ListQuestReward[0].ItemId);
-            sp_img_Reward1.sprite = MonoSingleton<DataMgr>.instance.GetSprite(item.Icon);
+            if (item != null) sp_img_Reward1.sprite = MonoSingleton<DataMgr>.instance.GetSprite(item.Icon);
             sp_txt_RewardText1.text = Info.ListQuestReward[0].Number.ToString();
         }
         sp_img_Reward2.gameObject.SetActive((Info.ListQuestReward.Count > 1));
         if (sp_img_Reward2.gameObject.activeSelf)
         {
             ItemInfo item = MonoSingleton<ItemTableMgr>.instance.GetItemData(Info.ListQuestReward[1].ItemId);
-            sp_img_Reward2.sprite = MonoSingleton<DataMgr>.instance.GetSprite(item.Icon);
+            if (item != null) sp_img_Reward2.sprite = MonoSingleton<DataMgr>.instance.GetSprite(item.Icon);
             sp_txt_RewardText2.text = Info.ListQuestReward[1].Number.ToString();
         }
 
@@ -431,7 +431,7 @@ public class StageGuideQuest : Stage, IListener
             }
             else
             {
-                var list = MonoSingleton<PlayerData>.instance.m_RelayCharacterList.Find(item => item.ItemId == Info.Postcondition.Id);
+                var list = MonoSingleton<PlayerData>.instance.m_RelayCharacterList.Find(item => item != null && item.ItemId == Info.Postcondition.Id);
                 if (list != null)
                 {
                     return true;
