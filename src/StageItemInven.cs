@@ -944,6 +944,7 @@ public class StageItemInven : Stage, RennoTro.IListener
         }
 
         m_ItemInvenList.Clear();
+        MysteryItem = null;
 
         AddScrollItem();
     }
