@@ -694,10 +694,10 @@ public class StageLobby : Stage, IListener
                 {
                     CheckEvolveCompleteBuddy(packet.buddyList);
                 }
-                // buddyList is checked for null on the line above but read here without that
-                // check. The guide quest popup opens only when no buddy popup is pending and the
+                // A null buddyList counts as empty here. The guide quest popup opens only when no
+                // buddy popup is pending and the
                 // popup queue is idle.
-                if (packet.buddyList.Length == 0 && MonoSingleton<StageMgr>.instance.CurPopupName != "StageEvolveCompleteBuddy" && !didFinishToCheckOpenPopup)
+                if ((packet.buddyList == null || packet.buddyList.Length == 0) && MonoSingleton<StageMgr>.instance.CurPopupName != "StageEvolveCompleteBuddy" && !didFinishToCheckOpenPopup)
                 {
                     if (MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() == null)
                     {
