@@ -258,23 +258,15 @@ public class StageMail : Stage, IListener
                                 }                                
                             }, false);
 
-                        for (int j = 0; j < maillist[i].giftList.Count; j++)
+                        foreach (PlayerData.UserMail tempmail in tempmaillist)
+                        for (int j = 0; j < tempmail.giftList.Count; j++)
                         {
-                            ItemInfo info = MonoSingleton<ItemTableMgr>.instance.GetItemData(maillist[i].giftList[j].ItemId);
+                            ItemInfo info = MonoSingleton<ItemTableMgr>.instance.GetItemData(tempmail.giftList[j].ItemId);
                             if (info != null)
                             {
-                                if (j == 0)
-                                {
-                                    //보물 10개 모으기 퀘스트
-                                    if (info.ItemType == ItemTableMgr.ItemInfo_ItemType.Treasure)
-                                    {
-                                        MonoSingleton<UserBehaviorMgr>.instance.OnOutGameUserBehavior(QuestTableMgr.PostconditionType.CollectCount_Treasures, maillist[i].giftList[0].Number, maillist[i].giftList[0].ItemId, string.Empty, true);
-                                    }
-                                }
-
                                 if (info.ItemType == ItemTableMgr.ItemInfo_ItemType.Medal)
                                 {
-                                    MonoSingleton<PlayerData>.instance.rankingReward += maillist[i].giftList[j].Number;
+                                    MonoSingleton<PlayerData>.instance.rankingReward += tempmail.giftList[j].Number;
                                 }
                             }
                         }
