@@ -116,8 +116,8 @@ public class StagePopupBuyMaterials : Stage
     }
 
     /// <summary>
-    /// The affordability check uses the single unit price, while the request asks for NeedtoNumber
-    /// items.
+    /// The affordability check uses the unit price times NeedtoNumber, matching the request for
+    /// NeedtoNumber items.
     /// </summary>
     void BuyingNow(bool IsCash)
     {
@@ -128,14 +128,14 @@ public class StagePopupBuyMaterials : Stage
         if (IsCash)
         {
             priceId = (int)ConsumableEnum.ShopDiamond;
-            cost = MaterialData.CashPrices;
+            cost = (long)MaterialData.CashPrices * NeedtoNumber;
             hasCash = PlayerData.instance.Cash;
         }
         // 신비의 파편으로 구매
         else
         {
             priceId = (int)ConsumableEnum.ShopCrystalPiece;
-            cost = MaterialData.ExtractsPrices;
+            cost = (long)MaterialData.ExtractsPrices * NeedtoNumber;
             if (UserItemList.Find(item => item.ItemId == priceId) != null)
             {
                 hasCash = UserItemList.Find(item => item.ItemId == priceId).Number;
