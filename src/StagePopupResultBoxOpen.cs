@@ -139,7 +139,7 @@ public class StagePopupResultBoxOpen : Stage, IPointerDownHandler
         List<int> TempItemCountList = new List<int>();
         // Merges duplicate ids by summing counts in first-seen order, e.g. ids [5,7,5] with counts
         // [1,2,3] become [5,7] with [4,2].
-        for (int j = 0; j < ItemIdList.Count; j++)
+        for (int j = 0; ItemIdList != null && j < ItemIdList.Count; j++)
         {
             if (TempItemIdList.Contains(ItemIdList[j]))
             {
