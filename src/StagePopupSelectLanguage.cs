@@ -50,6 +50,8 @@ public class StagePopupSelectLanguage : RennoTro.Stage, RennoTro.IListener
 
     public override void OnPopupOpened(Hashtable hash, Action<string> callback)
     {
+        PopupCallback = callback;
+
         RefreshScrollItem();
 
         BuildUI.Instance.SetCanvasSortOder(gameObject.name, false);
