@@ -217,12 +217,12 @@ public class StagePopupTextField : Stage, IListener
                     {
                         // Coupon codes follow the same ASCII-only rule, checked on the code with
                         // spaces removed, although the request sends the raw label text.
-                        if (marked.Contains("!"))
+                        if (Regex.Replace(sp_txt_CouponCode.text.Replace(" ", string.Empty), "[^0-9a-zA-Z]", "!").Contains("!"))
                         {
                             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50095)), (str) =>
                             {
-                                sp_txt_ChangeNickname.text = string.Empty;
-                                InputField_NickName.text = string.Empty;
+                                sp_txt_CouponCode.text = string.Empty;
+                                InputField_Coupon.text = string.Empty;
                             });
 
                             return;
