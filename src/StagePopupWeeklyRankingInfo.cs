@@ -116,6 +116,8 @@ public class StagePopupWeeklyRankingInfo : Stage
         Hashtable hash,
         Action<string> callback)
     {
+        PopupCallback = callback;
+
         // Opens on the overall tab with the daily rewards.
         SetRankingRewardUI(true);
         SetRankingRewardTypeUI(true);
