@@ -40,10 +40,10 @@ public class StageRankingBoast : Stage
         scrollView = sp_obj_ScrollView.GetComponent<LoopVerticalScrollRect>();
 
         // The handlers are hooked to static delegates so list items can call back without a
-        // reference; every init adds another subscription.
-        m_AddAndRemoveFriends += AddAndRemoveFriends;
+        // reference; every init replaces the previous subscription.
+        m_AddAndRemoveFriends = AddAndRemoveFriends;
 
-        m_MedalIconSet += MedalUISet;
+        m_MedalIconSet = MedalUISet;
 
         LocalInit();
 
@@ -91,8 +91,7 @@ public class StageRankingBoast : Stage
         }
         else
         {
-            // The non-dynamic path fills rows from the whole platform friend list, not from the
-            // filtered FriendsList.
+            // The non-dynamic path fills rows from the filtered FriendsList.
             NomalScrollInit();
         }
 
@@ -127,12 +126,14 @@ public class StageRankingBoast : Stage
                 {
                     MonoSingleton<StageMgr>.instance.OpenPopup("StagePopupBoast",
                                                                Hash(
-                                                               "FriendsInfo", SelectUserFriends,
+                                                               "FriendsInfo", new List<PlayerData.UserFriend>(SelectUserFriends),
                                                                "TemplateId", PlatformHelper.kakao_gamemsg_newrecordIdTemplateId,
                                                                "Value", MonoSingleton<PlayerData>.instance.GetFriendMyRank().BestScroe),
                                                                delegate(string str) { }, false);
                     // After handing off the selection, every row is unticked and made selectable
-                    // again, but SelectUserFriends itself is not cleared here.
+                    // again, and the selection itself is cleared.
+                    SelectUserFriends.Clear();
+                    sp_btn_SendBtn.interactable = false;
                     if (GameDefine.DynamicScrollOn)
                     {
                         foreach (ListItemRankingBoast obj in sp_obj_Holder.transform.GetComponentsInChildren<ListItemRankingBoast>())
@@ -189,7 +190,7 @@ public class StageRankingBoast : Stage
 
     void NomalScrollInit()
     {
-        List<PlayerData.UserFriend> FriendInfoList = MonoSingleton<PlayerData>.instance.GetPlatformFriendList();
+        List<PlayerData.UserFriend> FriendInfoList = FriendsList;
         for (int i = 0; i < FriendInfoList.Count; i++)
         {
             if (m_BoastList.GetList().Count <= i)
