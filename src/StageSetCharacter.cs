@@ -906,7 +906,7 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
                 "Type",
                 btnValue,
                 "Text",
-                LocalizationMgr.GetMessage(textValue, MonoSingleton<ItemTableMgr>.instance.GetItemData(shop == string.Empty ? info.PriceItemId : (int)type + 1).Name)
+                LocalizationMgr.GetMessage(textValue, MonoSingleton<ItemTableMgr>.instance.GetItemData(shop == string.Empty || shop == "Draw" ? info.PriceItemId : (int)type + 1).Name)
             }), delegate (string str)
             {
                 // Only the two-button popup has a shop, so "Yes" leads to the shop; the one-button
@@ -934,7 +934,7 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
             "Type",
             "TwoBtn",
             "Text",
-            LocalizationMgr.GetMessage(50026, MonoSingleton<ItemTableMgr>.instance.GetItemData(shop == string.Empty ? info.PriceItemId : (int)type + 1).Name, string.Format("{0:#,##0}", requirevalue), info.Name)
+            LocalizationMgr.GetMessage(50026, MonoSingleton<ItemTableMgr>.instance.GetItemData(shop == string.Empty || shop == "Draw" ? info.PriceItemId : (int)type + 1).Name, string.Format("{0:#,##0}", requirevalue), info.Name)
         }), delegate (string str)
         {
             if (str == "Yes")
@@ -1435,7 +1435,8 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
         }
 
 
-        ItemInfo curInfo = sortCharacters.Find(item => item.ItemId == characterIndex);
+        ItemInfo curInfo = sortCharacters.Find(item => item != null && item.ItemId == characterIndex);
+        if (curInfo == null) return;
 
         for (int i = 0; i < sortCharacters.Count; i++)
         {
