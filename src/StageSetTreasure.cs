@@ -1422,7 +1422,7 @@ public class StageSetTreasure : Stage
 		{
 			return -1;
 		}
-		return 0;
+		return (this.GetTreasureInfo(item1).Grade == this.GetTreasureInfo(item2).Grade && item1.UID == item2.UID) ? 0 : 1;
 	}
 
 	private int CompareDownTreasure(PlayerData.UserTreasureItem item1, PlayerData.UserTreasureItem item2)
@@ -1441,7 +1441,7 @@ public class StageSetTreasure : Stage
 		{
 			return -1;
 		}
-		return 0;
+		return (this.GetTreasureInfo(item1).Grade == this.GetTreasureInfo(item2).Grade && item1.UID == item2.UID) ? 0 : 1;
 	}
 
 	private int CompareEvolveTreasure(PlayerData.UserTreasureItem item1, PlayerData.UserTreasureItem item2)
@@ -1460,7 +1460,7 @@ public class StageSetTreasure : Stage
 		{
 			return -1;
 		}
-		return 0;
+		return (item1.IsEvolve == item2.IsEvolve && item1.UID == item2.UID) ? 0 : 1;
 	}
 
 	private int CompareNotEvolveTreasure(PlayerData.UserTreasureItem item1, PlayerData.UserTreasureItem item2)
@@ -1479,7 +1479,7 @@ public class StageSetTreasure : Stage
 		{
 			return -1;
 		}
-		return 0;
+		return (item1.IsEvolve == item2.IsEvolve && item1.UID == item2.UID) ? 0 : 1;
 	}
 
 	private ItemInfo GetTreasureInfo(PlayerData.UserTreasureItem item)
