@@ -67,7 +67,11 @@ public class StageSetTreasureBook : Stage
         {
             return -1;
         }
-        return 1;
+        if(item1.Grade < item2.Grade)
+        {
+            return 1;
+        }
+        return 0;
     }
 
     /// <summary>
@@ -119,7 +123,7 @@ public class StageSetTreasureBook : Stage
             {
                 m_TreasureBookList.GetList()[count].SetInven(
                     ListItemTreasure.InvenTreaureType.Treasure_Book,
-                    MonoSingleton<PlayerData>.instance.GetUserTreasureList().Find(x => x.ItemId == item.ItemId),
+                    MonoSingleton<PlayerData>.instance.GetUserTreasureList().Find(x => x.ItemId == item.ItemId && x.IsEvolve == 0),
                     null, false);
                 // Several plain copies of one treasure count once.
                 if(!ownTreasureList.Contains(item.ItemId))
