@@ -34,6 +34,7 @@ public class StageWebView : Stage, IListener {
 		// Default page; some OpenType values replace it below. Without OpenType the "don't show
 		// today" check stays visible.
 		url = MonoSingleton<PlayerData>.instance.m_WebViewURL;
+		this.isInit = false;
 		int PlusBotton = 0;
 		if ( hash.ContainsKey("OpenType"))
 		{
