@@ -154,7 +154,10 @@ namespace Tangent.Game
         /// </summary>
         protected void OnPauseState()
         {
-            StageInGame.SetSkillIconAmount_Handler(abilityIndex, 1);
+            if (abilityIndex > -1 && !ReferenceEquals(StageInGame.SetSkillIconAmount_Handler, null))
+            {
+                StageInGame.SetSkillIconAmount_Handler(abilityIndex, 1);
+            }
             if (GetCoolTime() > 1)
             {
                 AddCoolTime(UnityEngine.Time.deltaTime);
@@ -808,6 +811,7 @@ namespace Tangent.Game
                 if(BuffType == ItemTableMgr.Ability_Effect.AddRushFinn)
                 {
                     // AddRushFinn runs 2 seconds longer than its set duration.
+                    excutingTime = executeTimeValue + 2;
                     SetExecutionTime(executeTimeValue + 2);
                 }
                 else
