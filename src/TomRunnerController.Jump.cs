@@ -67,6 +67,10 @@ public partial class TomRunnerController : ATCharacter
 			{
 				checking = false;
 
+				if (foothold is Bus)
+				{
+					foothold = ((Bus)foothold).GetTheLast();
+				}
 				bool normalFoothold = true;
 				TomInGameObject farestObject = null;
 				// If the runner landed on any object it passed over, there is no jump-over.
