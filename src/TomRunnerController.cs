@@ -1458,6 +1458,7 @@ public partial class TomRunnerController : ATCharacter
 		{
 			SetInvincible(false);
 			invincibleDuration = duration;
+			invincibleTime = 0f;
 		}
 	}
 
