@@ -322,6 +322,7 @@ public class TutorialMgr : MonoSingleton<TutorialMgr>, IListener
     void finishTutorial()
     {
         SaveToLocal(0);
+        LastServerAccept = false;
         TomInGameManager.SetStartPattern(string.Empty);
 
         if (_tutorialInfo is object)
