@@ -528,7 +528,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 		MonoSingleton<PlayerDataMgr>.instance.CheckLogin(
 			platformId,
 			delegate(ZenvoMex.HttpNetwork.Packet p, bool success) {
-				if (success && FailedOfflineLogin(success) == false)
+				if (FailedOfflineLogin(success) == false && success)
 				{
 					onCompleteLogin();
 				}
@@ -539,7 +539,7 @@ public class UIBuilderOutGame : UIBuilder, IListener
 	private void KakaoLogin(string kakaoUserId, string kakaoAccessToken)
 	{
 		MonoSingleton<PlayerDataMgr>.instance.LoginWithKakao(kakaoUserId, kakaoAccessToken, delegate(ZenvoMex.HttpNetwork.Packet p, bool success) {
-			if (success && FailedOfflineLogin(success) == false)
+			if (FailedOfflineLogin(success) == false && success)
 			{
 				onCompleteLogin();
 			}
