@@ -205,7 +205,7 @@ namespace ZenvoMex
 
                 zipWriter.Close();
 
-                return outStream.GetBuffer();
+                return outStream.ToArray();
             }
         }
 
