@@ -526,6 +526,8 @@ namespace ZenvoMex
 
             m_CurState = STATE.REQUEST;
 
+            try
+            {
             using (WWW www = MakeWWWPostParam(packet.url, packet.requestParamDic, m_Encoding))
             {
                 while (!www.isDone) { yield return null; }
@@ -634,8 +636,11 @@ namespace ZenvoMex
                     network.OnError(packet);
                 }
             }
-
-            m_CurState = STATE.IDLE;
+            }
+            finally
+            {
+                m_CurState = STATE.IDLE;
+            }
         }
         #endregion
     }
