@@ -79,9 +79,11 @@ public class StageBoastRareCharacter : RennoTro.Stage
                 }
             case "sp_btn_SendBtn":
                 {
-                    // The same SelectUserFriends object is handed to the boast popup, and it keeps
-                    // its entries here; only the item marks are reset.
-                    StageMgr.instance.OpenPopup("StagePopupBoast", Hash("FriendsInfo", SelectUserFriends, "TemplateId", PlatformHelper.kakao_gamemsg_boastTemplateId, "Value", (long)StageSetCharacter.Instance.characterIndex), (x) => { });
+                    // A copy of SelectUserFriends is handed to the boast popup, then the selection
+                    // and the item marks are reset.
+                    StageMgr.instance.OpenPopup("StagePopupBoast", Hash("FriendsInfo", new List<PlayerData.UserFriend>(SelectUserFriends), "TemplateId", PlatformHelper.kakao_gamemsg_boastTemplateId, "Value", (long)StageSetCharacter.Instance.characterIndex), (x) => { });
+                    SelectUserFriends.Clear();
+                    sp_btn_SendBtn.interactable = false;
                     if (GameDefine.DynamicScrollOn)
                     {
                         // GetComponentsInChildren skips inactive children by default, so only
