@@ -187,10 +187,11 @@ public class OngoingGameDataMgr : MonoSingleton<OngoingGameDataMgr>, IListener
         loadData();
 
         // -1 marks saved data with no owner, which is kept. Data saved by another account is
-        // thrown away without calling the callback.
+        // thrown away, and the callback is still called.
         if(ongoingGameData.userID != -1 && ongoingGameData.userID != MonoSingleton<PlayerData>.instance.m_UserId)
         {
             ClearData();
+            if (_callback != null) _callback();
             return;
         }
 
