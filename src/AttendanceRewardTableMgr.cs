@@ -143,6 +143,7 @@ public class AttendanceRewardTableMgr : MonoSingleton<AttendanceRewardTableMgr>,
 
     public void ClearData()
     {
-        m_attendanceRewardTable.Clear();
+        if (m_attendanceRewardTable != null)
+            m_attendanceRewardTable.Clear();
     }
 }

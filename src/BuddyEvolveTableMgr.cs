@@ -54,7 +54,8 @@ public class BuddyEvolveTableMgr : MonoSingleton<BuddyEvolveTableMgr>, ILoadData
 
     public void ClearData()
     {
-        m_buddyevolveTable.Clear();
+        if (m_buddyevolveTable != null)
+            m_buddyevolveTable.Clear();
     }
 
     /// <summary>

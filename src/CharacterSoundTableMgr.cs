@@ -95,6 +95,7 @@ public class CharacterSoundTableMgr : MonoSingleton<CharacterSoundTableMgr>, ILo
 
     public void ClearData()
     {
-        m_characterSoundTable.Clear();
+        if (m_characterSoundTable != null)
+            m_characterSoundTable.Clear();
     }
 }

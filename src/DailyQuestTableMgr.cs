@@ -101,8 +101,8 @@ public class DailyQuestTableMgr : RennoTro.MonoSingleton<DailyQuestTableMgr>, IL
 
     public void ClearData()
     {
-        // Throws while the table is still null, that is, before a non-empty load.
-        m_dailyQuestTable.Clear();
+        if (m_dailyQuestTable != null)
+            m_dailyQuestTable.Clear();
     }
 
     #endregion

@@ -151,8 +151,8 @@ public class ExtendInvenTableMgr : RennoTro.MonoSingleton<ExtendInvenTableMgr>, 
 
 	public void ClearData()
 	{
-		// Throws when no non-empty sheet has been loaded.
-		m_extendInvenTable.Clear();
+		if (m_extendInvenTable != null)
+			m_extendInvenTable.Clear();
 	}
 
     #endregion

@@ -156,7 +156,8 @@ public class InGameDropItemTableMgr : RennoTro.MonoSingleton<InGameDropItemTable
 
 	public void ClearData()
 	{
-		m_inGameDropItemTable.Clear();
+		if (m_inGameDropItemTable != null)
+			m_inGameDropItemTable.Clear();
 	}
 
 	public InGameDropItemInfo CheckDropItemChance( int itemId)

@@ -122,6 +122,7 @@ public class InvitePlatformRewardTableMgr : RennoTro.MonoSingleton<InvitePlatfor
 
 	public void ClearData()
 	{
-		m_invitePlatformRewardTable.Clear();
+		if (m_invitePlatformRewardTable != null)
+			m_invitePlatformRewardTable.Clear();
 	}
 }//end of class

@@ -161,8 +161,8 @@ public class PlayerLevelUpInfoTableMgr : MonoSingleton< PlayerLevelUpInfoTableMg
     // 클리어
     public void ClearData()
     {
-        // Throws if no table has been loaded yet.
-        m_playerLevelUpInfoTable.Clear();
+        if (m_playerLevelUpInfoTable != null)
+            m_playerLevelUpInfoTable.Clear();
     }
 
 }
