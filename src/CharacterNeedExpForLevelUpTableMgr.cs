@@ -83,14 +83,13 @@ public class CharacterNeedExpForLevelUpTableMgr : MonoSingleton<CharacterNeedExp
     }
 
     /// <summary>
-    /// Returns exp divided by the row's Exp, or 0 when there is no row. Level 1 has Exp 0, so it
-    /// gives infinity, or NaN when exp is 0.
+    /// Returns exp divided by the row's Exp, or 0 when there is no row or its Exp is 0 (level 1).
     /// </summary>
     public float GetCharacterNeedToLevelUpExpPer(int level, int exp)
     {
         float ret = 0f;
         CharacterNeedExpForLevelUpInfo info = GetCharacterLevelInfoFromLevel(level);
-        if (info == null)
+        if (info == null || info.Exp == 0)
         {
 			return 0f;
         }
