@@ -1469,6 +1469,7 @@ public partial class TomRunnerController : ATCharacter
 		{
 			SetBumpInvincible(false);
 			bumpInvincibleDuration = duration;
+			bumpInvincibleTime = 0f;
 		}
 	}
 
