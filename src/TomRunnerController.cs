@@ -4593,6 +4593,7 @@ public partial class TomRunnerController : ATCharacter
 			{
 				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(item2.GetID());
 				int dropItemIndex = MonoSingleton<InGameDropItemTableMgr>.instance.GetDropItemIndex(itemid, 1);
+				if (dropItemIndex == 0) continue;
 				vector = GetCreateObjectPos(item2, itemData, dropItemIndex);
 				if (itemData.InGameItemType == TomInGameObject.TYPE.Coin1 || itemData.InGameItemType == TomInGameObject.TYPE.Coin2 || itemData.InGameItemType == TomInGameObject.TYPE.Coin3 || itemData.InGameItemType == TomInGameObject.TYPE.Coin4 || itemData.InGameItemType == TomInGameObject.TYPE.Score)
 				{
@@ -4602,6 +4603,7 @@ public partial class TomRunnerController : ATCharacter
 			if (vector != Vector3.zero)
 			{
 				int itemId = MonoSingleton<InGameDropItemTableMgr>.instance.GetDropItemIndex(itemid, 1);
+				if (itemId == 0) continue;
 				Transform transform = DynamicPlatform.Instance.AddItem(vector, itemId);
 				ATInGameObject component = transform.GetComponent<ATInGameObject>();
 				if (component != null)
