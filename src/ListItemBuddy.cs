@@ -104,12 +104,12 @@ public class ListItemBuddy : ListItem
     private void Update()
     {
         // Evolution is treated as running while the start time plus Evolve_time seconds is still
-        // ahead of local time. For example, a start of 12:00:00 with 90 seconds runs until
-        // 12:01:30.
+        // ahead of the UTC clock, in which the server gives the start time. For example, a start
+        // of 12:00:00 with 90 seconds runs until 12:01:30.
         bool Evolveing = false;
         if (UserBuddyItemInfo != null)
             if (UserBuddyItemInfo.isEvolve && UserBuddyItemInfo.Evolve_time > 0)
-                Evolveing = (UserBuddyItemInfo.Evolve_sDate.AddSeconds((double)UserBuddyItemInfo.Evolve_time) - DateTime.Now).TotalSeconds > 0;
+                Evolveing = (UserBuddyItemInfo.Evolve_sDate.AddSeconds((double)UserBuddyItemInfo.Evolve_time) - DateTime.UtcNow).TotalSeconds > 0;
 
         // The object is only toggled when its state changes, so SetActive is not called every
         // frame.
@@ -188,7 +188,7 @@ public class ListItemBuddy : ListItem
             bool Evolveing = false;
             if (UserBuddyItemInfo != null)
                 if (UserBuddyItemInfo.isEvolve && UserBuddyItemInfo.Evolve_time > 0)
-                    Evolveing = (UserBuddyItemInfo.Evolve_sDate.AddSeconds((double)UserBuddyItemInfo.Evolve_time) - DateTime.Now).TotalSeconds > 0;
+                    Evolveing = (UserBuddyItemInfo.Evolve_sDate.AddSeconds((double)UserBuddyItemInfo.Evolve_time) - DateTime.UtcNow).TotalSeconds > 0;
 
             sp_obj_EvolveAnimation.SetActive(Evolveing);
         }

@@ -513,7 +513,7 @@ public class StageItemInven : Stage, RennoTro.IListener
         {
             // The evolve end is the start date plus Evolve_time minutes. Equipping is refused
             // while any time remains.
-            var remainTime = SelectUserBuddySell.GetSelectBuddyInfo().Evolve_sDate.AddMinutes(SelectUserBuddySell.GetSelectBuddyInfo().Evolve_time) - DateTime.Now;
+            var remainTime = SelectUserBuddySell.GetSelectBuddyInfo().Evolve_sDate.AddMinutes(SelectUserBuddySell.GetSelectBuddyInfo().Evolve_time) - DateTime.UtcNow;
 
             if (remainTime.TotalMilliseconds > 0)
             {
