@@ -58,6 +58,27 @@ public class RunTests
 		Assert.InRange(hit, 15f, 15.5f);
 	}
 
+	// A longer invincibility asked for while a shorter one runs covers the runner for its whole length.
+	[Fact]
+	public void ALongerInvincibilityAskedForWhileAShorterOneRunsCoversTheSignAhead()
+	{
+		StartRun("Sign");
+		TestEnv.RunUntil(() => Runner.running, 10f);
+		Runner.SetInvincibleTime(1f);
+		TestEnv.RunUntil(() => false, 0.5f);
+		Runner.SetInvincibleTime(30f);
+		float start = Runner.GetPosition().z;
+		TestEnv.RunUntil(() =>
+		{
+			float hp = Runner.GetHP();
+			bool invincible = Runner.isInvincible;
+			EngineLoop.Step();
+			Assert.True(hp - Runner.GetHP() < 1f, "hit at z=" + Runner.GetPosition().z + " inv=" + invincible);
+			return false;
+		}, 20f);
+		Assert.True(Runner.GetPosition().z > start + 100f);
+	}
+
 	[Fact]
 	public void BattlePortalSwitchesToBattleModeAndTheExitPortalBack()
 	{
@@ -122,6 +143,23 @@ public class RunTests
 		EngineConsole.Run(new StringReader("tap Button_OK\nwait 2\n"));
 		Account account = TestEnv.Server.Accounts.Find(a => a.PlatformId == player);
 		Assert.Equal(score, account.Scores[account.Scores.Count - 1].Value);
+	}
+
+	// A run left over from more than a week ago is dropped on the next launch, and the lobby's popups go on: the back key asks to quit.
+	[Fact]
+	public void QuitMidRunOverAWeekAgoIsDroppedAndTheLobbyStillAnswersTheBackKey()
+	{
+		string player = StartRun(null);
+		TestEnv.RunUntil(() => false, 4f);
+		OngoingGameDataMgr.instance.GetOnGoingGameData().StartSaveTime = System.DateTime.Now.AddDays(-8);
+		EngineConsole.Quit();
+
+		TestEnv.Reset(true);
+		TestEnv.BootToLobby(player);
+		EngineConsole.Run(new StringReader("tap Close\nwait 2\nkey Escape\nwait 1\n"));
+		Assert.Equal("StageBasicPopup", MonoSingleton<StageMgr>.instance.CurPopupName);
+		Assert.Equal(LocalizationMgr.GetMessage(50008), Object.FindObjectOfType<StageBasicPopup>().sp_txt_text.text);
+		Assert.False(OngoingGameDataMgr.instance.GetOnGoingGameData().IsValid);
 	}
 
 	[Fact]
