@@ -74,6 +74,17 @@ public class NetworkTests
 	}
 
 	[Fact]
+	public void ARequestIsStillAnsweredAfterAnEarlierCallbackThrew()
+	{
+		Boot("net-throw", 0);
+		CloseAttendance();
+		// The throw also skips the seqnum step that follows the callback, so the server is told not to check it here.
+		ServerManager.instance.checkSeqNum = false;
+		Assert.Null(Send(r => PlayerDataMgr.instance.GetCashCoin((p, success) => throw new InvalidOperationException())));
+		Assert.True(Send(r => PlayerDataMgr.instance.GetCashCoin(r)));
+	}
+
+	[Fact]
 	public void NonAsciiTextSurvivesTheEncryptedRoundTrip()
 	{
 		Boot("net-name", 0);

@@ -44,6 +44,9 @@ public class OptionTests
 		Run("tap Button_OK\ntype InputField_Coupon NOPE\ntap Button_Confirm\nwait 1");
 		Assert.Equal("StageBasicPopup", StageMgr.instance.CurPopupName);
 		Assert.Equal(coin, account.Coin);
+		Run("tap Button_OK\ntype InputField_Coupon WEL-COME\ntap Button_Confirm\nwait 1");
+		Assert.Equal(LocalizationMgr.GetMessage(50095), PopupText());
+		Assert.Equal(coin, account.Coin);
 
 		Run("tap Button_OK\ntype InputField_Coupon WELCOME\ntap Button_Confirm\nwait 1");
 		Assert.Equal(LocalizationMgr.GetMessage(50028), PopupText());

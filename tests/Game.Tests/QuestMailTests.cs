@@ -60,6 +60,19 @@ public class QuestMailTests
 	}
 
 	[Fact]
+	public void CollectingAllMailCountsTheMedalsOfEveryMail()
+	{
+		Account account = Boot("mail-medal");
+		account.SendMail("GM", "coins", 1, 100);
+		account.SendMail("GM", "medals", 11, 5);
+		int medals = PlayerData.instance.rankingReward;
+
+		EngineConsole.Run(new StringReader("tap Button_Mail\nwait 2\ntap sp_btn_CollectBtn\nwait 2\n"));
+		Assert.Empty(account.Mails);
+		Assert.Equal(medals + 5, PlayerData.instance.rankingReward);
+	}
+
+	[Fact]
 	public void AClaimedQuestsAchievementShowsInTheLobbyAfterTheNextLaunch()
 	{
 		Account account = Boot("quest-achievement");

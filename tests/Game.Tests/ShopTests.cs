@@ -30,6 +30,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void BackKeyOnADrawsResultClosesOnlyTheResult()
+	{
+		// The draw tab's fourth box, the rare box, always gives a treasure: no character or buddy overlay on its result.
+		Account account = NewAccount("draw-back", 0, 30);
+		Boot(account, "tap Button_Shop\nwait 2\ntap Btn_DrawTab\nwait 2\ntap sp_btn_ItemBuy#4\nwait 1\ntap Button_OK\nwait 2");
+		Assert.Equal(0, account.Cash);
+		Assert.Equal("StageGachaAndUnLockResult", StageMgr.instance.CurPopupName);
+
+		Run("key Escape\nwait 1");
+		Assert.Equal("StageShop", StageMgr.instance.CurPopupName);
+	}
+
+	[Fact]
 	public void MysteryBoxesOfARunOpenAfterItsResultWithWhatTheServerGranted()
 	{
 		Account account = NewAccount("box", 0, 0);
