@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using RennoTro;
 using UnityEngine;
 using Xunit;
@@ -59,19 +60,31 @@ public class BuddyTests
 		Assert.Equal(1, gunter.e);
 		Assert.Equal(3, account.Has(1001001));
 
-		// finishing at once costs the diamonds the screen shows: refused without them
-		Run("tap sp_btn_InstantlyUpgrade\nwait 1");
-		Assert.Equal(LocalizationMgr.GetMessage(50025, "Diamond"), PopupText());
-		Run("tap Button_Cancel\nwait 1");
-		account.Cash = 10;
-		Refresh(PlayerDataMgr.instance.GetCashCoin);
-		string price = Stage<StageBuddyEvolve>().sp_txt_InstantlyDigit.text;
-		Run("tap sp_btn_InstantlyUpgrade\nwait 1\ntap Button_OK\nwait 2");
-		Assert.Equal(0, gunter.e);
-		Assert.Equal(1, gunter.l);
-		Assert.Equal(1100001, gunter.a1);
-		Assert.Equal(10 - long.Parse(price), account.Cash);
-		Assert.False(Stage<StageBuddyEvolve>().sp_obj_MaxLevel.activeSelf);
+		// the price runs by the UTC clock, as the server's times do, also on a clock ahead of UTC (as in Seoul)
+		object zones = typeof(System.TimeZoneInfo).GetField("s_cachedData", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		zones.GetType().GetField("_localTimeZone", BindingFlags.NonPublic | BindingFlags.Instance)
+			.SetValue(zones, System.TimeZoneInfo.CreateCustomTimeZone("UTC+9", System.TimeSpan.FromHours(9), "UTC+9", "UTC+9"));
+		try
+		{
+			Assert.Equal(9, System.Math.Round((System.DateTime.Now - System.DateTime.UtcNow).TotalHours));
+			// finishing at once costs the diamonds the screen shows: refused without them
+			Run("tap sp_btn_InstantlyUpgrade\nwait 1");
+			Assert.Equal(LocalizationMgr.GetMessage(50025, "Diamond"), PopupText());
+			Run("tap Button_Cancel\nwait 1");
+			account.Cash = 10;
+			Refresh(PlayerDataMgr.instance.GetCashCoin);
+			string price = Stage<StageBuddyEvolve>().sp_txt_InstantlyDigit.text;
+			Run("tap sp_btn_InstantlyUpgrade\nwait 1\ntap Button_OK\nwait 2");
+			Assert.Equal(0, gunter.e);
+			Assert.Equal(1, gunter.l);
+			Assert.Equal(1100001, gunter.a1);
+			Assert.Equal(10 - long.Parse(price), account.Cash);
+			Assert.False(Stage<StageBuddyEvolve>().sp_obj_MaxLevel.activeSelf);
+		}
+		finally
+		{
+			System.TimeZoneInfo.ClearCachedData();
+		}
 
 		// two more evolutions reach the top level, with its skill, the master's max-level mark and no level badge
 		string evolve = "tap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2\ntap sp_btn_InstantlyUpgrade\nwait 1\ntap Button_OK\nwait 2\n";
@@ -86,6 +99,36 @@ public class BuddyTests
 		Assert.Equal("Gunter", Stage<StageEvolveCompleteBuddy>().sp_txt_BuddyName.text);
 		Run("tap Button_OK\nwait 2\ntap Button_Quest\nwait 2\ntap Button_Close\nwait 4");
 		Assert.Equal("StageLobby", StageMgr.instance.CurStageOrPopup);
+	}
+
+	// Of two buddies the first evolves, and runs out of time while the evolve screen is open, which locks its
+	// buttons. Closed, the screen's buddy moves to the end of the list, and the pick follows him there;
+	// reopened for his next evolution, the screen's cancel button works again.
+	[Fact]
+	public void ThePickFollowsAnEvolvedBuddyAndHisNextEvolutionCanBeCancelled()
+	{
+		Account account = NewAccount("buddy-evolve-again", 0, 0);
+		account.Grant(1000001, 2);
+		CustomNetwork.Buddyinfo gunter = account.Buddies[0];
+		account.Grant(1001001, 5);
+		string evolve = "tap sp_btn_BuddyEvolve\nwait 1\ntap sp_btn_Upgrade\nwait 1\ntap Button_OK\nwait 2";
+		Boot(account, "tap Button_Item\nwait 2\ntap BuddyTab_Off\nwait 2\ntap sp_img_BuddyIcon\nwait 1\n" + evolve);
+		gunter.ud = gunter.ud.AddSeconds(-600);
+		PlayerData.UserBuddyItem shown = PlayerData.instance.GetBuddyDataByUID(gunter.u);
+		shown.Evolve_sDate = shown.Evolve_sDate.AddSeconds(-600);
+		Run("wait 2");
+		Assert.False(Stage<StageBuddyEvolve>().sp_btn_Cancel.interactable);
+
+		TapTop("Button_Close");
+		Run("wait 1");
+		Assert.Equal(gunter.u, StageItemInven.SelectUserBuddySell.GetSelectBuddyInfo().UID);
+		Assert.Single(Object.FindObjectsOfType<ListItemBuddy>(), cell => cell.sp_obj_SeletImg.activeSelf);
+
+		Run("tap ItemTab_Off\nwait 1\ntap BuddyTab_Off\nwait 2\ntap sp_img_BuddyIcon\nwait 1\n" + evolve);
+		Assert.Equal(1, gunter.l);
+		Assert.Equal(1, gunter.e);
+		Run("tap sp_btn_Cancel\nwait 1\ntap Button_OK\nwait 2");
+		Assert.Equal(0, gunter.e);
 	}
 
 	// Finn runs with Gunter at level 3, his soulmate and master: the buddy gauge fills to MAX, a tap on
