@@ -21,7 +21,7 @@ public class EnsureABLoadingIsOkay : MonoBehaviour
 		MonoSingleton<DataMgr>.instance.ListPatchFileThatIsInSA_BecauseItIsBuiltInFile.Add(GameDefine.EnumPatchFile.Sprite);
 		MonoSingleton<DataMgr>.instance.ListPatchFileThatIsInSA_BecauseItIsBuiltInFile.Add(GameDefine.EnumPatchFile.UI);
 
-		UTIL.downloadGoogleDocsDirectly = 0;//#169332 : BM:서버 롤백  을 하고 에셋번들 체크 인테그레이션 테스팅 디펜드 관련의해서 꺼버림.
+		UTIL.downloadGoogleDocsDirectly = 0;// BM:서버 롤백  을 하고 에셋번들 체크 인테그레이션 테스팅 디펜드 관련의해서 꺼버림.
 		// All three loads are set to start; the test passes only when notifyLoaded fires,
 		// otherwise it fails at the 60 s timeout.
 		MonoSingleton<LoadDataMgr>.instance.Load_UI = LoadDataMgr.enumLoadData.LoadData_Start;
