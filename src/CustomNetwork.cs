@@ -618,7 +618,7 @@ public class CustomNetwork : HttpNetwork
 		base.OnError(p);
 		
 		string message = GameDefine.PopupErrorTextWhenTryToConnectServer;
-		if(PlayerData.instance.UserCode > 2 && !string.IsNullOrEmpty(p.error))
+		if(PlayerData.instance.UserCode >= (int)NetRepo.USER_TYPE.TESTER && !string.IsNullOrEmpty(p.error))
 		{
 			message = p.error;
 		}

@@ -2734,7 +2734,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
         {
             // A user code of 3 or more turns on the dev view. Lower codes leave the flag as it
             // was.
-            if (PlayerData.instance.UserCode >= 3)
+            if (PlayerData.instance.UserCode >= (int)NetRepo.USER_TYPE.TESTER)
             {
                 PlayerData.instance.DevUserViewState = true;
             }

@@ -122,7 +122,7 @@ public class StageInGame : Stage, IListener
 
         // The developer overlay is built only for user codes of 3 or more. Every devView use
         // checks for null.
-        if (MonoSingleton<PlayerData>.instance.UserCode >= 3)
+        if (MonoSingleton<PlayerData>.instance.UserCode >= (int)NetRepo.USER_TYPE.TESTER)
         {
             GameObject prefab = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemInGameDevView", "ListItemInGameDevView", false);
             GameObject viewObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;

@@ -211,7 +211,7 @@ namespace ZenvoMex
                 return true;
             }
 
-            if (PlayerData.instance.UserCode >= 3)
+            if (PlayerData.instance.UserCode >= (int)NetRepo.USER_TYPE.TESTER)
             {
                 return true;
             }
