@@ -372,7 +372,7 @@ public class ListItemSetCharacterSkill : RennoTro.ListItem , RennoTro.IListener
 
             // The draw shop is offered only for client version 3 or higher. Below that, shop stays
             // empty and the popup has one button and no shop link.
-            if (GameDefine.Version_Client >= 3)
+            if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
             {
                 shop = "Draw";
             }

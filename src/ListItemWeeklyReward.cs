@@ -91,7 +91,7 @@ public class ListItemWeeklyReward : ListItem
                     // below version 3 use the range form with message 10923 as the upper end.
                     if (m_info.MaxValue >= MonoSingleton<ConfigTableMgr>.instance.GetConfigData("FriendRankingRewardMax"))
                     {
-                        if (GameDefine.Version_Client >= 3)
+                        if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
                         {
                             sp_txt_Place.text = LocalizationMgr.GetMessage(10939, m_info.MinValue); //{0}등 이상
                         }

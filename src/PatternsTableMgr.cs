@@ -94,7 +94,7 @@ public class PatternsTableMgr : RennoTro.MonoSingleton<PatternsTableMgr>, ILoadD
         // Pattern9 need version 4 or higher.
         if (type == PatternType.Pattern6 || type == PatternType.Pattern7)
         {
-            if (GameDefine.Version_Client < 3) return false;
+            if (GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3) return false;
         }
 
         if (type == PatternType.CoinPattern || type == PatternType.Pattern8 || type == PatternType.Pattern9)

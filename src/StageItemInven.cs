@@ -813,7 +813,7 @@ public class StageItemInven : Stage, RennoTro.IListener
             ClearBuddyInfo();
         }
 
-        if (GameDefine.Version_Client >= 3)
+        if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
         {
             sp_txt_MultiExtractDescription.text = LocalizationMgr.GetMessage(50069);
         }
@@ -1017,7 +1017,7 @@ public class StageItemInven : Stage, RennoTro.IListener
         sp_obj_ItemExtract.SetActive(!multiextract);
         sp_obj_ItemMultiExtract.SetActive(multiextract);
         
-        if (GameDefine.Version_Client >= 3)
+        if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
         {
             sp_obj_SelectBG.SetActive(multiextract);
         }

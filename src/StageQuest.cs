@@ -135,7 +135,7 @@ public class StageQuest : Stage, IListener
 
         // Clients with a version below 3 use the five fixed episode buttons with On, Off and Lock
         // children. Newer clients build episode buttons dynamically in sp_obj_FirstUpdateUI.
-        if(GameDefine.Version_Client < 3)
+        if(GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3)
         {
             AddEpisodeObj(sp_btn_EP1);
             AddEpisodeObj(sp_btn_EP2);
@@ -152,10 +152,10 @@ public class StageQuest : Stage, IListener
             IsChangeEpTab = true;
         }
 
-        sp_obj_FirstUpdateUI.SetActive(GameDefine.Version_Client >= 3);
+        sp_obj_FirstUpdateUI.SetActive(GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3);
         episodeSubScroll = sp_obj_FirstUpdateUI.GetComponent<ScrollRect>();
 
-        sp_obj_BasicUI.SetActive(GameDefine.Version_Client < 3);
+        sp_obj_BasicUI.SetActive(GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3);
 
         SetTab(PlayerData.QuestType.Daily);
     }
@@ -201,7 +201,7 @@ public class StageQuest : Stage, IListener
 
 
 
-                if (GameDefine.Version_Client >= 3)
+                if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
                 {
                     CreateEpisodeBtn();
                 }
@@ -246,7 +246,7 @@ public class StageQuest : Stage, IListener
                 // Only on older clients, a locked episode button ignores taps. The "Lock" child is
                 // read from the map built in init, which only contains entries when the version is
                 // below 3.
-                if (GameDefine.Version_Client < 3 && m_EpisodeOnOffList[go.name + "Lock"].activeSelf == false)
+                if (GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3 && m_EpisodeOnOffList[go.name + "Lock"].activeSelf == false)
                     SetEpisodeTab(go.name);
                 break;
             case "Button_Close":
@@ -623,7 +623,7 @@ public class StageQuest : Stage, IListener
                 break;
             case "Btn_EpisodeTab":
                 SetTab(PlayerData.QuestType.Normal);
-				if(GameDefine.Version_Client < 3)
+				if(GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3)
                     SetEpisodeTab(string.Format("sp_btn_EP{0}", MonoSingleton<PlayerData>.instance.CurEpisodeID));
                 CLog.Log("EpisodeListActive : " + EpisodeListActive);
                 break;
@@ -834,7 +834,7 @@ public class StageQuest : Stage, IListener
                     // Only when the client version is 3 or higher, each qualifying normal quest
                     // marks its episode button. On older clients, only the first success triggers
                     // the episode switch, because the loop breaks after it.
-                    IsChangeEpTab = GameDefine.Version_Client >= 3 ? true : IsChangeEpTab;
+                    IsChangeEpTab = GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3 ? true : IsChangeEpTab;
 
                     if (i == (int)PlayerData.QuestType.Normal && IsChangeEpTab == true)
                     {
@@ -844,7 +844,7 @@ public class StageQuest : Stage, IListener
                         if (ZenvoMex.Utils.IsEnumParseName(typeof(EpisodeType), typeName))
                         {
                             EpisodeType type = (EpisodeType)Enum.Parse(typeof(EpisodeType), typeName);
-                            if (GameDefine.Version_Client >= 3)
+                            if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
                             {
                                 for (int j = 0; j < m_EpisodeListItem.GetList().Count; ++j)
                                 {
@@ -858,7 +858,7 @@ public class StageQuest : Stage, IListener
                         }
                         IsChangeEpTab = false;
                     }
-                    if (GameDefine.Version_Client < 3)
+                    if (GameDefine.Version_Client < TangentDefineEnum.ClientVersion.Client_V4_3)
                         break;
                 }
             }
@@ -883,7 +883,7 @@ public class StageQuest : Stage, IListener
                 sp_obj_DailyAlarm.SetActive(active);
                 sp_obj_WeeklyAlarm.SetActive(active);
                 sp_obj_EpisodeAlarm.SetActive(active);
-                if (GameDefine.Version_Client >= 3)
+                if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
                 {
                     for (EpisodeType epType = EpisodeType.EP1; epType < EpisodeType.MAX; epType++)
                     {

@@ -878,7 +878,7 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
             // Materials are sent to the server as the coin type. The shop name stays empty on
             // client versions below 3, which gives a one-button popup with no shop link.
             type = ItemTableMgr.ItemInfo_ItemType.Coin;
-            if (GameDefine.Version_Client >= 3)
+            if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
             {
                 shop = "Draw";
             }
