@@ -227,13 +227,13 @@ public class ListItemShop : ListItem, IListener
         switch (priceType)
         {
             case ItemTableMgr.ItemInfo_ItemType.Cash:
-                return MonoSingleton<ItemTableMgr>.instance.GetItemData(2);
+                return MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond);
             case ItemTableMgr.ItemInfo_ItemType.Medal:
                 return MonoSingleton<ItemTableMgr>.instance.GetItemData(11);
             case ItemTableMgr.ItemInfo_ItemType.StaminaPoint:
                 return MonoSingleton<ItemTableMgr>.instance.GetItemData(10);
             default:
-                return MonoSingleton<ItemTableMgr>.instance.GetItemData(1);
+                return MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopGold);
         }
     }
 

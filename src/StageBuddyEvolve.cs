@@ -396,7 +396,7 @@ public class StageBuddyEvolve : Stage
 				        // popup text uses the displayed digit. If the player cannot afford it, a
 				        // shop offer replaces the confirm dialog.
 				        if(this.needInstantEvolveDia>MonoSingleton<PlayerData>.instance.Cash){
-					        message = string.Format (LocalizationMgr.GetMessage (50025),  MonoSingleton<ItemTableMgr>.instance.GetItemData(2).Name);
+					        message = string.Format (LocalizationMgr.GetMessage (50025),  MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name);
                             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup",
 					        UTIL.Hash("Type", "TwoBtn", "Text", message),
 					        (string str1) => {

@@ -525,14 +525,14 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
                 sp_txt_PriceText.text = string.Format("{0:#,##0}", itemInfo.CoinPricesApplyEventFactor);
                 // Table item id 1 supplies the coin currency name and id 2 the cash name.
                 // BuyCharacter relies on the same ids through (int)type + 1.
-                desc = MonoSingleton<ItemTableMgr>.instance.GetItemData(1).Name;
+                desc = MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopGold).Name;
             }
         }
         else if (sp_obj_BuyNowBtn == btn)
         {
             //Button이 Cash냐
             sp_txt_BuyNowPriceText.text = string.Format("{0:#,##0}", itemInfo.CashPrices);
-            desc = MonoSingleton<ItemTableMgr>.instance.GetItemData(2).Name;
+            desc = MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name;
             if (IsCheckQuestLimit)
             {
                 List<QuestLimit> QuestInfo = this.CheckQuestLimit(itemInfo);

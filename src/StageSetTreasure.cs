@@ -1030,13 +1030,13 @@ public class StageSetTreasure : Stage
 					// for coin prices. "Yes" closes every popup and opens the matching shop tab.
 					string text4 = LocalizationMgr.GetMessage(50025, new object[]
 					{
-						MonoSingleton<ItemTableMgr>.instance.GetItemData(2).Name
+						MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name
 					});
 					if (pricetype == 0)
 					{
 						text4 = LocalizationMgr.GetMessage(50025, new object[]
 						{
-							MonoSingleton<ItemTableMgr>.instance.GetItemData(1).Name
+							MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopGold).Name
 						});
 					}
 					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash(new object[] { "Type", "TwoBtn", "Text", text4 }), delegate(string str2)

@@ -351,7 +351,7 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
                     RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash(new System.Object[4]
                     {
                         "Type", (object) "TwoBtn",
-                        "Text", (object) LocalizationMgr.GetMessage(50025, new object[] { RennoTro.MonoSingleton<ItemTableMgr>.instance.GetItemData(2).Name })
+                        "Text", (object) LocalizationMgr.GetMessage(50025, new object[] { RennoTro.MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name })
                     }), (System.Action<string>)(str2 => {
                         if (str2 != "Yes") {
                             return;

@@ -104,7 +104,7 @@ public class StageTreasureExtendInven : Stage
                     // Not enough cash shows a two-button prompt naming item 2. "Yes" closes every
                     // popup and opens the shop on its Diamond tab.
                     MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup",
-                      UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, MonoSingleton<ItemTableMgr>.instance.GetItemData(2).Name)), (string str) =>
+                      UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name)), (string str) =>
                       {
                           if (str == "Yes")
                           {
