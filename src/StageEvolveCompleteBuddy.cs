@@ -65,7 +65,7 @@ public class StageEvolveCompleteBuddy : RennoTro.Stage
 		RennoTro.MonoSingleton<Active_CharacterController>.instance.ShowBuyBuddyShop(Item.ItemId);
 		if (this.sp_txt_OK != null)
 		{
-			this.sp_txt_OK.text = LocalizationMgr.GetMessage(10000);
+			this.sp_txt_OK.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
 		}
 		if (this.sp_txt_Title != null)
 		{

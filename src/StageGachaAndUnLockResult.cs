@@ -251,9 +251,9 @@ public class StageGachaAndUnLockResult : Stage
 
         sp_txt_BuddyTitleInfo.text = LocalizationMgr.GetMessage(50100);
         sp_txt_CancleTitle.text = LocalizationMgr.GetMessage(10001);
-        sp_txt_ConfirmTitle.text = LocalizationMgr.GetMessage(10000);
+        sp_txt_ConfirmTitle.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
 
-        sp_txt_OK.text = LocalizationMgr.GetMessage(10000);
+        sp_txt_OK.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
 
         sp_txt_GachaCharBtnTitle.text = LocalizationMgr.GetMessage(50033);
     }

@@ -22,7 +22,7 @@ public class StageGachaPopup : Stage
 
     public override void init()
     {
-        sp_txt_CancleTitle.text = LocalizationMgr.GetMessage(10804); //취소
+        sp_txt_CancleTitle.text = LocalizationMgr.GetMessage((int)MsgID.CancelButton); //취소
     }
     public override void OnPopupOpened(Hash hash, Action<string> callback)
     {

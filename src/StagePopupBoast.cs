@@ -63,7 +63,7 @@ public class StagePopupBoast : Stage
 
         m_ClearUIHandler = SetClearUI;
 
-        sp_txt_CancleBtnTitle.text = LocalizationMgr.GetMessage(11206);
+        sp_txt_CancleBtnTitle.text = LocalizationMgr.GetMessage((int)MsgID.boast_cancel);
         sp_txt_ConfirmBtnTitle.text = LocalizationMgr.GetMessage(11210);
         sp_txt_ComplateInfo.text = LocalizationMgr.GetMessage(11215);
     }

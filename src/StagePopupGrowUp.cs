@@ -123,7 +123,7 @@ public class StagePopupGrowUp : Stage
             str = LocalizationMgr.GetMessage(10001);
             sp_txt_twobuttoncancle.text = str == string.Empty ? GameDefine.PopupTextWhenCanCelBtn : str;
         }
-        str = LocalizationMgr.GetMessage(10000);
+        str = LocalizationMgr.GetMessage((int)MsgID.OKButton);
         ok.text = str == string.Empty ? GameDefine.PopupTextWhenOKBtn : str;
     }
 

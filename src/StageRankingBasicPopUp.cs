@@ -136,7 +136,7 @@ public class StageRankingBasicPopUp : Stage
         {
             sp_txt_twobuttoncancle.text = LocalizationMgr.GetMessage(10001);
         }
-        ok.text = LocalizationMgr.GetMessage(10000);
+        ok.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
     }
 
     void GetRemainTime()

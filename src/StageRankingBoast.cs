@@ -157,12 +157,12 @@ public class StageRankingBoast : Stage
     }
     void LocalInit()
     {
-        sp_txt_Title.text = LocalizationMgr.GetMessage(11202);
-        sp_txt_Info.text = LocalizationMgr.GetMessage(11213);
-        sp_txt_Info2.text = LocalizationMgr.GetMessage(11204);
-        sp_txt_Info3.text = LocalizationMgr.GetMessage(11205);
-        sp_txt_CancelBtnTitle.text = LocalizationMgr.GetMessage(11206);
-        sp_txt_SendBtnTitle.text = LocalizationMgr.GetMessage(11207);
+        sp_txt_Title.text = LocalizationMgr.GetMessage((int)MsgID.boast_title);
+        sp_txt_Info.text = LocalizationMgr.GetMessage((int)MsgID.boast_explain);
+        sp_txt_Info2.text = LocalizationMgr.GetMessage((int)MsgID.boast_explain2);
+        sp_txt_Info3.text = LocalizationMgr.GetMessage((int)MsgID.boast_explain3);
+        sp_txt_CancelBtnTitle.text = LocalizationMgr.GetMessage((int)MsgID.boast_cancel);
+        sp_txt_SendBtnTitle.text = LocalizationMgr.GetMessage((int)MsgID.boast_send);
     }
 
     /// <summary>
@@ -218,7 +218,7 @@ public class StageRankingBoast : Stage
         {
             if (SelectUserFriends.Count >= PlatformHelper.kakao_remaining_gamemsg_count)
             {
-                MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50063)), delegate(string str1) { }, false);
+                MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage((int)MsgID.BoastLack)), delegate(string str1) { }, false);
                 return;
             }
 

@@ -937,7 +937,7 @@ public class StageResult : Stage
 
         sp_txt_Score.text = LocalizationMgr.GetMessage(11107);
         sp_txt_ScoreTitle.text = LocalizationMgr.GetMessage(11107);
-        sp_txt_OKBtnTitle.text = LocalizationMgr.GetMessage(10000);
+        sp_txt_OKBtnTitle.text = LocalizationMgr.GetMessage((int)MsgID.OKButton);
 
         // Gold-map texts are set only on client versions of 4 and above.
         if (GameDefine.Version_Client >= 4)

@@ -49,7 +49,7 @@ public class StageTreasureExtendInven : Stage
         sp_txt_AfterInvenTitle.text = LocalizationMgr.GetMessage(10324);
         sp_txt_ExpandingNotice.text = LocalizationMgr.GetMessage(10325);
         sp_txt_BuyTitle.text = LocalizationMgr.GetMessage(10326);
-        sp_txt_CancelBtn.text = LocalizationMgr.GetMessage(10804);
+        sp_txt_CancelBtn.text = LocalizationMgr.GetMessage((int)MsgID.CancelButton);
     }
 
     private void InvenRefrash()
