@@ -2113,7 +2113,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                             CustomNetwork.KakaoMessageData login = p as CustomNetwork.KakaoMessageData;
 
                             // 게임메시지 전송 카운트 처리
-                            PlatformHelper.kakao_remaining_gamemsg_count = 50 - login.totalsendcount;
+                            PlatformHelper.kakao_remaining_gamemsg_count = PlatformHelper.kakao_max_todaygamemsg_count - login.totalsendcount;
 
 
                             PlayerData.instance.rankingReward = login.rankingreward;
@@ -2802,7 +2802,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
         PlayerData.instance.SyncToSendedInviteFriends();
 
-        PlatformHelper.kakao_remaining_gamemsg_count = 50 - login.totalsendcount;
+        PlatformHelper.kakao_remaining_gamemsg_count = PlatformHelper.kakao_max_todaygamemsg_count - login.totalsendcount;
 
         PlayerData.instance.SyncToFirstPurchase(login.marketorder);
 
