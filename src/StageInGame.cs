@@ -919,7 +919,7 @@ public class StageInGame : Stage, IListener
 
     private void setCharIconDistance(float pos)
     {
-        CharIcon.transform.localPosition = new Vector2(CharIcon.transform.localPosition.x, -190 + pos);
+        CharIcon.transform.localPosition = new Vector2(CharIcon.transform.localPosition.x, FirstPositionY + pos);
     }
 
     private void SetBestMark(float pos, bool IsClear)
@@ -931,7 +931,7 @@ public class StageInGame : Stage, IListener
         }
         else
         {
-            sp_obj_BestMark.transform.localPosition = new Vector2(sp_obj_BestMark.transform.localPosition.x, -190 + pos);
+            sp_obj_BestMark.transform.localPosition = new Vector2(sp_obj_BestMark.transform.localPosition.x, FirstPositionY + pos);
             sp_obj_BestMark.SetActive(true);
 
 			if(MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null)
