@@ -292,8 +292,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.GAMESTART login = p as CustomNetwork.GAMESTART;
-                            CommonPacketHandler(login, resultFunc);
+                            CustomNetwork.GAMESTART gameStart = p as CustomNetwork.GAMESTART;
+                            CommonPacketHandler(gameStart, resultFunc);
                         }
                         else
                         {
@@ -332,24 +332,24 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                     {
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.GAMERESULT login = p as CustomNetwork.GAMERESULT;
+                            CustomNetwork.GAMERESULT gameResult = p as CustomNetwork.GAMERESULT;
 
-                            PlayerData.instance.PlayerLevel = login.playerlevel;
-                            PlayerData.instance.PlayerExp = login.playerexp;
-                            PlayerData.instance.m_RandomBooster = login.randombooster;
+                            PlayerData.instance.PlayerLevel = gameResult.playerlevel;
+                            PlayerData.instance.PlayerExp = gameResult.playerexp;
+                            PlayerData.instance.m_RandomBooster = gameResult.randombooster;
 
-                            SyncToConsumable(login.consumableItemList);
-                            SyncToTreasure(login.treasurelist);
-                            SyncToMaterial(login.materiallist);
+                            SyncToConsumable(gameResult.consumableItemList);
+                            SyncToTreasure(gameResult.treasurelist);
+                            SyncToMaterial(gameResult.materiallist);
                             // Only the first best-score entry of the reply is applied.
-                            if (login.myepisodebestscore != null && login.myepisodebestscore.Length > 0)
+                            if (gameResult.myepisodebestscore != null && gameResult.myepisodebestscore.Length > 0)
                             {
-                                SyncToEpisodeBestScore(login.myepisodebestscore[0]);
+                                SyncToEpisodeBestScore(gameResult.myepisodebestscore[0]);
                             }
 
-                            if (login.platformfriendranklist != null && login.platformfriendranklist.Length > 0)
+                            if (gameResult.platformfriendranklist != null && gameResult.platformfriendranklist.Length > 0)
                             {
-                                PlayerData.instance.AddFriendRanks(login.platformfriendranklist);
+                                PlayerData.instance.AddFriendRanks(gameResult.platformfriendranklist);
                             }
 
                             // On the Kakao build, the loading indicator stays on and the result is
@@ -389,9 +389,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
 
-                            SyncToItem(login, ItemTableMgr.ItemInfo_ItemType.Character);
+                            SyncToItem(itemList, ItemTableMgr.ItemInfo_ItemType.Character);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -412,10 +412,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
 
-                            SyncToItem(login, ItemTableMgr.ItemInfo_ItemType.Character);
-                            SyncToCharacterId(PlayerData.instance.m_CurCharacterUID, login.RelayCharacterId);
+                            SyncToItem(itemList, ItemTableMgr.ItemInfo_ItemType.Character);
+                            SyncToCharacterId(PlayerData.instance.m_CurCharacterUID, itemList.RelayCharacterId);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -436,8 +436,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ChoiceCharacterInfo login = p as CustomNetwork.ChoiceCharacterInfo;
-                            SyncToCharacterId(login.characteruid, login.relaycharacterids);
+                            CustomNetwork.ChoiceCharacterInfo choiceCharacterInfo = p as CustomNetwork.ChoiceCharacterInfo;
+                            SyncToCharacterId(choiceCharacterInfo.characteruid, choiceCharacterInfo.relaycharacterids);
                             
 
                             CommonPacketHandler(p, resultFunc);
@@ -459,8 +459,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToItem(login, ItemTableMgr.ItemInfo_ItemType.Character);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToItem(itemList, ItemTableMgr.ItemInfo_ItemType.Character);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -481,12 +481,12 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.CharacterDataInfo login = p as CustomNetwork.CharacterDataInfo;
-                            SyncToItem(login.list, ItemTableMgr.ItemInfo_ItemType.Character);
-                            SyncToCharacterId(PlayerData.instance.m_CurCharacterUID, login.RelayCharacterId);
-                            if (login.materiallist != null)
+                            CustomNetwork.CharacterDataInfo characterDataInfo = p as CustomNetwork.CharacterDataInfo;
+                            SyncToItem(characterDataInfo.list, ItemTableMgr.ItemInfo_ItemType.Character);
+                            SyncToCharacterId(PlayerData.instance.m_CurCharacterUID, characterDataInfo.RelayCharacterId);
+                            if (characterDataInfo.materiallist != null)
                             {
-                                SyncToMaterial(login.materiallist);
+                                SyncToMaterial(characterDataInfo.materiallist);
                             }
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -507,8 +507,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToItem(login, ItemTableMgr.ItemInfo_ItemType.Character);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToItem(itemList, ItemTableMgr.ItemInfo_ItemType.Character);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -528,11 +528,11 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.CharacterDataInfo login = p as CustomNetwork.CharacterDataInfo;
-                            SyncToItem(login.list, ItemTableMgr.ItemInfo_ItemType.Character);
-                            if (login.materiallist != null)
+                            CustomNetwork.CharacterDataInfo characterDataInfo = p as CustomNetwork.CharacterDataInfo;
+                            SyncToItem(characterDataInfo.list, ItemTableMgr.ItemInfo_ItemType.Character);
+                            if (characterDataInfo.materiallist != null)
                             {
-                                SyncToMaterial(login.materiallist);
+                                SyncToMaterial(characterDataInfo.materiallist);
                             }
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -553,9 +553,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.UseCharacterExpItemInfo login = p as CustomNetwork.UseCharacterExpItemInfo;
-                            SyncToItem(login.list, ItemTableMgr.ItemInfo_ItemType.Character);
-                            SyncToConsumable(login.consumableItemList);
+                            CustomNetwork.UseCharacterExpItemInfo useCharacterExpItemInfo = p as CustomNetwork.UseCharacterExpItemInfo;
+                            SyncToItem(useCharacterExpItemInfo.list, ItemTableMgr.ItemInfo_ItemType.Character);
+                            SyncToConsumable(useCharacterExpItemInfo.consumableItemList);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -576,8 +576,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToTreasure(login.list);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToTreasure(itemList.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -598,8 +598,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToTreasure(login.list);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToTreasure(itemList.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -620,8 +620,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MaterialList login = p as CustomNetwork.MaterialList;
-                            SyncToMaterial(login.materiallist);
+                            CustomNetwork.MaterialList materialList = p as CustomNetwork.MaterialList;
+                            SyncToMaterial(materialList.materiallist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -661,9 +661,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ConsumableItemList login = p as CustomNetwork.ConsumableItemList;
+                            CustomNetwork.ConsumableItemList consumableItemList = p as CustomNetwork.ConsumableItemList;
 
-                            SyncToConsumable(login.consumableItemList);
+                            SyncToConsumable(consumableItemList.consumableItemList);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -683,9 +683,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
 
-                            SyncToTreasure(login.list);
+                            SyncToTreasure(itemList.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -706,8 +706,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToTreasure(login.list);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToTreasure(itemList.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -728,8 +728,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ExtendInven login = p as CustomNetwork.ExtendInven;
-                            SyncToTreasureInven(login.InvenNumber, login.TreasureSlotNumber, login.ExtendInvenNumber);
+                            CustomNetwork.ExtendInven extendInven = p as CustomNetwork.ExtendInven;
+                            SyncToTreasureInven(extendInven.InvenNumber, extendInven.TreasureSlotNumber, extendInven.ExtendInvenNumber);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -749,8 +749,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ExtendInven login = p as CustomNetwork.ExtendInven;
-                            SyncToTreasureInven(login.InvenNumber, login.TreasureSlotNumber, login.ExtendInvenNumber);
+                            CustomNetwork.ExtendInven extendInven = p as CustomNetwork.ExtendInven;
+                            SyncToTreasureInven(extendInven.InvenNumber, extendInven.TreasureSlotNumber, extendInven.ExtendInvenNumber);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -770,8 +770,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.UpgradeTreasure login = p as CustomNetwork.UpgradeTreasure;
-                            SyncToTreasure(login.list);
+                            CustomNetwork.UpgradeTreasure upgradeTreasure = p as CustomNetwork.UpgradeTreasure;
+                            SyncToTreasure(upgradeTreasure.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -792,8 +792,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ITEMLIST login = p as CustomNetwork.ITEMLIST;
-                            SyncToTreasure(login.list);
+                            CustomNetwork.ITEMLIST itemList = p as CustomNetwork.ITEMLIST;
+                            SyncToTreasure(itemList.list);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -817,9 +817,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ExtractTreasureData login = p as CustomNetwork.ExtractTreasureData;
-                            SyncToTreasure(login.treasurelist);
-                            SyncToMaterial(login.materiallist);
+                            CustomNetwork.ExtractTreasureData extractTreasureData = p as CustomNetwork.ExtractTreasureData;
+                            SyncToTreasure(extractTreasureData.treasurelist);
+                            SyncToMaterial(extractTreasureData.materiallist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -840,12 +840,12 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ExtractTreasureData login = p as CustomNetwork.ExtractTreasureData;
-                            SyncToTreasure(login.treasurelist);
-                            SyncToMaterial(login.materiallist);
+                            CustomNetwork.ExtractTreasureData extractTreasureData = p as CustomNetwork.ExtractTreasureData;
+                            SyncToTreasure(extractTreasureData.treasurelist);
+                            SyncToMaterial(extractTreasureData.materiallist);
                             // The free-gacha timer for this gacha id is reset from the server's
                             // creation time.
-                            PlayerData.instance.SetFreeGacha(gachaId, login.GachaCreateTime);
+                            PlayerData.instance.SetFreeGacha(gachaId, extractTreasureData.GachaCreateTime);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -868,29 +868,29 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.QUESTINFO login = p as CustomNetwork.QUESTINFO;
+                            CustomNetwork.QUESTINFO questInfo = p as CustomNetwork.QUESTINFO;
 
                             // The PlayerPrefs flag makes this refresh run once per login.
                             // SyncToLogin resets it to 0.
-                            if (PlayerPrefs.GetInt("QuestRenewal") == 0 && login != null && login.complaterefresh > 0)
+                            if (PlayerPrefs.GetInt("QuestRenewal") == 0 && questInfo != null && questInfo.complaterefresh > 0)
                             {
                                 PlayerPrefs.SetInt("QuestRenewal",1);
-                                int[] RandomQuestID = ZenvoMex.Utils.ConvertToIntList(login.dailyquestids);
+                                int[] RandomQuestID = ZenvoMex.Utils.ConvertToIntList(questInfo.dailyquestids);
 
                                 // A refresh value of 2 or more also resets the weekly quests. Any
                                 // value above 0 resets the daily ones.
-                                if (login.complaterefresh >= 2)
+                                if (questInfo.complaterefresh >= 2)
                                     RefreshDailyWeeklyQuest(PlayerData.instance.GetUserQuestListByType(PlayerData.QuestType.Weekly),
-                                                            login.weeklyllist, RandomQuestID);
+                                                            questInfo.weeklyllist, RandomQuestID);
 
                                 RefreshDailyWeeklyQuest(PlayerData.instance.GetUserQuestListByType(PlayerData.QuestType.Daily),
-                                                        login.weeklyllist, RandomQuestID);
+                                                        questInfo.weeklyllist, RandomQuestID);
                             }
                             // The server lists are merged only after the local reset above, so
                             // entries the server still reports override the reset ones.
-                            SyncToQuest(login);
-                            PlayerData.instance.m_QuestDailyRefreshTime = login.refreshtime_d;
-                            PlayerData.instance.m_QuestWeeklyRefreshTime = login.refreshtime_w;
+                            SyncToQuest(questInfo);
+                            PlayerData.instance.m_QuestDailyRefreshTime = questInfo.refreshtime_d;
+                            PlayerData.instance.m_QuestWeeklyRefreshTime = questInfo.refreshtime_w;
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -972,8 +972,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.QUESTINFO login = p as CustomNetwork.QUESTINFO;
-                            SyncToQuest(login);
+                            CustomNetwork.QUESTINFO questInfo = p as CustomNetwork.QUESTINFO;
+                            SyncToQuest(questInfo);
 
                             // Only Achieve_Episode quests are checked here, and only when progress
                             // exactly equals the target and the reward has not been taken. Other
@@ -1013,10 +1013,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.QUESTINFO login = p as CustomNetwork.QUESTINFO;
-                            SyncToQuest(login);
-                            PlayerData.instance.PlayerExp = login.playerexp;
-                            PlayerData.instance.PlayerLevel = login.playerlevel;
+                            CustomNetwork.QUESTINFO questInfo = p as CustomNetwork.QUESTINFO;
+                            SyncToQuest(questInfo);
+                            PlayerData.instance.PlayerExp = questInfo.playerexp;
+                            PlayerData.instance.PlayerLevel = questInfo.playerlevel;
 
                             // The shared handler and the result callback run before the
                             // achievement and episode checks. Callers see the result before those
@@ -1126,9 +1126,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MailList login = p as CustomNetwork.MailList;
+                            CustomNetwork.MailList mailList = p as CustomNetwork.MailList;
 
-                            SyncToMail(login);
+                            SyncToMail(mailList);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1149,12 +1149,12 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MailList login = p as CustomNetwork.MailList;
+                            CustomNetwork.MailList mailList = p as CustomNetwork.MailList;
 
-                            PlayerData.instance.m_TodayReceiveSocialPoint = login.socialofday;
-                            SyncToMail(login);
-                            PlayerData.instance.PlayerExp = login.playerexp;
-                            PlayerData.instance.PlayerLevel = login.playerlevel;
+                            PlayerData.instance.m_TodayReceiveSocialPoint = mailList.socialofday;
+                            SyncToMail(mailList);
+                            PlayerData.instance.PlayerExp = mailList.playerexp;
+                            PlayerData.instance.PlayerLevel = mailList.playerlevel;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1175,12 +1175,12 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MailList login = p as CustomNetwork.MailList;
+                            CustomNetwork.MailList mailList = p as CustomNetwork.MailList;
 
-                            PlayerData.instance.m_TodayReceiveSocialPoint = login.socialofday;
-                            SyncToMail(login);
-                            PlayerData.instance.PlayerExp = login.playerexp;
-                            PlayerData.instance.PlayerLevel = login.playerlevel;
+                            PlayerData.instance.m_TodayReceiveSocialPoint = mailList.socialofday;
+                            SyncToMail(mailList);
+                            PlayerData.instance.PlayerExp = mailList.playerexp;
+                            PlayerData.instance.PlayerLevel = mailList.playerlevel;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1201,8 +1201,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MaterialList login = p as CustomNetwork.MaterialList;
-                            SyncToMaterial(login.materiallist);
+                            CustomNetwork.MaterialList materialList = p as CustomNetwork.MaterialList;
+                            SyncToMaterial(materialList.materiallist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1227,8 +1227,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                 {
                     if (p.ERROR == 0)
                     {
-                        CustomNetwork.FriendList login = p as CustomNetwork.FriendList;
-                        SyncToFriend(login);
+                        CustomNetwork.FriendList friendList = p as CustomNetwork.FriendList;
+                        SyncToFriend(friendList);
                         if (GameDefine.BuildType == GameDefine.eBuildType.Korea_Kakao)
                         {
                             CommonPacketHandler(p, resultFunc);
@@ -1241,7 +1241,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                                 CustomNetwork.FriendList platformFriends = p as CustomNetwork.FriendList;
 
                                 PlayerData.instance.totalFacebookGameFriendCount = platformFriends.totalfbcount;
-                                PlayerData.instance.UpdateFaceBooKFriendList(login.platformfriendlist);
+                                PlayerData.instance.UpdateFaceBooKFriendList(friendList.platformfriendlist);
                             }
 
                             CommonPacketHandler(p, resultFunc);
@@ -1287,8 +1287,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RecommendFriendRefresh login = p as CustomNetwork.RecommendFriendRefresh;
-                            SyncToRecommendFriendRefresh(login);
+                            CustomNetwork.RecommendFriendRefresh recommendFriendRefresh = p as CustomNetwork.RecommendFriendRefresh;
+                            SyncToRecommendFriendRefresh(recommendFriendRefresh);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1311,8 +1311,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RecommendFriendList login = p as CustomNetwork.RecommendFriendList;
-                            SyncToRecommendFriend(login);
+                            CustomNetwork.RecommendFriendList recommendFriendList = p as CustomNetwork.RecommendFriendList;
+                            SyncToRecommendFriend(recommendFriendList);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1334,11 +1334,11 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.FriendList login = p as CustomNetwork.FriendList;
-                            SyncToFriend(login);
+                            CustomNetwork.FriendList friendList = p as CustomNetwork.FriendList;
+                            SyncToFriend(friendList);
                             if (GameDefine.bUseFaceBook == true)
                             {
-                                PlayerData.instance.UpdateFaceBooKFriendList(login.platformfriendlist);
+                                PlayerData.instance.UpdateFaceBooKFriendList(friendList.platformfriendlist);
                             }
 
                             CommonPacketHandler(p, resultFunc);
@@ -1360,8 +1360,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RecommendFriendRefresh login = p as CustomNetwork.RecommendFriendRefresh;
-                            SyncToRecommendFriendRefresh(login);
+                            CustomNetwork.RecommendFriendRefresh recommendFriendRefresh = p as CustomNetwork.RecommendFriendRefresh;
+                            SyncToRecommendFriendRefresh(recommendFriendRefresh);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1381,8 +1381,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RecommendFriendList login = p as CustomNetwork.RecommendFriendList;
-                            SyncToRecommendFriend(login);
+                            CustomNetwork.RecommendFriendList recommendFriendList = p as CustomNetwork.RecommendFriendList;
+                            SyncToRecommendFriend(recommendFriendList);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -1423,10 +1423,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.FriendList login = p as CustomNetwork.FriendList;
+                            CustomNetwork.FriendList friendList = p as CustomNetwork.FriendList;
 
-                            PlayerData.instance.m_TodayReceiveSocialPoint = login.socialofday;
-                            SyncToFriend(login);
+                            PlayerData.instance.m_TodayReceiveSocialPoint = friendList.socialofday;
+                            SyncToFriend(friendList);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -1449,8 +1449,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RecommendFriendList login = p as CustomNetwork.RecommendFriendList;
-                            SyncToRecommendFriend(login);
+                            CustomNetwork.RecommendFriendList recommendFriendList = p as CustomNetwork.RecommendFriendList;
+                            SyncToRecommendFriend(recommendFriendList);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -1476,9 +1476,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                                 StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                                 if (p.ERROR == 0)
                                 {
-                                    CustomNetwork.FriendList login = p as CustomNetwork.FriendList;
+                                    CustomNetwork.FriendList friendList = p as CustomNetwork.FriendList;
 
-                                    PlayerData.instance.AddAllInvitePlatformFriends(login.allinvitefriends);
+                                    PlayerData.instance.AddAllInvitePlatformFriends(friendList.allinvitefriends);
 
                                     NativeHelperContainer.platformHelper.RefreshMyKakaoInfo();
 
@@ -1539,8 +1539,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.PushIdInfo login = p as CustomNetwork.PushIdInfo;
-                            PlayerData.instance.m_PushId = login.pushid;
+                            CustomNetwork.PushIdInfo pushIdInfo = p as CustomNetwork.PushIdInfo;
+                            PlayerData.instance.m_PushId = pushIdInfo.pushid;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1582,9 +1582,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ChangeNickNameData login = p as CustomNetwork.ChangeNickNameData;
-                            PlayerData.instance.m_NickName = login.nickname;
-                            PlayerData.instance.m_NumChangeNickName = login.numchangenickname;
+                            CustomNetwork.ChangeNickNameData changeNickNameData = p as CustomNetwork.ChangeNickNameData;
+                            PlayerData.instance.m_NickName = changeNickNameData.nickname;
+                            PlayerData.instance.m_NumChangeNickName = changeNickNameData.numchangenickname;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1613,22 +1613,22 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                                 NativeHelperContainer.pushHelper.CancelAllNotifications();
                             }
 
-                            CustomNetwork.LobbyInfo login = p as CustomNetwork.LobbyInfo;
-                            SyncToImage(login.imagenotice);
-                            SyncToFreeGacha(login.freegachalist);
-                            PlayerData.instance.PlayerExp = login.playerexp;
-                            PlayerData.instance.PlayerLevel = login.playerlevel;
-                            PlayerData.instance.IsWaitFriendCheck = login.friendRequest;
-                            PlayerData.instance.IsMailRequest = login.mailRequest;
+                            CustomNetwork.LobbyInfo lobbyInfo = p as CustomNetwork.LobbyInfo;
+                            SyncToImage(lobbyInfo.imagenotice);
+                            SyncToFreeGacha(lobbyInfo.freegachalist);
+                            PlayerData.instance.PlayerExp = lobbyInfo.playerexp;
+                            PlayerData.instance.PlayerLevel = lobbyInfo.playerlevel;
+                            PlayerData.instance.IsWaitFriendCheck = lobbyInfo.friendRequest;
+                            PlayerData.instance.IsMailRequest = lobbyInfo.mailRequest;
 
                             // A zero or negative ranking reward leaves the stored value unchanged.
-                            if (login.rankingreward > 0)
-                                PlayerData.instance.rankingReward = login.rankingreward;
+                            if (lobbyInfo.rankingreward > 0)
+                                PlayerData.instance.rankingReward = lobbyInfo.rankingreward;
 
                             SyncToGameEvent(p);
 
-                            if (login.buddyList != null)
-                                SyncToEvolveCompleteBuddy(login.buddyList);
+                            if (lobbyInfo.buddyList != null)
+                                SyncToEvolveCompleteBuddy(lobbyInfo.buddyList);
 
 
                             CommonPacketHandler(p, resultFunc);
@@ -1650,10 +1650,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuyShopInfo login = p as CustomNetwork.BuyShopInfo;
+                            CustomNetwork.BuyShopInfo buyShopInfo = p as CustomNetwork.BuyShopInfo;
 
-                            PlayerData.instance.m_SocialPoint = login.sp;
-                            SyncToConsumable(login.consumableItemList);
+                            PlayerData.instance.m_SocialPoint = buyShopInfo.sp;
+                            SyncToConsumable(buyShopInfo.consumableItemList);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1674,28 +1674,28 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RankData login = p as CustomNetwork.RankData;
-                            SyncToTotalRanks(login);
+                            CustomNetwork.RankData rankData = p as CustomNetwork.RankData;
+                            SyncToTotalRanks(rankData);
 
-                            PlayerData.instance.m_MyTotalRank = login.my_rank.rank;
-                            PlayerData.instance.m_MyTotalRankScore = login.my_rank.score;
-                            PlayerData.instance.m_MyRankPage = login.my_rank.page;
-                            PlayerData.instance.totalPageCount = login.totalpagecount;
-                            if (login.rankreward != null)
+                            PlayerData.instance.m_MyTotalRank = rankData.my_rank.rank;
+                            PlayerData.instance.m_MyTotalRankScore = rankData.my_rank.score;
+                            PlayerData.instance.m_MyRankPage = rankData.my_rank.page;
+                            PlayerData.instance.totalPageCount = rankData.totalpagecount;
+                            if (rankData.rankreward != null)
                             {
                                 // Only the first reward entry is used, and the break ends the loop
                                 // after one pass.
-                                for (int i = 0; i < login.rankreward.Length; i++)
+                                for (int i = 0; i < rankData.rankreward.Length; i++)
                                 {
-                                    PlayerData.instance.m_AbleWeeklyTotalRankReward = login.rankreward[i].tw;
-                                    PlayerData.instance.m_AbleWeeklyFriendRankReward = login.rankreward[i].fw;
-                                    PlayerData.instance.m_AbleDailyTotalRankReward = login.rankreward[i].td;
-                                    PlayerData.instance.m_AbleDailyFriendRankReward = login.rankreward[i].fd;
+                                    PlayerData.instance.m_AbleWeeklyTotalRankReward = rankData.rankreward[i].tw;
+                                    PlayerData.instance.m_AbleWeeklyFriendRankReward = rankData.rankreward[i].fw;
+                                    PlayerData.instance.m_AbleDailyTotalRankReward = rankData.rankreward[i].td;
+                                    PlayerData.instance.m_AbleDailyFriendRankReward = rankData.rankreward[i].fd;
                                     break;
                                 }                            
                             }
-                            PlayerData.instance.m_RankingRefreshTime_d = login.refreshtime_d;
-                            PlayerData.instance.m_RankingRefreshTime_w = login.refreshtime_w;
+                            PlayerData.instance.m_RankingRefreshTime_d = rankData.refreshtime_d;
+                            PlayerData.instance.m_RankingRefreshTime_w = rankData.refreshtime_w;
 
 
                             CommonPacketHandler(p, resultFunc);
@@ -1717,14 +1717,14 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MyRankData login = p as CustomNetwork.MyRankData;
+                            CustomNetwork.MyRankData myRankData = p as CustomNetwork.MyRankData;
 
                             // Only a weekly value of 0 updates the stored total rank. Any other
                             // value only passes the reply to the handler.
                             if(weekly == 0)
                             {
-                                PlayerData.instance.m_MyTotalRank = login.rank;
-                                PlayerData.instance.m_MyTotalRankScore = login.score;
+                                PlayerData.instance.m_MyTotalRank = myRankData.rank;
+                                PlayerData.instance.m_MyTotalRankScore = myRankData.score;
                             }
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1747,10 +1747,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                             StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                             if (p.ERROR == 0)
                             {
-                                CustomNetwork.RankingRewardAllData login = p as CustomNetwork.RankingRewardAllData;
-                                if (login != null)
+                                CustomNetwork.RankingRewardAllData rankingRewardAllData = p as CustomNetwork.RankingRewardAllData;
+                                if (rankingRewardAllData != null)
                                 {
-                                    PlayerData.instance.AddPrevAllRank(login);
+                                    PlayerData.instance.AddPrevAllRank(rankingRewardAllData);
                                 }
                                 CommonPacketHandler(p, resultFunc);
                             }
@@ -1799,26 +1799,26 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
 
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RankData login = p as CustomNetwork.RankData;
-                            SyncToFriendRanks(login);
+                            CustomNetwork.RankData rankData = p as CustomNetwork.RankData;
+                            SyncToFriendRanks(rankData);
 
-                            PlayerData.instance.m_MyTotalRank = login.my_rank.rank;
-                            PlayerData.instance.m_MyTotalRankScore = login.my_rank.score;
-                            PlayerData.instance.m_MyRankPage = login.my_rank.page;
-                            PlayerData.instance.totalPageCount = login.totalpagecount;
-                            if (login.rankreward != null)
+                            PlayerData.instance.m_MyTotalRank = rankData.my_rank.rank;
+                            PlayerData.instance.m_MyTotalRankScore = rankData.my_rank.score;
+                            PlayerData.instance.m_MyRankPage = rankData.my_rank.page;
+                            PlayerData.instance.totalPageCount = rankData.totalpagecount;
+                            if (rankData.rankreward != null)
                             {
-                                for (int i = 0; i < login.rankreward.Length; i++)
+                                for (int i = 0; i < rankData.rankreward.Length; i++)
                                 {
-                                    PlayerData.instance.m_AbleWeeklyTotalRankReward = login.rankreward[i].tw;
-                                    PlayerData.instance.m_AbleWeeklyFriendRankReward = login.rankreward[i].fw;
-                                    PlayerData.instance.m_AbleDailyTotalRankReward = login.rankreward[i].td;
-                                    PlayerData.instance.m_AbleDailyFriendRankReward = login.rankreward[i].fd;
+                                    PlayerData.instance.m_AbleWeeklyTotalRankReward = rankData.rankreward[i].tw;
+                                    PlayerData.instance.m_AbleWeeklyFriendRankReward = rankData.rankreward[i].fw;
+                                    PlayerData.instance.m_AbleDailyTotalRankReward = rankData.rankreward[i].td;
+                                    PlayerData.instance.m_AbleDailyFriendRankReward = rankData.rankreward[i].fd;
                                     break;
                                 }
                             }
-                            PlayerData.instance.m_RankingRefreshTime_d = login.refreshtime_d;
-                            PlayerData.instance.m_RankingRefreshTime_w = login.refreshtime_w;
+                            PlayerData.instance.m_RankingRefreshTime_d = rankData.refreshtime_d;
+                            PlayerData.instance.m_RankingRefreshTime_w = rankData.refreshtime_w;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1839,10 +1839,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.InGameRevivalPacket login = p as CustomNetwork.InGameRevivalPacket;
+                            CustomNetwork.InGameRevivalPacket revivalPacket = p as CustomNetwork.InGameRevivalPacket;
                             // A reply without an error but with r other than 1 is reported as a
                             // failure without showing an error popup.
-                            if (login.r == 1)
+                            if (revivalPacket.r == 1)
                             {
                                 CommonPacketHandler(p, resultFunc);
                             }
@@ -1868,9 +1868,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuyItemInfo login = p as CustomNetwork.BuyItemInfo;
+                            CustomNetwork.BuyItemInfo buyItemInfo = p as CustomNetwork.BuyItemInfo;
 
-                            SyncToConsumable(login.consumableitemlist);
+                            SyncToConsumable(buyItemInfo.consumableitemlist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1891,9 +1891,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.RankRweard login = p as CustomNetwork.RankRweard;
+                            CustomNetwork.RankRweard rankReward = p as CustomNetwork.RankRweard;
 
-                            PlayerData.instance.rankingReward = login.rankingreward;
+                            PlayerData.instance.rankingReward = rankReward.rankingreward;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1933,10 +1933,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuyMaterialInfo login = p as CustomNetwork.BuyMaterialInfo;
+                            CustomNetwork.BuyMaterialInfo buyMaterialInfo = p as CustomNetwork.BuyMaterialInfo;
 
-                            SyncToMaterial(login.materiallist);
-                            SyncToConsumable(login.consumableitemlist);
+                            SyncToMaterial(buyMaterialInfo.materiallist);
+                            SyncToConsumable(buyMaterialInfo.consumableitemlist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1956,9 +1956,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MedalShopItemData login = p as CustomNetwork.MedalShopItemData;
+                            CustomNetwork.MedalShopItemData medalShopItemData = p as CustomNetwork.MedalShopItemData;
 
-                            SyncToMedalShop(login);
+                            SyncToMedalShop(medalShopItemData);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -1977,11 +1977,11 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MedalShopItemData login = p as CustomNetwork.MedalShopItemData;
+                            CustomNetwork.MedalShopItemData medalShopItemData = p as CustomNetwork.MedalShopItemData;
 
-                            if (login != null)
+                            if (medalShopItemData != null)
                             {
-                                SyncToMedalShop(login);
+                                SyncToMedalShop(medalShopItemData);
                             }
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -2000,11 +2000,11 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.MedalShopBuyInfo login = p as CustomNetwork.MedalShopBuyInfo;
+                            CustomNetwork.MedalShopBuyInfo medalShopBuyInfo = p as CustomNetwork.MedalShopBuyInfo;
 
-                            PlayerData.instance.rankingReward = login.rankingreward;
+                            PlayerData.instance.rankingReward = medalShopBuyInfo.rankingreward;
 
-                            SyncToMaterial(login.materiallist);
+                            SyncToMaterial(medalShopBuyInfo.materiallist);
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -2028,16 +2028,16 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.IAPInfo login = p as CustomNetwork.IAPInfo;
+                            CustomNetwork.IAPInfo iapInfo = p as CustomNetwork.IAPInfo;
 
-                            if (login.iappayload != null)
-                                PlayerData.instance.m_IAP_PayLoad = login.iappayload;
+                            if (iapInfo.iappayload != null)
+                                PlayerData.instance.m_IAP_PayLoad = iapInfo.iappayload;
 
                             // marketorder must not be null on success, because its Length is read
                             // without a check.
-                            for (int i = 0; i < login.marketorder.Length; i++)
+                            for (int i = 0; i < iapInfo.marketorder.Length; i++)
                             {
-                                InAppPurchaseTableMgr.instance.UpdateInAppPurchaseListItem(login.marketorder[i].i, login.marketorder[i].f);
+                                InAppPurchaseTableMgr.instance.UpdateInAppPurchaseListItem(iapInfo.marketorder[i].i, iapInfo.marketorder[i].f);
                             }
 
                             CommonPacketHandler(p, resultFunc);
@@ -2061,7 +2061,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.PlayerDelayQueue login = p as CustomNetwork.PlayerDelayQueue;
+                            CustomNetwork.PlayerDelayQueue playerDelayQueue = p as CustomNetwork.PlayerDelayQueue;
 
                             CommonPacketHandler(p, resultFunc);
                         }
@@ -2084,9 +2084,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.ToReceiveKaKaoMagInfo login = p as CustomNetwork.ToReceiveKaKaoMagInfo;
+                            CustomNetwork.ToReceiveKaKaoMagInfo receiveKakaoMsgInfo = p as CustomNetwork.ToReceiveKaKaoMagInfo;
 
-                            PlayerData.instance.m_IsAllowtoreceivekakaomsg = (login.allowtoreceivekakaomsg == 0 ? false : true);
+                            PlayerData.instance.m_IsAllowtoreceivekakaomsg = (receiveKakaoMsgInfo.allowtoreceivekakaomsg == 0 ? false : true);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -2110,13 +2110,13 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         {
                             StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
 
-                            CustomNetwork.KakaoMessageData login = p as CustomNetwork.KakaoMessageData;
+                            CustomNetwork.KakaoMessageData kakaoMessageData = p as CustomNetwork.KakaoMessageData;
 
                             // 게임메시지 전송 카운트 처리
-                            PlatformHelper.kakao_remaining_gamemsg_count = PlatformHelper.kakao_max_todaygamemsg_count - login.totalsendcount;
+                            PlatformHelper.kakao_remaining_gamemsg_count = PlatformHelper.kakao_max_todaygamemsg_count - kakaoMessageData.totalsendcount;
 
 
-                            PlayerData.instance.rankingReward = login.rankingreward;
+                            PlayerData.instance.rankingReward = kakaoMessageData.rankingreward;
 
                             CommonPacketHandler(p, resultFunc);
 
@@ -2176,9 +2176,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.EpisodeBestScore login = p as CustomNetwork.EpisodeBestScore;
+                            CustomNetwork.EpisodeBestScore episodeBestScore = p as CustomNetwork.EpisodeBestScore;
 
-                            PlayerData.instance.SyncToEpisodeBestScore(login.myepisodebestscore);
+                            PlayerData.instance.SyncToEpisodeBestScore(episodeBestScore.myepisodebestscore);
                             CommonPacketHandler(p, resultFunc);
                         }
                         else
@@ -2216,10 +2216,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyList login = p as CustomNetwork.BuddyList;
-                            if (login != null)
+                            CustomNetwork.BuddyList buddyList = p as CustomNetwork.BuddyList;
+                            if (buddyList != null)
                             {
-                                SyncToBuddy(login.buddyList);
+                                SyncToBuddy(buddyList.buddyList);
                             }
 
                             CommonPacketHandler(p, resultFunc);
@@ -2241,10 +2241,10 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyList login = p as CustomNetwork.BuddyList;
-                            if (login != null)
+                            CustomNetwork.BuddyList buddyList = p as CustomNetwork.BuddyList;
+                            if (buddyList != null)
                             {
-                                SyncToBuddy(login.buddyList);
+                                SyncToBuddy(buddyList.buddyList);
                             }
 
                             CommonPacketHandler(p, resultFunc);
@@ -2266,11 +2266,11 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyBehaviorinfo login = p as CustomNetwork.BuddyBehaviorinfo;
+                            CustomNetwork.BuddyBehaviorinfo buddyBehaviorInfo = p as CustomNetwork.BuddyBehaviorinfo;
 
                             // bd_tf must be 1 for the local buddy state to change. The shared
                             // handler runs either way.
-                            if (login.bd_tf == 1)
+                            if (buddyBehaviorInfo.bd_tf == 1)
                             {
                                 PlayerData.UserBuddyItem data = PlayerData.instance.GetBuddyDataByUID(buddyUID);
                                 if (data != null)
@@ -2298,9 +2298,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyBehaviorinfo login = p as CustomNetwork.BuddyBehaviorinfo;
+                            CustomNetwork.BuddyBehaviorinfo buddyBehaviorInfo = p as CustomNetwork.BuddyBehaviorinfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyBehaviorInfo.bd_tf == 1)
                             {
                                 PlayerData.UserBuddyItem data = PlayerData.instance.GetBuddyDataByUID(buddyUID);
                                 if (data != null)
@@ -2325,30 +2325,30 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyEvolveInfo login = p as CustomNetwork.BuddyEvolveInfo;
+                            CustomNetwork.BuddyEvolveInfo buddyEvolveInfo = p as CustomNetwork.BuddyEvolveInfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyEvolveInfo.bd_tf == 1)
                             {
-                                if (login.buddy_info != null)
+                                if (buddyEvolveInfo.buddy_info != null)
                                 {
-                                    for (int i = 0; i < login.buddy_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.buddy_info.Length; i++)
                                     {
                                         // When a buddy is linked to a character uid but has no
                                         // character id, the id is filled in from the local
                                         // character data before the buddy is stored.
-                                        if (login.buddy_info[i].cu > 0 && login.buddy_info[i].ci == 0)
+                                        if (buddyEvolveInfo.buddy_info[i].cu > 0 && buddyEvolveInfo.buddy_info[i].ci == 0)
                                         {
-                                            login.buddy_info[i].ci = PlayerData.instance.GetCharacterID(login.buddy_info[i].cu);
+                                            buddyEvolveInfo.buddy_info[i].ci = PlayerData.instance.GetCharacterID(buddyEvolveInfo.buddy_info[i].cu);
                                         }
-                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(login.buddy_info[i]));
+                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(buddyEvolveInfo.buddy_info[i]));
                                     }
                                 }
 
-                                if (login.material_info != null)
+                                if (buddyEvolveInfo.material_info != null)
                                 {
-                                    for (int i = 0; i < login.material_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.material_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(login.material_info[i]));
+                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(buddyEvolveInfo.material_info[i]));
                                     }
                                 }
                             }
@@ -2368,9 +2368,9 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyBehaviorinfo login = p as CustomNetwork.BuddyBehaviorinfo;
+                            CustomNetwork.BuddyBehaviorinfo buddyBehaviorInfo = p as CustomNetwork.BuddyBehaviorinfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyBehaviorInfo.bd_tf == 1)
                             {
                                 PlayerData.UserBuddyItem data = PlayerData.instance.GetBuddyDataByUID(buddyUID);
                                 if (data != null)
@@ -2407,23 +2407,23 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyEvolveInfo login = p as CustomNetwork.BuddyEvolveInfo;
+                            CustomNetwork.BuddyEvolveInfo buddyEvolveInfo = p as CustomNetwork.BuddyEvolveInfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyEvolveInfo.bd_tf == 1)
                             {
-                                if (login.buddy_info != null)
+                                if (buddyEvolveInfo.buddy_info != null)
                                 {
-                                    for (int i = 0; i < login.buddy_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.buddy_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(login.buddy_info[i]));
+                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(buddyEvolveInfo.buddy_info[i]));
                                     }
                                 }
 
-                                if (login.material_info != null)
+                                if (buddyEvolveInfo.material_info != null)
                                 {
-                                    for (int i = 0; i < login.material_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.material_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(login.material_info[i]));
+                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(buddyEvolveInfo.material_info[i]));
                                     }
                                 }
                             }
@@ -2443,23 +2443,23 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyEvolveInfo login = p as CustomNetwork.BuddyEvolveInfo;
+                            CustomNetwork.BuddyEvolveInfo buddyEvolveInfo = p as CustomNetwork.BuddyEvolveInfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyEvolveInfo.bd_tf == 1)
                             {
-                                if (login.buddy_info != null)
+                                if (buddyEvolveInfo.buddy_info != null)
                                 {
-                                    for (int i = 0; i < login.buddy_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.buddy_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(login.buddy_info[i]));
+                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(buddyEvolveInfo.buddy_info[i]));
                                     }
                                 }
 
-                                if (login.material_info != null)
+                                if (buddyEvolveInfo.material_info != null)
                                 {
-                                    for (int i = 0; i < login.material_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.material_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(login.material_info[i]));
+                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(buddyEvolveInfo.material_info[i]));
                                     }
                                 }
 
@@ -2488,23 +2488,23 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyEvolveInfo login = p as CustomNetwork.BuddyEvolveInfo;
+                            CustomNetwork.BuddyEvolveInfo buddyEvolveInfo = p as CustomNetwork.BuddyEvolveInfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyEvolveInfo.bd_tf == 1)
                             {
-                                if (login.buddy_info != null)
+                                if (buddyEvolveInfo.buddy_info != null)
                                 {
-                                    for (int i = 0; i < login.buddy_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.buddy_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(login.buddy_info[i]));
+                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(buddyEvolveInfo.buddy_info[i]));
                                     }
                                 }
 
-                                if (login.material_info != null)
+                                if (buddyEvolveInfo.material_info != null)
                                 {
-                                    for (int i = 0; i < login.material_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.material_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(login.material_info[i]));
+                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(buddyEvolveInfo.material_info[i]));
                                     }
                                 }
                             }
@@ -2524,23 +2524,23 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.BuddyEvolveInfo login = p as CustomNetwork.BuddyEvolveInfo;
+                            CustomNetwork.BuddyEvolveInfo buddyEvolveInfo = p as CustomNetwork.BuddyEvolveInfo;
 
-                            if (login.bd_tf == 1)
+                            if (buddyEvolveInfo.bd_tf == 1)
                             {
-                                if (login.buddy_info != null)
+                                if (buddyEvolveInfo.buddy_info != null)
                                 {
-                                    for (int i = 0; i < login.buddy_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.buddy_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(login.buddy_info[i]));
+                                        PlayerData.instance.AddBuddy(new PlayerData.UserBuddyItem(buddyEvolveInfo.buddy_info[i]));
                                     }
                                 }
 
-                                if (login.material_info != null)
+                                if (buddyEvolveInfo.material_info != null)
                                 {
-                                    for (int i = 0; i < login.material_info.Length; i++)
+                                    for (int i = 0; i < buddyEvolveInfo.material_info.Length; i++)
                                     {
-                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(login.material_info[i]));
+                                        PlayerData.instance.AddMaterial(new PlayerData.UserItem(buddyEvolveInfo.material_info[i]));
                                     }
                                 }
                             }
@@ -2578,8 +2578,8 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                         StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.Server);
                         if (p.ERROR == 0)
                         {
-                            CustomNetwork.CommonPacket login = p as CustomNetwork.CommonPacket;
-                            PlayerData.instance.Stamina = login.st;
+                            CustomNetwork.CommonPacket commonPacket = p as CustomNetwork.CommonPacket;
+                            PlayerData.instance.Stamina = commonPacket.st;
 
                             CommonPacketHandler(p, resultFunc);
                         }
