@@ -462,16 +462,16 @@ public partial class TomRunnerController : ATCharacter
 			// dictionary lookup on the next line then throws.
 			ItemAbilityInfo itemAbilityInfo = listItemAbility.Find((ItemAbilityInfo item) => item.AbilityId == 1);
 			List<ItemAbilityValueInfo> list = MonoSingleton<ItemTableMgr>.instance.GetItemAbilityValueTable()[itemAbilityInfo.ItemAbilityId];
-			int num2 = 0;
-			foreach (ItemAbilityValueInfo item2 in list)
+			int hpStepCount = 0;
+			foreach (ItemAbilityValueInfo abilityValue in list)
 			{
-				if (item2.Value2 > maxHP)
+				if (abilityValue.Value2 > maxHP)
 				{
 					break;
 				}
-				num2++;
+				hpStepCount++;
 			}
-			num = ZenvoMex.Utils.RoundValue((40f + (float)num2 * 2f) * 0.01f, 2);
+			num = ZenvoMex.Utils.RoundValue((40f + (float)hpStepCount * 2f) * 0.01f, 2);
 			if (MonoSingleton<OngoingGameDataMgr>.instance.GetUseItemInfo(300001) != null && IsAttachBooster)
 			{
 				// Value2 is scaled by 1e-5, so 5000 adds 0.05 to the ratio.
@@ -1194,27 +1194,27 @@ public partial class TomRunnerController : ATCharacter
 			// from 1 down to 0 as z advances. The descent is over once progress reaches 0 or the
 			// height drops to 5 or below.
 			float num = TomInGameManager.ingameSetting.pogoDownFallDistance + GetBuffValue(ItemTableMgr.Ability_Effect.AddPogoDistance, (long)TomInGameManager.ingameSetting.pogoDownFallDistance);
-			float num2 = (jumpStartPosition.z + num - pos.z) / num;
-			y = m_pogoJumpCurve.Evaluate(num2);
+			float descentProgress = (jumpStartPosition.z + num - pos.z) / num;
+			y = m_pogoJumpCurve.Evaluate(descentProgress);
 			y *= TomInGameManager.ingameSetting.pogoJumpHeight;
-			return num2 > 0f && y > 5f;
+			return descentProgress > 0f && y > 5f;
 		}
 		if (m_jumpType == JUMPTYPE.POGO)
 		{
 			// Pogo progress covers the rise in one third of pogoJumpHeight units of z and ends
 			// once progress reaches 1.
-			float num3 = (pos.z - jumpStartPosition.z) / TomInGameManager.ingameSetting.pogoJumpHeight * 3f;
-			y = m_pogoJumpCurve.Evaluate(num3);
+			float riseProgress = (pos.z - jumpStartPosition.z) / TomInGameManager.ingameSetting.pogoJumpHeight * 3f;
+			y = m_pogoJumpCurve.Evaluate(riseProgress);
 			y = jumpStartPosition.y + y * TomInGameManager.ingameSetting.pogoJumpHeight;
-			return num3 < 1f;
+			return riseProgress < 1f;
 		}
 		if (m_jumpType == JUMPTYPE.SHOES)
 		{
 			// The shoes jump always spans 10 units of forward distance.
-			float num4 = (pos.z - jumpStartPosition.z) / 10f;
-			y = m_shoesJumpCurve.Evaluate(num4);
+			float shoesProgress = (pos.z - jumpStartPosition.z) / 10f;
+			y = m_shoesJumpCurve.Evaluate(shoesProgress);
 			y = jumpStartPosition.y + y * TomInGameManager.ingameSetting.shoesJumpHeight;
-			return num4 < 1f;
+			return shoesProgress < 1f;
 		}
 		return true;
 	}
@@ -1734,12 +1734,12 @@ public partial class TomRunnerController : ATCharacter
 		prevcol = raycastHit.collider;
 		float f = Vector3.Dot(currentPos - raycastHit.point, nextPos - raycastHit.point);
 		// The character crossed the hit surface this step, or was already close to it.
-		bool flag2 = f < 0.01f;
-		float num2 = Vector3.Distance(nextPos, raycastHit.point);
-		bool flag3 = num2 <= stepOffset;
+		bool crossedSurface = f < 0.01f;
+		float distanceToHit = Vector3.Distance(nextPos, raycastHit.point);
+		bool withinStepOffset = distanceToHit <= stepOffset;
 		if ((bool)raycastHit.collider && raycastHit.distance < Vector3.Distance(start, nextPos))
 		{
-			if (flag || flag2 || flag3)
+			if (flag || crossedSurface || withinStepOffset)
 			{
 				m_footholdObject = TomInGameObject.GetTomInGameObject(raycastHit.collider);
 				m_pos.y = Vector3.Distance(groundPos, raycastHit.point);
@@ -1748,47 +1748,47 @@ public partial class TomRunnerController : ATCharacter
 			}
 		}
 		float d = sphereRadius;
-		Vector3 start2 = currentPos + gravity * d;
-		float num3 = 0f;
-		Vector3 vector3 = nextPos - currentPos;
-		float magnitude = vector3.magnitude;
-		float d2 = magnitude + (d - num3);
-		Vector3 vector4 = vector3 / magnitude;
-		vector3 = vector3 / magnitude * d2;
-		RaycastHit raycastHit2 = CheckCollision(start2, start2 + vector3, num3);
-		if (m_footholdObject == null && raycastHit2.collider != null)
+		Vector3 forwardCastStart = currentPos + gravity * d;
+		float forwardCastRadius = 0f;
+		Vector3 forwardCast = nextPos - currentPos;
+		float magnitude = forwardCast.magnitude;
+		float forwardCastLength = magnitude + (d - forwardCastRadius);
+		Vector3 moveDirection = forwardCast / magnitude;
+		forwardCast = forwardCast / magnitude * forwardCastLength;
+		RaycastHit forwardHit = CheckCollision(forwardCastStart, forwardCastStart + forwardCast, forwardCastRadius);
+		if (m_footholdObject == null && forwardHit.collider != null)
 		{
-			m_forwardHit = raycastHit2;
-			if (!raycastHit2.collider.isTrigger)
+			m_forwardHit = forwardHit;
+			if (!forwardHit.collider.isTrigger)
 			{
-				TomInGameObject.TYPE type2 = TomInGameObject.GetType(raycastHit2.collider);
-				Vector3 vector5 = raycastHit2.point - start2;
-				float num4 = Vector3.Angle(forward, vector5);
-				float num5 = Vector3.Angle(right, vector5);
+				TomInGameObject.TYPE hitType = TomInGameObject.GetType(forwardHit.collider);
+				Vector3 toHitPoint = forwardHit.point - forwardCastStart;
+				float forwardAngle = Vector3.Angle(forward, toHitPoint);
+				float rightAngle = Vector3.Angle(right, toHitPoint);
 				// Type S is always treated as a front hit. Anything else counts as front when it
 				// lies within 45° ahead and its normal faces the runner.
-				bool flag4 = (type2 == TomInGameObject.TYPE.S) ? true : (num4 < 45f && Vector3.Angle(raycastHit2.normal, forward) >= 135f);
-				bool flag5 = !(IsSkillActive() || invincible || isRush);
-				if (flag4)
+				bool isFrontHit = (hitType == TomInGameObject.TYPE.S) ? true : (forwardAngle < 45f && Vector3.Angle(forwardHit.normal, forward) >= 135f);
+				bool canSideBump = !(IsSkillActive() || invincible || isRush);
+				if (isFrontHit)
 				{
-					slidingObstacle = type2 == TomInGameObject.TYPE.S || type2 == TomInGameObject.TYPE.J2 || type2 == TomInGameObject.TYPE.IceFrog;
+					slidingObstacle = hitType == TomInGameObject.TYPE.S || hitType == TomInGameObject.TYPE.J2 || hitType == TomInGameObject.TYPE.IceFrog;
 					// Rolling under a slide obstacle skips the front collision.
-					if (type2 != TomInGameObject.TYPE.L && (!slidingObstacle || !rolling))
+					if (hitType != TomInGameObject.TYPE.L && (!slidingObstacle || !rolling))
 					{
-						result = FrontCollision(raycastHit2.collider.transform);
+						result = FrontCollision(forwardHit.collider.transform);
 						if (result == COLLISION_DIRECTION.FRONT)
 						{
 							return result;
 						}
 					}
 				}
-				else if (num4 < 135f && flag5 && (num5 < 60f || num5 > 120f))
+				else if (forwardAngle < 135f && canSideBump && (rightAngle < 60f || rightAngle > 120f))
 				{
-					m_pos.x = Vector3.Dot(vector4 * (raycastHit2.distance - (d - num3)), right) + prevPlatfromPos.x;
+					m_pos.x = Vector3.Dot(moveDirection * (forwardHit.distance - (d - forwardCastRadius)), right) + prevPlatfromPos.x;
 					m_sideMoveData.Init(m_pos.x);
 					groundPos = groundCenter + right * m_pos.x;
 					nextPos = groundPos + gravity * m_pos.y;
-					if (Vector3.Dot(raycastHit2.normal, right) < 0f)
+					if (Vector3.Dot(forwardHit.normal, right) < 0f)
 					{
 						PlayAnimation("Right_bump", 0f);
 						m_sideMoveData.Move(Mathf.Max(m_sideMoveData.GetSnappingValue(), DynamicPlatform.minX), sidestepSpeed);
@@ -1960,16 +1960,16 @@ public partial class TomRunnerController : ATCharacter
 		}
 		else if (shortNameHash == Animator.StringToHash("run"))
 		{
-			float f2 = currentAnimatorStateInfo.normalizedTime - (float)(int)currentAnimatorStateInfo.normalizedTime;
-			float[] array2 = new float[2] { 0.0666666701f, 0.6f };
-			for (int j = 0; j < array2.Length; j++)
+			float runLoopTime = currentAnimatorStateInfo.normalizedTime - (float)(int)currentAnimatorStateInfo.normalizedTime;
+			float[] smokeTimes = new float[2] { 0.0666666701f, 0.6f };
+			for (int j = 0; j < smokeTimes.Length; j++)
 			{
-				if (prevRunAnimTime < array2[j] && f2 >= array2[j])
+				if (prevRunAnimTime < smokeTimes[j] && runLoopTime >= smokeTimes[j])
 				{
 					CreateEffect("FX_foot_smoke", 1f);
 				}
 			}
-			prevRunAnimTime = f2;
+			prevRunAnimTime = runLoopTime;
 		}
 	}
 
@@ -1983,9 +1983,9 @@ public partial class TomRunnerController : ATCharacter
 		{
 			m_accumulatedScore += speed;
 			m_accumulatedDistance += num;
-			int num2 = (int)m_accumulatedScore;
-			gameManager.AddScore(num2);
-			m_accumulatedScore -= (float)num2;
+			int wholeScore = (int)m_accumulatedScore;
+			gameManager.AddScore(wholeScore);
+			m_accumulatedScore -= (float)wholeScore;
 			int a = (int)m_accumulatedDistance;
 			if (((ATBattleManager)BattleManager.Instance).GetMode() == ATBattleManager.MODE.NORMAL)
 			{
@@ -2036,46 +2036,46 @@ public partial class TomRunnerController : ATCharacter
 		}
 		else if (m_prevjumpType == JUMPTYPE.POGO && m_jumpType == JUMPTYPE.PARAGLIDE)
 		{
-			float y2;
-			GetNextPositionHeight(m_pos, out y2);
-			num = y2;
+			float descentY;
+			GetNextPositionHeight(m_pos, out descentY);
+			num = descentY;
 		}
 		else
 		{
 			num = m_pos.y + m_verticalSpeed * deltaTime;
 		}
-		float num2 = float.MaxValue;
+		float ceilingY = float.MaxValue;
 		if (onPlatform != null)
 		{
-			num2 = ((!onPlatform.GetPlatformName().Equals("tunnel_mini")) ? float.MaxValue : TomInGameManager.ingameSetting.jumpHeight);
+			ceilingY = ((!onPlatform.GetPlatformName().Equals("tunnel_mini")) ? float.MaxValue : TomInGameManager.ingameSetting.jumpHeight);
 		}
 		// Under tunnel_mini a rise is capped just below jumpHeight, so a jump cannot pass through
 		// the roof.
-		if (num2 != float.MaxValue && num2 > m_pos.y && num2 <= num)
+		if (ceilingY != float.MaxValue && ceilingY > m_pos.y && ceilingY <= num)
 		{
-			m_pos.y = Mathf.Min(m_pos.y, num2 - 0.1f);
+			m_pos.y = Mathf.Min(m_pos.y, ceilingY - 0.1f);
 		}
 		else
 		{
 			m_pos.y = num;
 		}
-		Vector3 groundCenter2;
+		Vector3 nextPos;
 		// Converts again after the move, because the platform frame may have changed with the new
 		// z.
-		onPlatform = platform.Convert(m_pos, out groundCenter2, out forward, out groundCenter, out right, out upVector, out gravity);
-		Vector3 vector = groundCenter2 - gravity * m_pos.y;
-		COLLISION_DIRECTION cOLLISION_DIRECTION = UpdatePhysics(deltaTime, groundPos, ref groundCenter2, ref vector, forward, right, upVector);
+		onPlatform = platform.Convert(m_pos, out nextPos, out forward, out groundCenter, out right, out upVector, out gravity);
+		Vector3 vector = nextPos - gravity * m_pos.y;
+		COLLISION_DIRECTION cOLLISION_DIRECTION = UpdatePhysics(deltaTime, groundPos, ref nextPos, ref vector, forward, right, upVector);
 		forwardAtHit = forward;
 		if (running || tagging)
 		{
-			Vector3 vector4 = groundCenter2 - groundPos;
-			float num3 = sphereRadius;
-			Vector3 vector2 = groundPos + gravity * num3;
+			Vector3 moveDelta = nextPos - groundPos;
+			float itemCheckRadius = sphereRadius;
+			Vector3 itemCheckStart = groundPos + gravity * itemCheckRadius;
 			if (isMainCharacter && cOLLISION_DIRECTION != COLLISION_DIRECTION.FRONT)
 			{
 				// Items are skipped on a frame with a front collision, and only the main character
 				// can pick them up.
-				CheckItems(vector2, vector2 + vector4, num3);
+				CheckItems(itemCheckStart, itemCheckStart + moveDelta, itemCheckRadius);
 			}
 		}
 		isForwardMoving = !(UMath.ToHalfAdjust(m_pos.z, 3) == UMath.ToHalfAdjust(prevPlatfromPos.z, 3));
@@ -2107,8 +2107,8 @@ public partial class TomRunnerController : ATCharacter
 		UpdatePosition(this, m_pos, m_dir, m_up);
 		if ((bool)m_shadow)
 		{
-			Vector3 vector3 = vector + Vector3.ProjectOnPlane(m_biped.position - vector, gravity);
-			m_shadow.transform.position = vector3 + gravity * 0.2f;
+			Vector3 shadowPos = vector + Vector3.ProjectOnPlane(m_biped.position - vector, gravity);
+			m_shadow.transform.position = shadowPos + gravity * 0.2f;
 			// The shadow shrinks to half its size at jumpHeight above the ground.
 			m_shadow.transform.localScale = Vector3.one * 0.7f * Mathf.Lerp(1f, 0.5f, Vector3.Distance(vector, base.transform.position) / TomInGameManager.ingameSetting.jumpHeight);
 		}
@@ -2169,14 +2169,14 @@ public partial class TomRunnerController : ATCharacter
 		pos.x = 0f;
 		pos.y = 0f;
 		Vector3 upVector;
-		Vector3 forward2;
-		Vector3 upVector2;
+		Vector3 platformForward;
+		Vector3 platformUp;
 		Vector3 right;
 		Vector3 groundPos;
 		Vector3 gravityDir;
-		DynamicPlatform.Instance.Convert(pos, out upVector, out forward2, out upVector2, out right, out groundPos, out gravityDir);
+		DynamicPlatform.Instance.Convert(pos, out upVector, out platformForward, out platformUp, out right, out groundPos, out gravityDir);
 		originalPos = upVector;
-		originalRot = Quaternion.LookRotation(forward2, upVector2) * Quaternion.LookRotation(forward, up);
+		originalRot = Quaternion.LookRotation(platformForward, platformUp) * Quaternion.LookRotation(forward, up);
 	}
 
 	public Vector3 GetOriginalPos()
@@ -2900,25 +2900,25 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			}
 			List<InGameObject> hostileObjects = BattleManager.Instance.GetHostileObjects(this);
-			float num3 = float.MaxValue;
+			float targetZ = float.MaxValue;
 			for (int i = 0; i < hostileObjects.Count; i++)
 			{
 				ATMob aTMob = hostileObjects[i] as ATMob;
 				if (aTMob != null && !aTMob.CheckAIType(typeof(RushAI)))
 				{
-					float z2 = aTMob.GetPosition().z;
-					if (z2 < num3 && z2 > z)
+					float mobZ = aTMob.GetPosition().z;
+					if (mobZ < targetZ && mobZ > z)
 					{
-						num3 = z2;
+						targetZ = mobZ;
 					}
 				}
 			}
 			float range = GetRange();
-			num3 -= range * TomInGameManager.ingameSetting.battleSpeedDownRangeRatio;
-			float num4 = z - num3;
+			targetZ -= range * TomInGameManager.ingameSetting.battleSpeedDownRangeRatio;
+			float distancePastTarget = z - targetZ;
 			float backwardDistanceInBattle = TomInGameManager.ingameSetting.backwardDistanceInBattle;
-			float duration = Mathf.Clamp(1f / Mathf.Abs(num4), 0.1f, 1f);
-			if (num4 > backwardDistanceInBattle)
+			float duration = Mathf.Clamp(1f / Mathf.Abs(distancePastTarget), 0.1f, 1f);
+			if (distancePastTarget > backwardDistanceInBattle)
 			{
 				if (((ATBattleManager)BattleManager.Instance).GetBackStepLimit().z >= GetPosition().z)
 				{
@@ -2929,9 +2929,9 @@ public partial class TomRunnerController : ATCharacter
 					m_speedController.Set(0f - TomInGameManager.ingameSetting.backwardSpeedDuringBattle, duration);
 				}
 			}
-			else if (num4 < 0f)
+			else if (distancePastTarget < 0f)
 			{
-				num = Mathf.Lerp(1f, 2f, (0f - num4) / range) * TomInGameManager.ingameSetting.speedDuringBattle;
+				num = Mathf.Lerp(1f, 2f, (0f - distancePastTarget) / range) * TomInGameManager.ingameSetting.speedDuringBattle;
 				m_speedController.Set(num, duration);
 			}
 			else
@@ -2986,8 +2986,8 @@ public partial class TomRunnerController : ATCharacter
 			{
 				rushreturnspeedtime += Time.deltaTime;
 			}
-			float increaseSpeed2 = ((ATBattleManager)BattleManager.Instance).GetRushModeWave().GetIncreaseSpeed();
-			num = Mathf.Lerp(0f, m_speedController.GetMaxSpeed() + increaseSpeed2, rushreturnspeedtime);
+			float rushIncreaseSpeed = ((ATBattleManager)BattleManager.Instance).GetRushModeWave().GetIncreaseSpeed();
+			num = Mathf.Lerp(0f, m_speedController.GetMaxSpeed() + rushIncreaseSpeed, rushreturnspeedtime);
 			SetSpeed(num, 0.5f);
 			break;
 		}
@@ -2997,8 +2997,8 @@ public partial class TomRunnerController : ATCharacter
 				SetSpeed(0f, 0f);
 				break;
 			}
-			float increaseSpeed3 = ((ATBattleManager)BattleManager.Instance).GetWaterLineModeWave().GetIncreaseSpeed();
-			SetSpeed(m_speedController.GetMaxSpeed() + increaseSpeed3, 0.5f);
+			float waterLineIncreaseSpeed = ((ATBattleManager)BattleManager.Instance).GetWaterLineModeWave().GetIncreaseSpeed();
+			SetSpeed(m_speedController.GetMaxSpeed() + waterLineIncreaseSpeed, 0.5f);
 			break;
 		}
 	}
@@ -3233,8 +3233,8 @@ public partial class TomRunnerController : ATCharacter
 		{
 			if (configData == 0)
 			{
-				int configData2 = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("HplowAlram_Value");
-				if (GetHP() <= (float)configData2)
+				int lowHpValue = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("HplowAlram_Value");
+				if (GetHP() <= (float)lowHpValue)
 				{
 					Color color = GetColor();
 					if (color == Color.white)
@@ -3246,12 +3246,12 @@ public partial class TomRunnerController : ATCharacter
 			}
 			else
 			{
-				int configData3 = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("HplowAlram_Value");
+				int lowHpRatio = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("HplowAlram_Value");
 				float num = GetHP() / GetMaxHP();
-				if (num <= (float)configData3 * 0.0001f)
+				if (num <= (float)lowHpRatio * 0.0001f)
 				{
-					Color color2 = GetColor();
-					if (color2 == Color.white)
+					Color color = GetColor();
+					if (color == Color.white)
 					{
 						SetColor(Color.red, 1f);
 					}
@@ -3286,11 +3286,11 @@ public partial class TomRunnerController : ATCharacter
 			}
 			// Portals have a 3 unit pickup reach, and other items 1 unit.
 			float num = (tomInGameItem.IsPortal() ? 3 : 1);
-			float num2 = Vector3.Distance(end, tomInGameItem.transform.position) - num;
+			float distanceToItem = Vector3.Distance(end, tomInGameItem.transform.position) - num;
 			// During a tutorial, and for exit portals, an item counts as collected once the runner
 			// passes its z, regardless of lane.
 			bool isTutorial = MonoSingleton<TutorialMgr>.instance.GetCurTutorialInfo() != null || tomInGameItem.m_type == TomInGameObject.TYPE.ExitPortal;
-			bool flag = ((!isTutorial) ? (num2 < radius) : (tomInGameItem.GetPosition().z < GetPosition().z));
+			bool flag = ((!isTutorial) ? (distanceToItem < radius) : (tomInGameItem.GetPosition().z < GetPosition().z));
 			if (!flag)
 			{
 				if (!isMagnetOn)
@@ -3301,7 +3301,7 @@ public partial class TomRunnerController : ATCharacter
 				// The magnet target is set a tenth of a second ahead of the runner, so items catch
 				// up with it.
 				vector.z += moveSpeed * 0.1f;
-				if (isMagnetOn && num2 < magnetRange)
+				if (isMagnetOn && distanceToItem < magnetRange)
 				{
 					if (tomInGameItem.IsMagnetizable())
 					{
@@ -3321,9 +3321,9 @@ public partial class TomRunnerController : ATCharacter
 				continue;
 			}
 			// Portals only trigger when the runner is inside the portal's lane.
-			bool flag2 = isTutorial ? true : (tomInGameItem.IsPortal() ? CheckEnterPortal(tomInGameItem) : true);
+			bool isCollected = isTutorial ? true : (tomInGameItem.IsPortal() ? CheckEnterPortal(tomInGameItem) : true);
 			int arg = 0;
-			if (flag2)
+			if (isCollected)
 			{
 				arg = gameManager.OnGettingItem(tomInGameItem.GetID(), this);
 				((TomInGameManager)InGameManager.Instance).NotifyTaskManager_OnGainItem(tomInGameItem.GetID());
@@ -3352,7 +3352,7 @@ public partial class TomRunnerController : ATCharacter
 			case TomInGameObject.TYPE.BattlePortal_Big:
 				// Entering any portal freezes control, cancels the skill, pauses abilities and
 				// removes the parachute before the manager takes over.
-				if (flag2)
+				if (isCollected)
 				{
 					MonoSingleton<OngoingGameDataMgr>.instance.AddUserBehavior(QuestTableMgr.PostconditionType.EncounterPortal_Battle);
 					((ATBattleManager)BattleManager.Instance).SetBarrenEnvironment(false);
@@ -3371,7 +3371,7 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			case TomInGameObject.TYPE.EscapePortal:
 			case TomInGameObject.TYPE.EscapePortal_Big:
-				if (flag2)
+				if (isCollected)
 				{
 					MonoSingleton<OngoingGameDataMgr>.instance.AddUserBehavior(QuestTableMgr.PostconditionType.EncounterPortal_Escape);
 					((ATBattleManager)BattleManager.Instance).SetBarrenEnvironment(false);
@@ -3388,7 +3388,7 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			case TomInGameObject.TYPE.RushPortal:
 			case TomInGameObject.TYPE.RushPortal_Big:
-				if (flag2)
+				if (isCollected)
 				{
 					MonoSingleton<OngoingGameDataMgr>.instance.AddUserBehavior(QuestTableMgr.PostconditionType.EncounterPortal_Rush);
 					((ATBattleManager)BattleManager.Instance).SetBarrenEnvironment(false);
@@ -3405,7 +3405,7 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			case TomInGameObject.TYPE.WaterLinePortal:
 			case TomInGameObject.TYPE.WaterLinePortal_Big:
-				if (flag2)
+				if (isCollected)
 				{
 					MonoSingleton<OngoingGameDataMgr>.instance.AddUserBehavior(QuestTableMgr.PostconditionType.EncounterPortal_Water);
 					((ATBattleManager)BattleManager.Instance).SetBarrenEnvironment(false);
@@ -3422,7 +3422,7 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			case TomInGameObject.TYPE.RandomPortal:
 			case TomInGameObject.TYPE.RandomPortal_Big:
-				if (flag2)
+				if (isCollected)
 				{
 					((ATBattleManager)BattleManager.Instance).SetBarrenEnvironment(false);
 					SetControllable(false);
@@ -3452,9 +3452,9 @@ public partial class TomRunnerController : ATCharacter
 			{
 				// Coins picked up within 0.3 seconds of each other raise the pitch by 0.01 each,
 				// up to 1.5. A longer gap resets it to 1.
-				bool num3 = Time.time - coinPitchTimer < 0.3f;
+				bool quickPickup = Time.time - coinPitchTimer < 0.3f;
 				coinPitchTimer = Time.time;
-				if (num3)
+				if (quickPickup)
 				{
 					coinPitch = Mathf.Min(coinPitch + 0.01f, 1.5f);
 				}
@@ -3480,13 +3480,13 @@ public partial class TomRunnerController : ATCharacter
 			}
 			case TomInGameObject.TYPE.SpeedUp:
 			{
-				bool flag3 = false;
+				bool skillReady = false;
 				// A SpeedUp pickup does nothing while the skill can be launched.
 				if (m_skill != null && m_skill.IsExecutable())
 				{
-					flag3 = true;
+					skillReady = true;
 				}
-				if (!flag3)
+				if (!skillReady)
 				{
 					SoundMgr.PlaySound2D(ESOUND_TYPE.Effect, "ItemSpecialGet");
 					ApplyItemBuff(ItemTableMgr.Ability_Effect.SpeedUp, SetSpeedUp, tomInGameItem.GetID(), true);
@@ -3527,7 +3527,7 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			case TomInGameObject.TYPE.Spring:
 				// Springs are not consumed here; landing on one triggers the pogo in OnGrounded.
-				flag2 = false;
+				isCollected = false;
 				break;
 			case TomInGameObject.TYPE.DailyItem:
 				gameManager.OnGettingLetter();
@@ -3545,7 +3545,7 @@ public partial class TomRunnerController : ATCharacter
 				ApplyItemBuff(ItemTableMgr.Ability_Effect.DoubleCoin, SetDoubleCoin, tomInGameItem.GetID(), false);
 				break;
 			}
-			if (flag2)
+			if (isCollected)
 			{
 				// Bridges stay in place after being touched.
 				if (tomInGameItem.m_type != TomInGameObject.TYPE.LeftBridge && tomInGameItem.m_type != TomInGameObject.TYPE.RightBridge && tomInGameItem.m_type != TomInGameObject.TYPE.MiniBridge)
@@ -4180,7 +4180,7 @@ public partial class TomRunnerController : ATCharacter
 		// The jetpack still allows Up but blocks Down. Both are blocked in the last 40 units,
 		// during the skill and in battle.
 		bool flag = m_movingType != MOVING_TYPE.JETPACK;
-		bool flag2 = ((ATBattleManager)BattleManager.Instance).IsFinish(40f);
+		bool nearFinish = ((ATBattleManager)BattleManager.Instance).IsFinish(40f);
 		if (!running)
 		{
 			return false;
@@ -4193,7 +4193,7 @@ public partial class TomRunnerController : ATCharacter
 		{
 			return false;
 		}
-		if (flag2)
+		if (nearFinish)
 		{
 			return false;
 		}
@@ -4557,14 +4557,14 @@ public partial class TomRunnerController : ATCharacter
 			// the new item goes, and a coin or score item there is replaced.
 			vector = new Vector3((float)UnityEngine.Random.Range(-1, 2) * DynamicPlatform.widthPerLine, 0f, GetPosition().z + (float)UnityEngine.Random.Range(70, 100));
 			TomInGameObject item = CheckColRangeObjects(TomInGameObject.m_items, vector);
-			TomInGameObject item2 = CheckColRangeItems(TomInGameItem.m_items, item, vector);
-			if (item2 != null)
+			TomInGameObject itemInTheWay = CheckColRangeItems(TomInGameItem.m_items, item, vector);
+			if (itemInTheWay != null)
 			{
-				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(item2.GetID());
-				vector = GetCreateObjectPos(item2, itemData, itemid);
+				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(itemInTheWay.GetID());
+				vector = GetCreateObjectPos(itemInTheWay, itemData, itemid);
 				if (itemData.InGameItemType == TomInGameObject.TYPE.Coin1 || itemData.InGameItemType == TomInGameObject.TYPE.Coin2 || itemData.InGameItemType == TomInGameObject.TYPE.Coin3 || itemData.InGameItemType == TomInGameObject.TYPE.Coin4 || itemData.InGameItemType == TomInGameObject.TYPE.Score)
 				{
-					item2.DeleteMe();
+					itemInTheWay.DeleteMe();
 				}
 			}
 			// A zero position means none was chosen. The random branch never yields zero, so items
@@ -4588,16 +4588,16 @@ public partial class TomRunnerController : ATCharacter
 		{
 			vector = new Vector3((float)UnityEngine.Random.Range(-1, 2) * DynamicPlatform.widthPerLine, 0f, GetPosition().z + (float)UnityEngine.Random.Range(70, 100));
 			TomInGameObject item = CheckColRangeObjects(TomInGameObject.m_items, vector);
-			TomInGameObject item2 = CheckColRangeItems(TomInGameItem.m_items, item, vector);
-			if (item2 != null)
+			TomInGameObject itemInTheWay = CheckColRangeItems(TomInGameItem.m_items, item, vector);
+			if (itemInTheWay != null)
 			{
-				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(item2.GetID());
+				ItemInfo itemData = MonoSingleton<ItemTableMgr>.instance.GetItemData(itemInTheWay.GetID());
 				int dropItemIndex = MonoSingleton<InGameDropItemTableMgr>.instance.GetDropItemIndex(itemid, 1);
 				if (dropItemIndex == 0) continue;
-				vector = GetCreateObjectPos(item2, itemData, dropItemIndex);
+				vector = GetCreateObjectPos(itemInTheWay, itemData, dropItemIndex);
 				if (itemData.InGameItemType == TomInGameObject.TYPE.Coin1 || itemData.InGameItemType == TomInGameObject.TYPE.Coin2 || itemData.InGameItemType == TomInGameObject.TYPE.Coin3 || itemData.InGameItemType == TomInGameObject.TYPE.Coin4 || itemData.InGameItemType == TomInGameObject.TYPE.Score)
 				{
-					item2.DeleteMe();
+					itemInTheWay.DeleteMe();
 				}
 			}
 			if (vector != Vector3.zero)
@@ -4630,10 +4630,10 @@ public partial class TomRunnerController : ATCharacter
 		}
 		List<ItemAbilityInfo> listItemAbility = MonoSingleton<ItemTableMgr>.instance.GetItemData(GetID()).ListItemAbility;
 		ItemAbilityInfo itemAbilityInfo = listItemAbility.Find((ItemAbilityInfo item) => item.AbilityId == 3164);
-		List<ItemAbilityValueInfo> list2 = MonoSingleton<ItemTableMgr>.instance.GetItemAbilityValueTable()[itemAbilityInfo.ItemAbilityId];
+		List<ItemAbilityValueInfo> abilityValues = MonoSingleton<ItemTableMgr>.instance.GetItemAbilityValueTable()[itemAbilityInfo.ItemAbilityId];
 		Vector3 p = GetPosition();
 		p.z += 20f;
-		int value = list2[0].Value2;
+		int value = abilityValues[0].Value2;
 		for (int i = 0; i < value; i++)
 		{
 			ItemInfo itemInfo = ((TomInGameManager)InGameManager.Instance).GetItemInfo(subValue);
@@ -4651,10 +4651,10 @@ public partial class TomRunnerController : ATCharacter
 				break;
 			}
 			int index = UnityEngine.Random.Range(0, TomInGameObject.m_items.Count);
-			Vector3 p2 = GetPosition();
-			p2.z += 20f;
+			Vector3 aheadPos = GetPosition();
+			aheadPos.z += 20f;
 			Vector3 position = TomInGameObject.m_items[index].GetPosition();
-			if (p2.z < position.z)
+			if (aheadPos.z < position.z)
 			{
 				if (TomInGameObject.m_items[index] != null)
 				{
@@ -4856,8 +4856,8 @@ public partial class TomRunnerController : ATCharacter
 				Vector3 position = item.GetPosition();
 				num = position.y - itemData.InGamePosY;
 			}
-			float num2 = num;
-			zero = new Vector3(item.GetPosition().x, num2, item.GetPosition().z);
+			float itemY = num;
+			zero = new Vector3(item.GetPosition().x, itemY, item.GetPosition().z);
 			break;
 		}
 		default:
