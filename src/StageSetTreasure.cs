@@ -1028,18 +1028,18 @@ public class StageSetTreasure : Stage
 				{
 					// When funds are short, the message names item 2 for cash prices and item 1
 					// for coin prices. "Yes" closes every popup and opens the matching shop tab.
-					string text4 = LocalizationMgr.GetMessage(50025, new object[]
+					string shortageText = LocalizationMgr.GetMessage(50025, new object[]
 					{
 						MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name
 					});
 					if (pricetype == 0)
 					{
-						text4 = LocalizationMgr.GetMessage(50025, new object[]
+						shortageText = LocalizationMgr.GetMessage(50025, new object[]
 						{
 							MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopGold).Name
 						});
 					}
-					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash(new object[] { "Type", "TwoBtn", "Text", text4 }), delegate(string str2)
+					MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash(new object[] { "Type", "TwoBtn", "Text", shortageText }), delegate(string str2)
 					{
 						if (str2 == "Yes")
 						{
@@ -1097,15 +1097,15 @@ public class StageSetTreasure : Stage
 			foreach (ItemAbilityInfo itemAbilityInfo in list)
 			{
 				string[] array = new string[1];
-				int num2 = 0;
+				int formatIndex = 0;
 				// The detail book reads localization format index 2; every other view reads index
 				// 0.
 				if (sizetype == StageLobby.SortStringTextSize.TreasureDetailBook)
 				{
-					num2 = 2;
+					formatIndex = 2;
 				}
-				string stringFormat = MonoSingleton<ItemLocalizationTableMgr>.instance.GetStringFormat(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, itemAbilityInfo.ItemAbilityId, num2);
-				string text2 = string.Empty;
+				string stringFormat = MonoSingleton<ItemLocalizationTableMgr>.instance.GetStringFormat(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, itemAbilityInfo.ItemAbilityId, formatIndex);
+				string abilityText = string.Empty;
 				// Ability entries are separated by one blank line and the first entry gets no
 				// leading gap.
 				if (num > 0)
@@ -1122,7 +1122,7 @@ public class StageSetTreasure : Stage
 					});
 					if (array[0] != string.Empty)
 					{
-						array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetFormatsString(array, m_UserIteminfo, iteminfo, itemAbilityInfo.ItemAbilityId, num2);
+						array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetFormatsString(array, m_UserIteminfo, iteminfo, itemAbilityInfo.ItemAbilityId, formatIndex);
 						bool flag = true;
 						// With deletformet, a line is drawn red only if every compared argument
 						// equals its deletformet entry. Indexes past the argument count are not
@@ -1154,18 +1154,18 @@ public class StageSetTreasure : Stage
 						// The translated description is written back into the shared
 						// ItemAbilityInfo, so later readers of that object see this language's
 						// text.
-						itemAbilityInfo.AbilitySkillDescription = MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, itemAbilityInfo.ItemAbilityId, num2);
+						itemAbilityInfo.AbilitySkillDescription = MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemAbilitySkillDescription, itemAbilityInfo.ItemAbilityId, formatIndex);
 						if (!string.IsNullOrEmpty(itemAbilityInfo.AbilitySkillDescription))
 						{
-							this.TryFormat(itemAbilityInfo.AbilitySkillDescription, out text2, array);
-							text2 = this.SetTextSort(text2, sizetype);
+							this.TryFormat(itemAbilityInfo.AbilitySkillDescription, out abilityText, array);
+							abilityText = this.SetTextSort(abilityText, sizetype);
 							if (flag)
 							{
-								text = text + "<color=#ff0048>" + text2 + "</color>";
+								text = text + "<color=#ff0048>" + abilityText + "</color>";
 							}
 							else
 							{
-								text += text2;
+								text += abilityText;
 							}
 						}
 					}
@@ -1180,39 +1180,39 @@ public class StageSetTreasure : Stage
 					{
 						text += "<size=" + textsize.ToString() + ">▶</size>";
 					}
-					this.TryFormat(itemAbilityInfo.AbilitySkillDescription, out text2, array);
-					text2 = this.SetTextSort(text2, sizetype);
-					text += text2;
+					this.TryFormat(itemAbilityInfo.AbilitySkillDescription, out abilityText, array);
+					abilityText = this.SetTextSort(abilityText, sizetype);
+					text += abilityText;
 				}
 				num++;
 			}
-			string text3 = string.Empty;
+			string evolveLine = string.Empty;
 			if (tabEvolve || IsEvolve)
 			{
 				text += "\n\n";
 				// The evolve text uses the user's IsEvolve as its format index. The book view
 				// always uses 0 and so shows the base evolve wording.
-				int num3 = (m_UserIteminfo != null) ? m_UserIteminfo.IsEvolve : 0;
+				int evolveFormatIndex = (m_UserIteminfo != null) ? m_UserIteminfo.IsEvolve : 0;
 				if (sizetype == StageLobby.SortStringTextSize.TreasureDetailBook)
 				{
-					num3 = 0;
+					evolveFormatIndex = 0;
 				}
 				// Reads only the first evolve result, so ListTreasureEvolveResult must hold at
 				// least one entry whenever this branch runs.
-				string[] array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetStringFormat(ItemLocalizationTableMgr.TableName.ItemEvolveDescription, listTreasureEvolveResult[0].ItemAbilityId, num3).Split(new char[]
+				string[] array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetStringFormat(ItemLocalizationTableMgr.TableName.ItemEvolveDescription, listTreasureEvolveResult[0].ItemAbilityId, evolveFormatIndex).Split(new char[]
 				{
 					'^'
 				});
 				if (array != null)
 				{
-					array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetFormatsString(array, m_UserIteminfo, iteminfo, listTreasureEvolveResult[0].ItemAbilityId, num3);
+					array = MonoSingleton<ItemLocalizationTableMgr>.instance.GetFormatsString(array, m_UserIteminfo, iteminfo, listTreasureEvolveResult[0].ItemAbilityId, evolveFormatIndex);
 				}
-				string translateString = MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemEvolveDescription, listTreasureEvolveResult[0].ItemAbilityId, num3);
-				string text4 = string.Empty;
+				string translateString = MonoSingleton<ItemLocalizationTableMgr>.instance.GetTranslateString(ItemLocalizationTableMgr.TableName.ItemEvolveDescription, listTreasureEvolveResult[0].ItemAbilityId, evolveFormatIndex);
+				string evolveText = string.Empty;
 				if (array.Length > 0 && !string.IsNullOrEmpty(translateString))
 				{
-					this.TryFormat(translateString, out text4, array);
-					text4 = this.SetTextSort(text4, sizetype);
+					this.TryFormat(translateString, out evolveText, array);
+					evolveText = this.SetTextSort(evolveText, sizetype);
 				}
 				if (GameDefine.selectedLanguage == LocalizationMgr.ELanguage.Japanese)
 				{
@@ -1224,13 +1224,13 @@ public class StageSetTreasure : Stage
 				}
 				if (color)
 				{
-					text3 = "<color=#FF85ECFF>" + text4 + "</color>";
+					evolveLine = "<color=#FF85ECFF>" + evolveText + "</color>";
 				}
 				else
 				{
-					text3 = text4;
+					evolveLine = evolveText;
 				}
-				text += text3;
+				text += evolveLine;
 			}
 			txt.text = text;
 		}
@@ -1246,18 +1246,18 @@ public class StageSetTreasure : Stage
 	/// </summary>
 	public bool TryFormat(string format, out string result, params string[] args)
 	{
-		bool result2;
+		bool succeeded;
 		try
 		{
 			result = string.Format(format, args);
-			result2 = true;
+			succeeded = true;
 		}
 		catch (FormatException)
 		{
 			result = string.Empty;
-			result2 = false;
+			succeeded = false;
 		}
-		return result2;
+		return succeeded;
 	}
 
 	/// <summary>
@@ -1634,7 +1634,7 @@ public class StageSetTreasure : Stage
 	private void LockSlotSet(int index)
 	{
 		Text text = null;
-		Text text2 = null;
+		Text costText = null;
 		Image image = null;
 		List<ExtendInvenInfo> extendInvenList = MonoSingleton<ExtendInvenTableMgr>.instance.GetExtendInvenList(ExtendInvenTableMgr.Extend_Type.TreasureSlot);
 		ExtendInvenInfo extendInvenInfo = extendInvenList[index];
@@ -1643,17 +1643,17 @@ public class StageSetTreasure : Stage
 		case 0:
 			text = this.sp_txt_LockLevel1;
 			image = this.sp_img_LockCashImage1;
-			text2 = this.sp_txt_LockCashCost1;
+			costText = this.sp_txt_LockCashCost1;
 			break;
 		case 1:
 			text = this.sp_txt_LockLevel2;
 			image = this.sp_img_LockCashImage2;
-			text2 = this.sp_txt_LockCashCost2;
+			costText = this.sp_txt_LockCashCost2;
 			break;
 		case 2:
 			text = this.sp_txt_LockLevel3;
 			image = this.sp_img_LockCashImage3;
-			text2 = this.sp_txt_LockCashCost3;
+			costText = this.sp_txt_LockCashCost3;
 			break;
 		}
 		text.text = LocalizationMgr.GetMessage(10331, new object[]
@@ -1664,12 +1664,12 @@ public class StageSetTreasure : Stage
 		// icon and coin price replace it.
 		if (extendInvenInfo.LevelLimit > MonoSingleton<PlayerData>.instance.PlayerLevel)
 		{
-			text2.text = extendInvenInfo.CashPrices.ToString();
+			costText.text = extendInvenInfo.CashPrices.ToString();
 		}
 		else
 		{
 			image.sprite = MonoSingleton<DataMgr>.instance.GetSprite("icon_coin_71");
-			text2.text = extendInvenInfo.CoinPrices.ToString();
+			costText.text = extendInvenInfo.CoinPrices.ToString();
 		}
 	}
 
@@ -1804,10 +1804,10 @@ public class StageSetTreasure : Stage
 		// Capacity grows to the item count when it is exceeded. For example, capacity 20 with 23
 		// items gives 23 cells and the expand button at index 23.
 		int num = MonoSingleton<PlayerData>.instance.m_TreasureInvenNumber;
-		int num2 = this.UserItemList.Count - num;
-		if (num2 > 0)
+		int extraCount = this.UserItemList.Count - num;
+		if (extraCount > 0)
 		{
-			num += num2;
+			num += extraCount;
 		}
 		this.sp_txt_OwndesCount.text = LocalizationMgr.GetMessage(10322, new object[]
 		{
