@@ -132,45 +132,45 @@ public class StageEpisodeMapAdv : Stage
 
 	private void AddEpisode()
 	{
-		int num = 0;
-		int num2 = 0;
+		int episodeCount = 0;
+		int goldMapCount = 0;
 		foreach (EpisodeInfo episodeInfo in RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList().Values)
 		{
 			// Gold maps are skipped here and are placed only through their paired normal episode.
 			// This keeps each gold map item directly after its episode in the holder.
 			if (!RennoTro.MonoSingleton<EpisodeTableMgr>.instance.CheckGoldMap(episodeInfo.Id))
 			{
-				if (this.m_EpisodeList.GetList().Count <= num)
+				if (this.m_EpisodeList.GetList().Count <= episodeCount)
 				{
 					this.m_EpisodeList.Add(this.sp_obj_EpisodeBtnHolder, "ListItemEpisode");
 				}
-				this.m_EpisodeList.GetList()[num].Set(episodeInfo);
-				num++;
+				this.m_EpisodeList.GetList()[episodeCount].Set(episodeInfo);
+				episodeCount++;
 				// The paired gold map ID is the episode ID offset by GetGoldMapStartID() - 1. If
 				// the start ID is 10001, episode 3 pairs with 10003.
 				int IdCheck = episodeInfo.Id + (RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetGoldMapStartID() - 1);
-				int num3 = Radical.FindIndex<KeyValuePair<int, EpisodeInfo>>(RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList(), delegate(KeyValuePair<int, EpisodeInfo> item)
+				int goldMapIndex = Radical.FindIndex<KeyValuePair<int, EpisodeInfo>>(RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList(), delegate(KeyValuePair<int, EpisodeInfo> item)
 				{
 					return item.Value.Id == IdCheck;
 				});
-				if (num3 != -1)
+				if (goldMapIndex != -1)
 				{
-					if (this.m_EpisodeGoldMapList.GetList().Count <= num2)
+					if (this.m_EpisodeGoldMapList.GetList().Count <= goldMapCount)
 					{
 						this.m_EpisodeGoldMapList.Add(this.sp_obj_EpisodeBtnHolder, "ListItemGoldMapEpisode");
 					}
-					this.m_EpisodeGoldMapList.GetList()[num2].Set(RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList()[IdCheck]);
-					num2++;
+					this.m_EpisodeGoldMapList.GetList()[goldMapCount].Set(RennoTro.MonoSingleton<EpisodeTableMgr>.instance.GetEpisodeList()[IdCheck]);
+					goldMapCount++;
 				}
 			}
 		}
 		// Items beyond this fill are cleared rather than destroyed so later openings can reuse
 		// them.
-		for (int i = num; i < this.m_EpisodeList.GetList().Count; i++)
+		for (int i = episodeCount; i < this.m_EpisodeList.GetList().Count; i++)
 		{
 			this.m_EpisodeList.GetList()[i].Clear();
 		}
-		for (int j = num2; j < this.m_EpisodeGoldMapList.GetList().Count; j++)
+		for (int j = goldMapCount; j < this.m_EpisodeGoldMapList.GetList().Count; j++)
 		{
 			this.m_EpisodeGoldMapList.GetList()[j].Clear();
 		}
@@ -210,23 +210,23 @@ public class StageEpisodeMapAdv : Stage
 
 	private void ScrollItemCurEpisode()
 	{
-		float num = 0f;
-		float num2 = 60f;
+		float scrollY = 0f;
+		float bottomMargin = 60f;
 		// IDs above 10000 are treated as gold maps and scroll to one fixed offset of 200 + 180 +
 		// 60 = 440 with the default sizes. Episode 1 and lower stay at 0.
 		if (RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID > 10000)
 		{
-			num = this.goldMapSize + mapSpacing + num2;
+			scrollY = this.goldMapSize + mapSpacing + bottomMargin;
 		}
 		else if (RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID > 1)
 		{
 			// Normal episodes scroll one episode-plus-spacing step per prior episode, plus one
 			// gold map and a 60 margin. With the defaults, episode 3 gives (800 + 180) * 2 + 200 +
 			// 60 = 2220.
-			num = (episodeMapSize + mapSpacing) * (float)(RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID - 1) + goldMapSize + num2;
+			scrollY = (episodeMapSize + mapSpacing) * (float)(RennoTro.MonoSingleton<PlayerData>.instance.CurEpisodeID - 1) + goldMapSize + bottomMargin;
 		}
 		RectTransform component = this.sp_obj_EpisodeBtnHolder.GetComponent<RectTransform>();
-		component.anchoredPosition = new Vector2(component.rect.x, num);
+		component.anchoredPosition = new Vector2(component.rect.x, scrollY);
 
 	}
 
