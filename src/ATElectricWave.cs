@@ -96,8 +96,8 @@ public class ATElectricWave : ATInGameObject
 				case MoveType.VERT_DOUBLESTATIC:
 				{
 					position.y = num;
-					float num2 = Mathf.Lerp(DynamicPlatform.minX, DynamicPlatform.maxX, m_variation);
-					position.x = GetMainValue() + num2;
+					float laneOffsetX = Mathf.Lerp(DynamicPlatform.minX, DynamicPlatform.maxX, m_variation);
+					position.x = GetMainValue() + laneOffsetX;
 					up = Vector3.right;
 					break;
 				}
@@ -111,27 +111,27 @@ public class ATElectricWave : ATInGameObject
 				}
 				case MoveType.HOR_SHIFT:
 				{
-					float t2 = Mathf.PingPong(GetElapsedTime() * 1.5f + m_variation, 1f);
-					position.y = Mathf.Lerp(0f, GetMainValue() + 4f, t2);
+					float t = Mathf.PingPong(GetElapsedTime() * 1.5f + m_variation, 1f);
+					position.y = Mathf.Lerp(0f, GetMainValue() + 4f, t);
 					break;
 				}
 				case MoveType.VERT_SHIFT_ICEBALL:
 				{
 					// Ramps 0→1 over 2.5 seconds and then holds. Variation 0 slides from the
 					// centre to one lane. Any other value slides from that x back to the centre.
-					float num4 = GetElapsedTime() * 0.4f;
-					if (num4 > 1f)
+					float slideProgress = GetElapsedTime() * 0.4f;
+					if (slideProgress > 1f)
 					{
-						num4 = 1f;
+						slideProgress = 1f;
 					}
 
 					if (m_variation == 0f)
 					{
-						position.x = Mathf.Lerp(0f, inversePos * DynamicPlatform.widthPerLine, num4);
+						position.x = Mathf.Lerp(0f, inversePos * DynamicPlatform.widthPerLine, slideProgress);
 					}
 					else
 					{
-						position.x = Mathf.Lerp(m_variation, 0f, num4);
+						position.x = Mathf.Lerp(m_variation, 0f, slideProgress);
 					}
 
 					position.y = 0f;
@@ -139,30 +139,30 @@ public class ATElectricWave : ATInGameObject
 				}
 				case MoveType.ROTATION:
 				{
-					float num2 = mainCharacter.GetPosition().z - position.z;
-					float num3 = 0.012f;
-					float num4 = num3 * num2 + GetMainValue();
+					float runnerDistance = mainCharacter.GetPosition().z - position.z;
+					float turnsPerUnit = 0.012f;
+					float turns = turnsPerUnit * runnerDistance + GetMainValue();
 					position.y = 4.2f;
-					up = Quaternion.Euler(0f, 0f, GetMainValue() + num4 * 360f) * Vector3.up;
+					up = Quaternion.Euler(0f, 0f, GetMainValue() + turns * 360f) * Vector3.up;
 					break;
 				}
 				case MoveType.ROTATION2:
 				{
 					// Driven by time: one full turn per 10 seconds. The main value offsets the
 					// phase, and the minus sign reverses the direction.
-					float num6 = GetElapsedTime() * 0.1f + GetMainValue() * 0.1f + m_variation;
+					float turns = GetElapsedTime() * 0.1f + GetMainValue() * 0.1f + m_variation;
 					position.y = num;
-					up = Quaternion.Euler(0f, 0f, -num6 * 360f) * Vector3.up;
+					up = Quaternion.Euler(0f, 0f, -turns * 360f) * Vector3.up;
 					break;
 				}
 				case MoveType.THUNDERMISSALE:
 				{
 					// Same as ROTATION but ten times faster, one turn per 10 units of distance.
 					// The height is left unchanged.
-					float num2 = mainCharacter.GetPosition().z - position.z;
-					float num3 = 0.1f;
-					float num4 = num3 * num2 + GetMainValue();
-					up = Quaternion.Euler(0f, 0f, GetMainValue() + num4 * 360f) * Vector3.up;
+					float runnerDistance = mainCharacter.GetPosition().z - position.z;
+					float turnsPerUnit = 0.1f;
+					float turns = turnsPerUnit * runnerDistance + GetMainValue();
+					up = Quaternion.Euler(0f, 0f, GetMainValue() + turns * 360f) * Vector3.up;
 					break;
 				}
 				case MoveType.ICEBALL:
@@ -177,8 +177,8 @@ public class ATElectricWave : ATInGameObject
 						position.y = 0f;
 						if (m_vel.sqrMagnitude > 1f)
 						{
-							float num5 = 0.5f;
-							m_vel.y = (0f - m_vel.y) * num5;
+							float bounceDamping = 0.5f;
+							m_vel.y = (0f - m_vel.y) * bounceDamping;
 							((TomInGameManager)InGameManager.Instance).ShakeCamera(0.1f, Vector3.one * Mathf.Lerp(0.01f, 0.1f, m_vel.sqrMagnitude / 100f));
 						}
 						else
