@@ -557,11 +557,11 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
     /// cleared, not destroyed. Index+1 is passed as a one-based position.
     /// </summary>
     private void ScrollRefresh(StageShop.TabState state) {
-        int num1 = 0;
+        int itemCount = 0;
         System.Collections.Generic.List<ShopInfo> shopInfoList = new System.Collections.Generic.List<ShopInfo>();
-        System.Collections.Generic.List<GachaInfo> gachaInfoList1 = new System.Collections.Generic.List<GachaInfo>();
+        System.Collections.Generic.List<GachaInfo> drawGachaList = new System.Collections.Generic.List<GachaInfo>();
         System.Collections.Generic.List<InAppPurchaseInfo> infoList = new System.Collections.Generic.List<InAppPurchaseInfo>();
-        System.Collections.Generic.List<GachaInfo> gachaInfoList2 = new System.Collections.Generic.List<GachaInfo>();
+        System.Collections.Generic.List<GachaInfo> buddyGachaList = new System.Collections.Generic.List<GachaInfo>();
         // Medal and EXPPotion have no case, so this stays null and GetList would throw. Callers
         // keep Medal out of this method.
         ListItemManager<ListItemShop> listItemManager = (ListItemManager<ListItemShop>)null;
@@ -569,52 +569,52 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
         UnityEngine.GameObject gameObject = (UnityEngine.GameObject)null;
         switch (state) {
             case StageShop.TabState.Draw:
-                gachaInfoList1 = RennoTro.MonoSingleton<GachaTableMgr>.instance.GetGachaList(true);
-                num1 = gachaInfoList1.Count;
+                drawGachaList = RennoTro.MonoSingleton<GachaTableMgr>.instance.GetGachaList(true);
+                itemCount = drawGachaList.Count;
                 listItemManager = this.m_DrawList;
                 parent = this.sp_obj_DrawHolder;
                 gameObject = this.sp_obj_DrawAlarm;
                 break;
             case StageShop.TabState.Diamond:
                 infoList = RennoTro.MonoSingleton<InAppPurchaseTableMgr>.instance.GetShopInAppPurchaseList();
-                num1 = infoList.Count;
+                itemCount = infoList.Count;
                 listItemManager = this.m_DiamondList;
                 parent = this.sp_obj_DiamondHolder;
                 break;
             case StageShop.TabState.Gold:
                 shopInfoList = RennoTro.MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Coin);
                 listItemManager = this.m_GoldList;
-                num1 = shopInfoList.Count;
+                itemCount = shopInfoList.Count;
                 parent = this.sp_obj_GoldHolder;
                 break;
             case StageShop.TabState.Heart:
                 shopInfoList = RennoTro.MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Stamina);
                 listItemManager = this.m_HearList;
-                num1 = shopInfoList.Count;
+                itemCount = shopInfoList.Count;
                 parent = this.sp_obj_HeartHolder;
                 break;
             case StageShop.TabState.Buddy:
                 shopInfoList = RennoTro.MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.Buddy);
                 listItemManager = this.m_BuddyList;
-                num1 = shopInfoList.Count;
+                itemCount = shopInfoList.Count;
                 parent = this.sp_obj_BuddyHolder;
                 break;
             case StageShop.TabState.BuddyItem:
                 shopInfoList = RennoTro.MonoSingleton<ShopTableMgr>.instance.GetShopListByType(ShopTableMgr.ShopType.BuddyItem);
-                gachaInfoList2 = RennoTro.MonoSingleton<GachaTableMgr>.instance.GetGachaListByBuddy();
+                buddyGachaList = RennoTro.MonoSingleton<GachaTableMgr>.instance.GetGachaListByBuddy();
                 listItemManager = this.m_BuddyItemList;
                 // The BuddyItem list shows shop entries first and then buddy gacha entries. For
                 // example, with 3 shop and 2 gacha entries, index 4 maps to gacha entry 1.
-                num1 = shopInfoList.Count + gachaInfoList2.Count;
+                itemCount = shopInfoList.Count + buddyGachaList.Count;
                 parent = this.sp_obj_BuddyItemHolder;
                 break;
         }
         this.SetUILoadingIndicator(true);
-        if (listItemManager.GetList().Count > num1) {
-            for (int index = num1; index < listItemManager.GetList().Count; ++index)
+        if (listItemManager.GetList().Count > itemCount) {
+            for (int index = itemCount; index < listItemManager.GetList().Count; ++index)
                 listItemManager.GetList()[index].Clear();
         }
-        for (int index = 0; index < num1; ++index) {
+        for (int index = 0; index < itemCount; ++index) {
             if (listItemManager.GetList().Count <= index) {
                 listItemManager.Add(parent, "ListItemShop");
             }
@@ -623,15 +623,15 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
                     listItemManager.GetList()[index].Set(state, (ShopInfo)null, index + 1, (GachaInfo)null, infoList[index].Type, infoList[index]);
                 }
             } else if (state == StageShop.TabState.Draw) {
-                if (gachaInfoList1.Count > index) {
-                    listItemManager.GetList()[index].Set(state, (ShopInfo)null, index + 1, gachaInfoList1[index], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, (InAppPurchaseInfo)null);
+                if (drawGachaList.Count > index) {
+                    listItemManager.GetList()[index].Set(state, (ShopInfo)null, index + 1, drawGachaList[index], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, (InAppPurchaseInfo)null);
                 }
             }
             else if (shopInfoList.Count > index) {
                 listItemManager.GetList()[index].Set(state, shopInfoList[index], index + 1, (GachaInfo)null, InAppPurchaseTableMgr.InAppPurchase_Type.Cash, (InAppPurchaseInfo)null);
             }
-            else if (gachaInfoList2.Count > index - shopInfoList.Count) {
-                listItemManager.GetList()[index].Set(state, (ShopInfo)null, index + 1, gachaInfoList2[index - shopInfoList.Count], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, (InAppPurchaseInfo)null);
+            else if (buddyGachaList.Count > index - shopInfoList.Count) {
+                listItemManager.GetList()[index].Set(state, (ShopInfo)null, index + 1, buddyGachaList[index - shopInfoList.Count], InAppPurchaseTableMgr.InAppPurchase_Type.Cash, (InAppPurchaseInfo)null);
             }
         }
         this.SetUILoadingIndicator(false);
@@ -694,15 +694,15 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
                             this.sp_obj_DrawAlarm.SetActive(true);
                             break;
                         }
-                        System.TimeSpan timeSpan1 = dateTime - RennoTro.MonoSingleton<PlayerData>.instance.m_ServerDateTime;
+                        System.TimeSpan cooldownLeft = dateTime - RennoTro.MonoSingleton<PlayerData>.instance.m_ServerDateTime;
                         // The server time is a snapshot. Local elapsed time since the first check
                         // is added to it to estimate when the cooldown ends without asking the
                         // server again.
                         if (this._DrawNowTime == System.DateTime.MinValue) {
                             this._DrawNowTime = System.DateTime.Now;
                         }
-                        System.TimeSpan timeSpan2 = System.DateTime.Now - this._DrawNowTime;
-                        this.sp_obj_DrawAlarm.SetActive(timeSpan2 >= timeSpan1);
+                        System.TimeSpan localElapsed = System.DateTime.Now - this._DrawNowTime;
+                        this.sp_obj_DrawAlarm.SetActive(localElapsed >= cooldownLeft);
                         if (this.sp_obj_DrawAlarm.activeSelf) {
                             break;
                         }
