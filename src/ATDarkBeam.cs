@@ -57,11 +57,11 @@ public class ATDarkBeam : ATInGameObject
 				// The angle follows the runner's distance, not time. One full turn takes 1/0.012 ≈
 				// 83.3 units of closing distance. With main value 0, a beam 10 units ahead sits at
 				// -0.12 × 360 = -43.2°.
-				float num2 = mainCharacter.GetPosition().z - position.z;
-				float num3 = 0.012f;
-				float num4 = num3 * num2 + GetMainValue();
+				float runnerDistance = mainCharacter.GetPosition().z - position.z;
+				float turnsPerUnit = 0.012f;
+				float turns = turnsPerUnit * runnerDistance + GetMainValue();
 				position.y = 4.2f;
-				up = Quaternion.Euler(0f, 0f, GetMainValue() + num4 * 360f) * Vector3.up;
+				up = Quaternion.Euler(0f, 0f, GetMainValue() + turns * 360f) * Vector3.up;
 				break;
 			}
 			case MoveType.VERT_SHIFT_STATIC:
@@ -210,7 +210,7 @@ public class ATDarkBeam : ATInGameObject
 		Vector3 b = Vector3.forward;
 		// Any type other than ROTATION_STATIC, None included, uses the last (vertical) pattern.
 		Pattern pattern = patterns[patterns.Length - 1];
-		float num2 = 0f;
+		float variation = 0f;
 		// A name containing "Dark" picks one item's prefab. Every other name picks the other item.
 		int itemid = name.Contains("Dark") ? 700024 : 700026;
 		string prefabName = MonoSingleton<ItemTableMgr>.instance.GetItemData(itemid).PrefabName;
@@ -222,12 +222,12 @@ public class ATDarkBeam : ATInGameObject
 			// are chosen, never the vertical one at the end.
 			pattern = patterns[UnityEngine.Random.Range(0, patterns.Length - 1)];
 			float configData = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("ChaseStartPosition");
-			float num3 = configData * 57.2957764f;
-			num2 = configData;
+			float startAngleDegrees = configData * 57.2957764f;
+			variation = configData;
 			break;
 		}
 		case MyAI.MoveType.VERT_SHIFT_STATIC:
-			num2 = thirdVariation[UnityEngine.Random.Range(0, thirdVariation.Length - 1)];
+			variation = thirdVariation[UnityEngine.Random.Range(0, thirdVariation.Length - 1)];
 			break;
 		}
 		position.x = 0;
@@ -237,7 +237,7 @@ public class ATDarkBeam : ATInGameObject
 			// forward at the runner's speed at spawn time plus the pattern speed.
 			ATDarkBeamBullet aTDarkBeamBullet = (ATDarkBeamBullet)LaunchDarkBeam(prefabName, position + Vector3.up - Vector3.forward * (pattern.posZ[i]), b * (num + pattern.speed), groupId);
 			aTDarkBeamBullet.Delete(10f);
-			aTDarkBeamBullet.SetMoveType(pattern.type, pattern.posX[i], num2);
+			aTDarkBeamBullet.SetMoveType(pattern.type, pattern.posX[i], variation);
 		}
 	}
 
