@@ -113,28 +113,28 @@ public class StageEvolveCompleteBuddy : RennoTro.Stage
 				num = ZenvoMex.Utils.RoundValue(abilityValueInfo.Value2 * 0.01f, 2);
 				if (flag)
 				{
-					int num2 = 0;
+					int masterBonus = 0;
 					if (flag)
 					{
-						num2 += RennoTro.MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MasterIncreaseValue");
+						masterBonus += RennoTro.MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MasterIncreaseValue");
 					}
-					if (num2 > 0)
+					if (masterBonus > 0)
 					{
 						// The master bonus is a config value in units of 0.0001. A value of 1000
 						// adds 0.1 × num, so 12.5 becomes 13.75.
-						num += num * ZenvoMex.Utils.RoundValue((float)num2 * 0.0001f, 2);
+						num += num * ZenvoMex.Utils.RoundValue((float)masterBonus * 0.0001f, 2);
 					}
 				}
 			}
-			string text2 = string.Format("{0} %", num);
+			string valueText = string.Format("{0} %", num);
 			if (curlevel == 0)
 			{
-				text = string.Format("{0} : {1} +{2}", LocalizationMgr.GetMessage(11340), itemData.ListItemAbility[0].Ability.Name, text2);
+				text = string.Format("{0} : {1} +{2}", LocalizationMgr.GetMessage(11340), itemData.ListItemAbility[0].Ability.Name, valueText);
 			}
 			else
 			{
-				string text3 = string.Format(LocalizationMgr.GetMessage(id), curlevel, itemData.ListItemAbility[0].Ability.Name);
-				text = string.Format("{0} +{1}", text3, text2);
+				string levelText = string.Format(LocalizationMgr.GetMessage(id), curlevel, itemData.ListItemAbility[0].Ability.Name);
+				text = string.Format("{0} +{1}", levelText, valueText);
 			}
 		}
 		else
