@@ -172,9 +172,9 @@ public class StageQuest : Stage, IListener
         IsChangeTab = true;
         // If the request fails, nothing in the callback runs, so the loading indicator switched on
         // above stays on.
-        MonoSingleton<PlayerDataMgr>.instance.GetQuestList((p2, success2) =>
+        MonoSingleton<PlayerDataMgr>.instance.GetQuestList((p, success) =>
         {
-            if (success2)
+            if (success)
             {
                 // The reset moments are the server time plus the refresh offsets, in seconds, that
                 // come from the quest list response.
