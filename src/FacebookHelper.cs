@@ -158,7 +158,7 @@ public class FacebookHelper : MonoBehaviour
                     }
 
                     // @@ FaceBook User서버에 ID 전송
-					MonoSingleton<PlayerDataMgr>.instance.FacebookIdIsChanged(strId, (AbstractPlayerDataStream.OnResult)((ZenvoMex.HttpNetwork.Packet p, bool success) =>
+					MonoSingleton<PlayerDataMgr>.instance.FacebookIdIsChanged(strId, (ZenvoMex.HttpNetwork.Packet p, bool success) =>
                     {
                         // When the send fails, nothing further runs: no popup, no quest and no
                         // friend refresh.
@@ -222,17 +222,17 @@ public class FacebookHelper : MonoBehaviour
 							}
 
                             // @@ 페이스북 유저 리스트 최신화
-							MonoSingleton<PlayerDataMgr>.instance.GetFriendList((AbstractPlayerDataStream.OnResult)((ZenvoMex.HttpNetwork.Packet pp, bool success2) =>
+							MonoSingleton<PlayerDataMgr>.instance.GetFriendList((ZenvoMex.HttpNetwork.Packet pp, bool success2) =>
                             {
                                 if (success2)
                                 {
                                     if (friendCallback != null)
                                         friendCallback(success2);
                                 }
-                            }), StageFriend.Instance != null ? StageFriend.Instance.GetCurPage() : 1);
+                            }, StageFriend.Instance != null ? StageFriend.Instance.GetCurPage() : 1);
                         }
 
-                    }));
+                    });
                 }
             }
 

@@ -326,39 +326,31 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
             // Refresh asks for confirmation first. Cash is then checked against the configured
             // cost on the client side before the server call is made.
             case "Button_Refresh":
-                RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash(new System.Object[4]
-                {
-                    "Type", (object) "TwoBtn",
-                    "Text", (object) LocalizationMgr.GetMessage(50018)
-                }), (System.Action<string>)(str => {
+                RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50018)), str => {
                     if (str != "Yes") {
                         return;
                     }
                     if (RennoTro.MonoSingleton<PlayerData>.instance.Cash >= RennoTro.MonoSingleton<ConfigTableMgr>.instance.GetConfigData("NeedCashForRefreshingMedalShop")) {
                         // Only a successful refresh redraws the currency bar and medal items; on
                         // failure the current list stays on screen.
-                        RennoTro.MonoSingleton<PlayerDataMgr>.instance.MedalShopItemRefresh((AbstractPlayerDataStream.OnResult)((p, success1) => {
+                        RennoTro.MonoSingleton<PlayerDataMgr>.instance.MedalShopItemRefresh((p, success1) => {
                             if (!success1) {
                                 return;
                             }
                             SetUserTopInfo();
                             SettingMedalShop();
-                        }));
+                        });
                         return;
                     }
                     // If cash is too short, a second prompt offers to jump to the premium-currency
                     // tab. Item 2's name fills the message.
-                    RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash(new System.Object[4]
-                    {
-                        "Type", (object) "TwoBtn",
-                        "Text", (object) LocalizationMgr.GetMessage(50025, new object[] { RennoTro.MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name })
-                    }), (System.Action<string>)(str2 => {
+                    RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash("Type", "TwoBtn", "Text", LocalizationMgr.GetMessage(50025, new object[] { RennoTro.MonoSingleton<ItemTableMgr>.instance.GetItemData((int)ConsumableEnum.ShopDiamond).Name })), str2 => {
                         if (str2 != "Yes") {
                             return;
                         }
                         m_SetShopUIOn(StageShop.TabState.Diamond);
-                    }), false);
-                }), false);
+                    }, false);
+                }, false);
                 break;
         }
     }
@@ -483,7 +475,7 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
     /// </summary>
     private void RefreshMedalShop() {
         this.servertime = true;
-        RennoTro.MonoSingleton<PlayerDataMgr>.instance.MedalStore((AbstractPlayerDataStream.OnResult)((p2, success2) => {
+        RennoTro.MonoSingleton<PlayerDataMgr>.instance.MedalStore((p2, success2) => {
             if (!success2) {
                 return;
             }
@@ -500,7 +492,7 @@ public class StageShop : RennoTro.Stage, RennoTro.IListener {
                 this.servertime = false;
                 this.checkAlarm(StageShop.TabState.Medal);
             }
-        }));
+        });
     }
     private void SettingMedalShop() {
         System.Collections.Generic.List<PlayerData.UserMedalShop> medalShopList = RennoTro.MonoSingleton<PlayerData>.instance.GetUserMedalShopList();

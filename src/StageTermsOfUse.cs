@@ -44,11 +44,7 @@ public class StageTermsOfUse : RennoTro.Stage {
                     return;
                 }
                 string text = GameDefine.PopupErrorTextWhenTryToConnectServer;
-                RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash(new System.Object[4]
-                {
-          "Type",  "OneBtn",
-          "Text",  (object) text
-                }), (System.Action<string>)(str => {}), false);
+                RennoTro.MonoSingleton<RennoTro.StageMgr>.instance.OpenPopup("StageBasicPopup", RennoTro.UTIL.Hash("Type", "OneBtn", "Text", text), str => {}, false);
                 return;
             case "Button_TermsOfUse":
                 UnityEngine.Application.OpenURL(GamePath.KakaoAccessTermURL);
