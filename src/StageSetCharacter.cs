@@ -1306,7 +1306,7 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
                     MonoSingleton<StageMgr>.instance.OpenPopup("StageItemInven", UTIL.Hash(new object[]
                     {
                         "Buddy",
-                        (int)1
+                        1
                     }), delegate (string str2)
                     {
                     }, false);
