@@ -54,7 +54,7 @@ public class ATBattleUIManager : MonoBehaviour
 		}
 		if(o is ATMob)
 		{
-			GameObject uiObj = (GameObject)GameObject.Instantiate(m_mobUITemplate);
+			GameObject uiObj = GameObject.Instantiate(m_mobUITemplate);
 			uiObj.transform.SetParent(m_parentCanvas.transform);
 			uiObj.transform.position = Vector3.zero;
 			RectTransform rect = uiObj.GetComponent<RectTransform>();
@@ -73,7 +73,7 @@ public class ATBattleUIManager : MonoBehaviour
 		{
 			return;
 		}
-		GameObject uiObj = (GameObject)GameObject.Instantiate(m_mobUITemplate);
+		GameObject uiObj = GameObject.Instantiate(m_mobUITemplate);
 		uiObj.transform.SetParent(m_parentCanvas.transform);
 		uiObj.transform.position = Vector3.zero;
 		RectTransform rect = uiObj.GetComponent<RectTransform>();

@@ -26,7 +26,7 @@ public class DynamicScrollTester : MonoBehaviour {
 
 		// The seed item is created by hand and given index 0. Further items come from the factory
 		// passed to Init.
-		GameObject temp_obj = Instantiate (_item, new Vector3 (0f, 0, 0), Quaternion.identity) as GameObject;
+		GameObject temp_obj = Instantiate (_item, new Vector3 (0f, 0, 0), Quaternion.identity);
 
 		Radical.SetParent(temp_obj.transform, holder);
 
@@ -44,7 +44,7 @@ public class DynamicScrollTester : MonoBehaviour {
     {
         RectTransform trans = null;
 
-        GameObject temp_obj = Instantiate(_item, new Vector3(0f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject temp_obj = Instantiate(_item, new Vector3(0f, 0, 0), Quaternion.identity);
 
         Radical.SetParent(temp_obj.transform, _sp_obj_ItemMailHolder);
 

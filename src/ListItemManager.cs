@@ -34,7 +34,7 @@ public class ListItemManager<ListItemClass>
     public void Add(GameObject parent, string ListItemName)
     {
         GameObject obj = BuildUI.Instance.LoadPrefabFromListOrAB(ListItemName, ListItemName, false);
-        GameObject go = (GameObject)GameObject.Instantiate(obj, new Vector3(0f, 0f, 0f), Quaternion.identity);
+        GameObject go = GameObject.Instantiate(obj, new Vector3(0f, 0f, 0f), Quaternion.identity);
         Radical.SetParent(go.transform, parent);
 
         go.transform.localScale = new Vector3(1f, 1f, 1f);

@@ -160,7 +160,7 @@ public class ListItemSetCharacterSkill : RennoTro.ListItem , RennoTro.IListener
         {
             if (m_SkillGage.Count <= i)
             {
-                GameObject temp = Instantiate(sp_obj_SkillGage, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
+                GameObject temp = Instantiate(sp_obj_SkillGage, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
                 Radical.SetParent(temp.transform, sp_obj_SkillGageHolder);
                 temp.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 m_SkillGage.Add(temp);

@@ -25,7 +25,7 @@ public class LoopScrollTester : MonoBehaviour
     {
         RectTransform trans = null;
 
-        GameObject temp_obj = Instantiate(_item, new Vector3(0f, 0, 0), Quaternion.identity) as GameObject;
+        GameObject temp_obj = Instantiate(_item, new Vector3(0f, 0, 0), Quaternion.identity);
 
         Radical.SetParent(temp_obj.transform, _sp_obj_ItemMailHolder);
 

@@ -1505,7 +1505,7 @@ public class StageAdventureRunLobby : RennoTro.Stage, IListener
             return;
         }
         GameObject Original = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemRanking", "ListItemRanking");
-        GameObject ins = UnityEngine.Object.Instantiate(Original, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        GameObject ins = UnityEngine.Object.Instantiate(Original, new Vector3(0f, 0f, 0f), Quaternion.identity);
         Radical.SetParent(ins.transform, holder);
         ins.transform.localScale = new Vector3(1f, 1f, 1f);
 
@@ -1521,7 +1521,7 @@ public class StageAdventureRunLobby : RennoTro.Stage, IListener
     {
         RectTransform Tr = null;
         GameObject Original = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemRanking", "ListItemRanking");
-        GameObject ins = UnityEngine.Object.Instantiate(Original, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        GameObject ins = UnityEngine.Object.Instantiate(Original, new Vector3(0f, 0f, 0f), Quaternion.identity);
 
         ListItemRanking itemRank = ins.GetComponent<ListItemRanking>();
         itemRank.PreSetProperty();

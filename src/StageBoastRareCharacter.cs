@@ -267,7 +267,7 @@ public class StageBoastRareCharacter : RennoTro.Stage
         RectTransform tr = null;
 
         GameObject go = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemCharacterBoast", "ListItemCharacterBoast", false);
-        GameObject obj = (GameObject)GameObject.Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject obj = GameObject.Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
         Radical.SetParent(obj.transform, sp_obj_Holder);
         // Scale is set back to 1 after parenting so items show at the holder's scale.
         obj.transform.localScale = new Vector3(1f, 1f, 1f);

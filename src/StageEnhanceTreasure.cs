@@ -82,7 +82,7 @@ public class StageEnhanceTreasure : Stage
 		// at a destroyed instance.
 		m_GetEnhanceTreasureInfo += CaptionInfoSet;
 		
-		EnhanceEffect = Instantiate (ObjectMgr.instance.GetObject (StringConfigTableMgr.instance.GetStringConfigData ("TreasureEnhanceEffect")), Vector3.zero, Quaternion.identity) as GameObject;
+		EnhanceEffect = Instantiate (ObjectMgr.instance.GetObject (StringConfigTableMgr.instance.GetStringConfigData ("TreasureEnhanceEffect")), Vector3.zero, Quaternion.identity);
 		
 		// The effect is put under a new holder object, and the holder's position is reset so the
 		// effect plays at the origin.

@@ -1151,7 +1151,7 @@ public class StageFriend : Stage, IListener
 
         // Cells are parented to the current holder, so nowHolder must be set before the scroll
         // view asks for new cells.
-        GameObject newItemObj = Instantiate(original, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+        GameObject newItemObj = Instantiate(original, new Vector3(0f, 0f, 0f), Quaternion.identity);
         Radical.SetParent(newItemObj.transform, nowHolder);
         newItemObj.transform.localScale = new Vector3(1f, 1f, 1f);
 

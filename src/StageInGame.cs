@@ -125,7 +125,7 @@ public class StageInGame : Stage, IListener
         if (MonoSingleton<PlayerData>.instance.UserCode >= (int)NetRepo.USER_TYPE.TESTER)
         {
             GameObject prefab = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemInGameDevView", "ListItemInGameDevView", false);
-            GameObject viewObj = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject viewObj = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             Radical.SetParent(viewObj, gameObject);
             viewObj.transform.localPosition = Vector3.zero;
             viewObj.transform.localScale = Vector3.one;
@@ -530,7 +530,7 @@ public class StageInGame : Stage, IListener
     {
         // This clones the hidden template icon. The template itself is never placed on the bar and
         // is never added to MinimapObjList, so it survives the clear above.
-        GameObject oTemp = (GameObject)GameObject.Instantiate(icon.gameObject);
+        GameObject oTemp = GameObject.Instantiate(icon.gameObject);
         oTemp.transform.parent = sp_obj__Distance.transform;
         oTemp.transform.localScale = Vector3.one;
         oTemp.transform.localPosition = Vector3.zero;
@@ -1332,7 +1332,7 @@ public class StageInGame : Stage, IListener
         Transform itemHolder = parent.transform;
 
         GameObject prefab = BuildUI.Instance.LoadPrefabFromListOrAB(prefabName, scriptName, false);
-        GameObject item = (GameObject)Instantiate(prefab, Vector3.zero, Quaternion.identity);
+        GameObject item = Instantiate(prefab, Vector3.zero, Quaternion.identity);
         Radical.SetParent(item.transform, parent);
         item.transform.localScale = Vector3.one;
 

@@ -971,7 +971,7 @@ public class StageItemInven : Stage, RennoTro.IListener
         if (trans == null)
         {
             GameObject obj_listItem = BuildUI.Instance.LoadPrefabFromListOrAB(prefabName, scriptName);
-            trans = (GameObject)Instantiate(obj_listItem, Vector3.zero, Quaternion.identity);
+            trans = Instantiate(obj_listItem, Vector3.zero, Quaternion.identity);
             Radical.SetParent(trans.transform, parent);
             trans.transform.localScale = Vector3.one;
         }

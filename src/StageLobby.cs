@@ -1403,7 +1403,7 @@ public class StageLobby : Stage, IListener
             return m_CommonEffect[effectname];
         }
 
-        GameObject obj = Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject(effectname), pos, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject(effectname), pos, Quaternion.identity);
         obj.transform.localScale = scale;
         Radical.SetParent(obj, commoneffectParent);
         obj.SetActive(false);

@@ -556,7 +556,7 @@ public class StageMail : Stage, IListener
         var _prefab = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemMail", "ListItemMail", false);
 
         //Instantiate
-        GameObject _instantiatedItem = Instantiate(_prefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject _instantiatedItem = Instantiate(_prefab, new Vector3(0, 0, 0), Quaternion.identity);
 
         //Set UI parent
         Radical.SetParent(_instantiatedItem.transform, NowHolder);

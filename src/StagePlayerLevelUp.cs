@@ -145,7 +145,7 @@ public class StagePlayerLevelUp : Stage, IListener
         // this line throws.
         SubUiLevelup = GameObject.Find("d10_SubUIPopupCanvas").transform.FindChild("SubUIPlayerLevelUp").gameObject;
         WhiteOutEffect = StageLobby.instance.GetEffect_NeedToCommonEffect_Handler("FX_white_out",Vector3.zero, Vector3.one);
-        LevelUpEffect = Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject("UI_team_levelup"), Vector3.zero, Quaternion.identity) as GameObject;
+        LevelUpEffect = Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject("UI_team_levelup"), Vector3.zero, Quaternion.identity);
         LevelUpEffect.SetActive(false);
         WhiteOutEffect.SetActive(false);
 

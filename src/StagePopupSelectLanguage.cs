@@ -96,7 +96,7 @@ public class StagePopupSelectLanguage : RennoTro.Stage, RennoTro.IListener
     private ListItemSelectLanguage CreateItem(GameObject parent, string prefabName, string scriptName, LocalizationMgr.ELanguage language)
     {
         GameObject obj = (BuildUI.Instance.LoadPrefabFromListOrAB(prefabName, scriptName));
-        GameObject itemObj = (GameObject)Instantiate(obj, Vector3.zero, Quaternion.identity);
+        GameObject itemObj = Instantiate(obj, Vector3.zero, Quaternion.identity);
         Radical.SetParent(itemObj.transform, parent);
         itemObj.transform.localScale = Vector3.one;
         ListItemSelectLanguage item = itemObj.GetComponent<ListItemSelectLanguage>();

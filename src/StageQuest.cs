@@ -594,7 +594,7 @@ public class StageQuest : Stage, IListener
         if (insetObject == null)
         {
             GameObject prefab = BuildUI.Instance.LoadPrefabFromListOrAB(prefabName, scriptName, false);
-            insetObject = Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+            insetObject = Instantiate(prefab, Vector3.zero, Quaternion.identity);
             Radical.SetParent(insetObject.transform, parent);
             insetObject.transform.localScale = Vector3.one;
         }
@@ -913,7 +913,7 @@ public class StageQuest : Stage, IListener
         RectTransform rect = null;
 
         GameObject prefab = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemQuest", "ListItemQuest", false);
-        GameObject insetObject = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+        GameObject insetObject = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
         ListItem infoItem = insetObject.GetComponent<ListItem>();
         infoItem.PreSetProperty();
 

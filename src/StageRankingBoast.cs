@@ -390,7 +390,7 @@ public class StageRankingBoast : Stage
             return;
 
         GameObject go = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemRankingBoast", "ListItemRankingBoast");
-        GameObject temp = (GameObject)Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject temp = Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
         Radical.SetParent(temp.transform, holder);
         temp.transform.localScale = new Vector3(1f, 1f, 1f);
         scroll.Init(InstantiateItemForDynamicScroll, setItemData);
@@ -405,7 +405,7 @@ public class StageRankingBoast : Stage
     {
         RectTransform newre = null;
         GameObject go = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemRankingBoast", "ListItemRankingBoast");
-        GameObject temp = (GameObject)Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
+        GameObject temp = Instantiate(go, new Vector3(0, 0, 0), Quaternion.identity);
         Radical.SetParent(temp.transform, sp_obj_Holder);
         temp.transform.localScale = new Vector3(1f, 1f, 1f);
         newre = temp.transform as RectTransform;

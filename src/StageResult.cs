@@ -553,7 +553,7 @@ public class StageResult : Stage
                 int IconCount = Type == OngoingGameDataMgr.ResultAccountType.Score ? 6 : 12;
                 while (IconList.Count < IconCount)
                 {
-                    IconList.Add(GameObject.Instantiate(Icon, new Vector3(StartPos, ScoreAnimYPos[(int)Type]), Quaternion.identity) as GameObject);
+                    IconList.Add(GameObject.Instantiate(Icon, new Vector3(StartPos, ScoreAnimYPos[(int)Type]), Quaternion.identity));
                     Radical.SetParent(IconList[IconList.Count - 1], Icon.transform.parent.gameObject);
                     IconList[IconList.Count - 1].SetActive(false);
                 }

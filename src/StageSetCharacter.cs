@@ -387,7 +387,7 @@ public class StageSetCharacter : Stage, IDragHandler, IEndDragHandler, IBeginDra
             for (int i = listcount; i < SkillInfo.SkillList.Count; i++)
             {
                 GameObject prefabScrollitem = BuildUI.Instance.LoadPrefabFromListOrAB("ListItemSetCharacterSkill", "ListItemSetCharacterSkill", false);
-                GameObject result = GameObject.Instantiate(prefabScrollitem, new Vector3(0f, 0f, 0f), Quaternion.identity) as GameObject;
+                GameObject result = GameObject.Instantiate(prefabScrollitem, new Vector3(0f, 0f, 0f), Quaternion.identity);
                 Radical.SetParent(result.transform, sp_obj_ItemHolder);
                 result.transform.localScale = new Vector3(1f, 1f, 1f);
                 ListItemSetCharacterSkill scrollitem = result.GetComponent<ListItemSetCharacterSkill>();

@@ -517,7 +517,7 @@ public class TutorialMgr : MonoSingleton<TutorialMgr>, IListener
     void FadeScreen(Action action)
     {
         // A fresh fader is made on each call; it runs the action when the fade completes.
-        GameObject screenFadeObj = (GameObject)GameObject.Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject("screenFader"));
+        GameObject screenFadeObj = GameObject.Instantiate(MonoSingleton<ObjectMgr>.instance.GetObject("screenFader"));
         SceneFadeInOut screenFadeInOut = screenFadeObj.GetComponent<SceneFadeInOut>();
         screenFadeInOut._callback = action;
         screenFadeInOut.sceneStarting = true;

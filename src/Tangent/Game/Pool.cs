@@ -53,7 +53,7 @@ namespace Tangent.Game
                     Debug.LogError("Pool: no prefab " + name);
                     return null;
                 }
-                go = (GameObject)Object.Instantiate(prefab, transform);
+                go = Object.Instantiate(prefab, transform);
                 go.name = name;
                 m_names[go] = name;
             }
