@@ -1414,8 +1414,7 @@ public class ATBattleManager : BattleManager {
 		if(index != -1)
 			name = name.Remove(index);
 
-		bool ret = name.Equals(ingameManager.GetCurEpisodeLastMapName());
-		return ret;
+		return name.Equals(ingameManager.GetCurEpisodeLastMapName());
 	}
 	public bool CheckFinishDistance(float distance, float gap = 50)
 	{

@@ -651,8 +651,7 @@ public class CustomNetwork : HttpNetwork
 
 	string GetClientID()
 	{
-		string clientId = ServerManager.instance.clientId;
-		return clientId;
+		return ServerManager.instance.clientId;
 	}
 
 	#region connect

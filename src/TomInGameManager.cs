@@ -547,8 +547,7 @@ public class TomInGameManager : InGameManager, IListener
         TomRunnerController runnerController = GetMainCharacter();
         float playerSpeed = runnerController.GetSpeedAt(pos.z);
         // For example, 30 units ahead at a speed of 10 gives 3 seconds.
-        float time = dist / playerSpeed;
-        return time;
+        return dist / playerSpeed;
     }
 
     public void SetInGameCenter(Vector3 platformPos, Vector3 c, Quaternion rot)
@@ -808,8 +807,7 @@ public class TomInGameManager : InGameManager, IListener
 
     public ItemAbilityInfo GetItemAbilityInfo(int itemID, ItemTableMgr.Ability_Effect effecttype = ItemTableMgr.Ability_Effect.None)
     {
-        ItemAbilityInfo info = MonoSingleton<ItemTableMgr>.instance.GetAbilityValueInGameItem(itemID, effecttype);
-        return info;
+        return MonoSingleton<ItemTableMgr>.instance.GetAbilityValueInGameItem(itemID, effecttype);
     }
     public float GetItemValue(int itemID, ItemTableMgr.Ability_Effect effecttype)
     {

@@ -268,8 +268,7 @@ namespace RennoTro
                 string encoded = PlayerPrefs.GetString(key);
                 // Throws if the stored value is not valid Base64, such as one written by
                 // PreSetString.
-                string str = System.Text.Encoding.Unicode.GetString(System.Convert.FromBase64String(encoded));
-                return str;
+                return System.Text.Encoding.Unicode.GetString(System.Convert.FromBase64String(encoded));
             }
 
             if (strDefault != null)
