@@ -1368,16 +1368,13 @@ public class StageAdventureRunLobby : RennoTro.Stage, IListener
     private void ScrollRemove(GameObject obj)
     {
         LoopVerticalScrollRect CurScroll;
-        List<PlayerData.UserFriend> UserFddList;
         if (nowHolder == sp_obj_FriendRankingHolder)
         {
             CurScroll = DynamicFriendsRankingScroll;
-            UserFddList = FriendsRankingSortDataList;
         }
         else
         {
             CurScroll = DynamicToTalRankingScroll;
-            UserFddList = MonoSingleton<PlayerData>.instance.GetTotalRankList();
         }
              
         CurScroll.DeleteListitem(obj);
