@@ -460,19 +460,19 @@ public class ListItemEpisode : ListItem
             MapDistance += PlatformPoolManager.GetPlatformDistance(names[i]);
         }
 
-        PlayerData.EpisodeBestScore ES = MonoSingleton<PlayerData>.instance.GetMyEpisodeDistance(m_ItemInfo.Id);
+        PlayerData.EpisodeBestScore bestScore = MonoSingleton<PlayerData>.instance.GetMyEpisodeDistance(m_ItemInfo.Id);
         float Distance = 0;
         float LastDistacen = 0;
         float LongestDin = 0;
         bool isLastAchievement = false;
         Vector3 tempLongestPos = new Vector3();
         Vector3 tempLastPos = new Vector3();
-        if (ES != null)
+        if (bestScore != null)
         {
-            LastDistacen = ES.LastDistance;
+            LastDistacen = bestScore.LastDistance;
             // LongestDistance is used as a point index and clamped to the last point, e.g. 12 with
             // 10 points gives 9.
-            LongestDin = m_OnMapPoint.Count <= ES.LongestDistance ? m_OnMapPoint.Count - 1 : ES.LongestDistance;
+            LongestDin = m_OnMapPoint.Count <= bestScore.LongestDistance ? m_OnMapPoint.Count - 1 : bestScore.LongestDistance;
         }
         var QuestList = MonoSingleton<QuestTableMgr>.instance.GetQuestListByEpisode(m_ItemInfo.Id);
         for (int i = 0; i < QuestList.Count; i++)

@@ -412,25 +412,25 @@ public class StageEnhanceTreasure : Stage
 		// For example, level 8 with +2 and a max of 9 adds only 1.
 		TreasureItemData.EnhanceLevel += TreasureItemData.EnhanceLevel + Pluslevel <= configNum ? Pluslevel : configNum - TreasureItemData.EnhanceLevel;
 		
-		string[] Infosplit = new string[1];
+		string[] captionParts = new string[1];
 		
-		int existstabcan = 0;
+		int captionAbilityIndex = 0;
 		
 		// Uses the first ability whose caption is not empty; if none has one, the last split
 		// result with index 0 is used.
 		for (int i = 0; i < infos.Count; i++) {
-			Infosplit = ItemLocalizationTableMgr.instance.GetStringFormat (ItemLocalizationTableMgr.TableName.AbilitySkillCaptionDescription, infos [i].ItemAbilityId).Split ('^');
+			captionParts = ItemLocalizationTableMgr.instance.GetStringFormat (ItemLocalizationTableMgr.TableName.AbilitySkillCaptionDescription, infos [i].ItemAbilityId).Split ('^');
 			
-			if (Infosplit [0] != string.Empty) {
-				existstabcan = i;
+			if (captionParts [0] != string.Empty) {
+				captionAbilityIndex = i;
 				
 				break;
 			}
 		}
 		
-		Infosplit = ItemLocalizationTableMgr.instance.GetFormatsString (Infosplit, TreasureItemData, null, infos [existstabcan].ItemAbilityId, 1);
+		captionParts = ItemLocalizationTableMgr.instance.GetFormatsString (captionParts, TreasureItemData, null, infos [captionAbilityIndex].ItemAbilityId, 1);
 		
-		StageSetTreasure.instance.SetEquippedEffect (StageLobby.SortStringTextSize.TreasureEnhance, txt, TreasureItemData.IsEvolve == 1, TreasureItemData, null, 20, false, false, arrowColor, Infosplit);
+		StageSetTreasure.instance.SetEquippedEffect (StageLobby.SortStringTextSize.TreasureEnhance, txt, TreasureItemData.IsEvolve == 1, TreasureItemData, null, 20, false, false, arrowColor, captionParts);
 		
 		// The saved level must be restored, since TreasureItemData is shared with the rest of the
 		// screen.

@@ -77,11 +77,11 @@ public class StageHelp : Stage
                 var age = PlayerPrefs.GetInt("Player_Age");
                 // Players under GameDefine.CheckMinAge get "yes" for both privacy flags, which
                 // hides their name and email inside Helpshift. Older players get "no".
-                var _var = age >= GameDefine.CheckMinAge ? "no" : "yes";
+                var privacyFlag = age >= GameDefine.CheckMinAge ? "no" : "yes";
              
                 var parameters = new Dictionary<string, object>();
-                parameters.Add("enableFullPrivacy", _var);
-                parameters.Add("hideNameAndEmail", _var);
+                parameters.Add("enableFullPrivacy", privacyFlag);
+                parameters.Add("hideNameAndEmail", privacyFlag);
                 NativeHelperContainer.helpshiftHelper.OnClickShowFAQs(parameters);
                 break;
             case "Button_Age":

@@ -489,15 +489,15 @@ public class StageInGame : Stage, IListener
         for (int i = 0; i < ptemp.Count; i++)
         {
             Image rectImg = sp_obj__Distance.GetComponent<Image>();
-            GameObject metemp = SetMinimapObjectIcon(sp_img_Portal.gameObject);
+            GameObject portalIcon = SetMinimapObjectIcon(sp_img_Portal.gameObject);
 
             float distanceRate = ptemp[i] / DynamicPlatform.Instance.GetGoalDistance();
 
             // The y position is the bar's bottom (-190) plus the bar height scaled by the portal's
             // share of the goal distance. For example, a height of 380 and a portal at 250 of 1000
             // give -190 + 95 = -95. A goal distance of 0 would make the rate infinite or NaN.
-            metemp.transform.localPosition = new Vector3(0, FirstPositionY + rectImg.rectTransform.rect.height * distanceRate, 1);
-            MinimapObjList.Add(metemp);
+            portalIcon.transform.localPosition = new Vector3(0, FirstPositionY + rectImg.rectTransform.rect.height * distanceRate, 1);
+            MinimapObjList.Add(portalIcon);
         }
     }
 

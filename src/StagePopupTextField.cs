@@ -119,10 +119,10 @@ public class StagePopupTextField : Stage, IListener
                 {
                     // Validation reads the displayed text label, not InputField.text, and drops
                     // every space first. So "ab cd" is checked and sent as "abcd".
-                    var Deblkcket = sp_txt_ChangeNickname.text.Replace(" ",string.Empty);
+                    var nicknameNoSpaces = sp_txt_ChangeNickname.text.Replace(" ",string.Empty);
                     // Every character outside ASCII letters and digits becomes '!', so any '!' in
                     // the result means the input had a disallowed character.
-                    var marked = Regex.Replace(Deblkcket, "[^0-9a-zA-Z]", "!");
+                    var marked = Regex.Replace(nicknameNoSpaces, "[^0-9a-zA-Z]", "!");
 
                     var Maxlength = MonoSingleton<ConfigTableMgr>.instance.GetConfigData(STR_GLOBAL_MAX_NICKNAME_LENGTH);
 
@@ -132,7 +132,7 @@ public class StagePopupTextField : Stage, IListener
                     if (m_popupType == "Nickname")
                     {
                         var minLength = MonoSingleton<ConfigTableMgr>.instance.GetConfigData("MinNickNameLength");
-                        var FinalNickLenth = Deblkcket.Length;
+                        var FinalNickLenth = nicknameNoSpaces.Length;
 
                         // This failure also clears both the label and the field so the user starts
                         // over.
@@ -147,7 +147,7 @@ public class StagePopupTextField : Stage, IListener
                         }
 
                                                
-                        if (Deblkcket == MonoSingleton<PlayerData>.instance.m_NickName)
+                        if (nicknameNoSpaces == MonoSingleton<PlayerData>.instance.m_NickName)
                         {
                             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(-108)), (str) =>
                             {
@@ -158,7 +158,7 @@ public class StagePopupTextField : Stage, IListener
                             return;
                         }
 
-                        if (Deblkcket == string.Empty)
+                        if (nicknameNoSpaces == string.Empty)
                         {
                             string str_ = LocalizationMgr.GetMessage(-106);
                             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", str_), (str) =>
@@ -183,7 +183,7 @@ public class StagePopupTextField : Stage, IListener
                             return;
                         }
 
-                        if (MonoSingleton<ProhibitedNickNameTableMgr>.instance.GetStringContains(Deblkcket))
+                        if (MonoSingleton<ProhibitedNickNameTableMgr>.instance.GetStringContains(nicknameNoSpaces))
                         {
                             MonoSingleton<StageMgr>.instance.OpenPopup("StageBasicPopup", UTIL.Hash("Type", "OneBtn", "Text", LocalizationMgr.GetMessage(50076)), (str) =>
                             {                                
@@ -195,7 +195,7 @@ public class StagePopupTextField : Stage, IListener
 
                         // Nothing in this handler runs when the request fails. The popup stays
                         // open with its input unchanged.
-                        MonoSingleton<PlayerDataMgr>.instance.SetNickName(Deblkcket, 2, (packet, success) =>
+                        MonoSingleton<PlayerDataMgr>.instance.SetNickName(nicknameNoSpaces, 2, (packet, success) =>
                         {
                             if (success)
                             {

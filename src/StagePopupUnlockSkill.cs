@@ -75,8 +75,8 @@ public class StagePopupUnlockSkill : Stage
         var _itemAbilityInfo = _l_SkillStep.Find((item) => item.OpenLevel == Itemdata.NumberBreakLimit);
         if (_l_SkillStep.Find((item) => item.OpenLevel == Itemdata.NumberBreakLimit) != null)
         {
-            var _var = MonoSingleton<ItemTableMgr>.instance.GetAbilityData(_itemAbilityInfo.AbilityId);
-            var _image = MonoSingleton<DataMgr>.instance.GetSprite(_var.Icon);
+            var abilityData = MonoSingleton<ItemTableMgr>.instance.GetAbilityData(_itemAbilityInfo.AbilityId);
+            var _image = MonoSingleton<DataMgr>.instance.GetSprite(abilityData.Icon);
             // A missing sprite hides the icon, but the unlock text is still set.
             if (_image != null)
             {
@@ -88,7 +88,7 @@ public class StagePopupUnlockSkill : Stage
                 sp_img_SkillIcon.gameObject.SetActive(false);
             }
 
-            _skillName = _var.Name;
+            _skillName = abilityData.Name;
             sp_txt_UnLock.text = LocalizationMgr.GetMessage(50027, _skillName);
         }
         else
