@@ -252,11 +252,11 @@ public class FacebookHelper : MonoBehaviour
     /// </summary>
     /// <param name="callback"></param>
     /// <param name="imageUrl"></param>
-    public void AppInvite(FacebookDelegate<IAppInviteResult> callback, string imageUrl = STR_DEFAULT_ICON_URL)
+    public void AppInvite(FacebookDelegate<IAppRequestResult> callback, string imageUrl = STR_DEFAULT_ICON_URL)
     {
         if (FB.IsInitialized)
         {
-            FB.AppRequest("Play with me!", null, null, null, null, string.Empty, "Invite Friends", null);
+            FB.AppRequest("Play with me!", null, null, null, null, string.Empty, "Invite Friends", callback);
         }
         else
         {

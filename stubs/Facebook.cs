@@ -20,7 +20,6 @@ namespace Facebook.Unity
     public interface ILoginResult : IResult { }
     public interface IGraphResult : IResult { }
     public interface IAppRequestResult : IResult { }
-    public interface IAppInviteResult : IResult { }
 
     class Result : ILoginResult, IGraphResult, IAppRequestResult
     {
