@@ -55,8 +55,8 @@ public class OngoingGameData
     {
         get
         {
-            // A zero slot decodes to Securekey, so an unset slot and a stored value equal to
-            // Securekey both read back as 0.
+            // A zero slot decodes to Securekey, so an unset slot reads back as 0; Securekey is
+            // negative, so no stored value equals it.
             if (SecureData(scorebuffer[SecureBufferKey]) == Securekey)
                 return 0;
 
@@ -219,14 +219,14 @@ public class OngoingGameData
 	}
 
     /// <summary>
-    /// Key lies in 0..998; being non-negative, it only flips low bits of the stored value.
+    /// Key lies in -999..-1, below every value that the run tracks.
     /// </summary>
     private void MakeSecureKey()
     {
         // Each new System.Random here is seeded separately, so the two keys are not drawn from one
         // sequence.
         System.Random rnd = new System.Random();
-        Securekey = rnd.Next(0, 999);
+        Securekey = rnd.Next(-999, 0);
     }
     private void MakeSecureBufferKey()
     {

@@ -41,6 +41,13 @@ public class RunTests
 		OngoingGameData run = OngoingGameDataMgr.instance.GetOnGoingGameData();
 		TestEnv.RunUntil(() => run.Coin > 0, 10f);
 		Assert.True(run.Coin > 0);
+
+		// whichever key the run drew to hide its values, every count reads back as it was set
+		for (int coin = 0; coin < 1000; coin++)
+		{
+			run.Coin = coin;
+			Assert.Equal(coin, run.Coin);
+		}
 	}
 
 	[Fact]
