@@ -884,7 +884,7 @@ public class Server_PlayerDataStream : AbstractPlayerDataStream
                                                             questInfo.weeklyllist, RandomQuestID);
 
                                 RefreshDailyWeeklyQuest(PlayerData.instance.GetUserQuestListByType(PlayerData.QuestType.Daily),
-                                                        questInfo.weeklyllist, RandomQuestID);
+                                                        questInfo.dailyllist, RandomQuestID);
                             }
                             // The server lists are merged only after the local reset above, so
                             // entries the server still reports override the reset ones.
