@@ -287,9 +287,8 @@ public class StageFriend : Stage, IListener
                 inviteBtnObj.SetActive(true);
                 kakaoFaceBookCountImg.color = Color.white;
             }
-
-            StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.UI);
         }
+        StageMgr.instance.SetLoadingIndicator(false, StageMgr.LoadingIndicatorLayer.UI);
     }
 
     public override void OnBtnClickEvent(GameObject go)
