@@ -240,6 +240,14 @@ public class PlayerData : MonoSingleton<PlayerData>
             ReceiveLimit = (info.c - DateTime.UtcNow).TotalSeconds;
             giftList = info.g == null ? new List<UserItem>() : info.g.Select(g => new UserItem(g.i, g.n) { UID = g.u }).ToList();
         }
+
+        // A copy with its own gifts, whose numbers can be summed without changing this mail.
+        public UserMail Copy()
+        {
+            UserMail copy = (UserMail)MemberwiseClone();
+            copy.giftList = giftList.Select(g => new UserItem(g.ItemId, g.Number) { UID = g.UID }).ToList();
+            return copy;
+        }
     }
 
     public class UserImageNotice

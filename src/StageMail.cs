@@ -158,7 +158,7 @@ public class StageMail : Stage, IListener
                         }
                         else
                         {
-                            maillist.Add(mail);
+                            maillist.Add(mail.Copy());
                         }
                     }
                 }
