@@ -185,8 +185,7 @@ public class StageQuest : Stage, IListener
                 SetAlarm();
 
                 // In the non-dynamic mode, the list items are created on the first open and only
-                // refreshed on later opens. The ApplyDynamicScrollItem calls below still run in
-                // both modes.
+                // refreshed on later opens; in the dynamic mode the three scrolls are refreshed.
                 if (GameDefine.DynamicScrollOn == false)
                 {
                     if (m_dailyQuestList.Count == 0)
@@ -194,10 +193,12 @@ public class StageQuest : Stage, IListener
                     else
                         RefreshScrollItem();
                 }
-
-                ApplyDynamicScrollItem(PlayerData.QuestType.Daily);
-                ApplyDynamicScrollItem(PlayerData.QuestType.Weekly);
-                ApplyDynamicScrollItem(PlayerData.QuestType.Normal);
+                else
+                {
+                    ApplyDynamicScrollItem(PlayerData.QuestType.Daily);
+                    ApplyDynamicScrollItem(PlayerData.QuestType.Weekly);
+                    ApplyDynamicScrollItem(PlayerData.QuestType.Normal);
+                }
 
 
 
@@ -313,18 +314,18 @@ public class StageQuest : Stage, IListener
 
     private void CreateEpisodeBtn()
     {
+        int index = 0;
         for(EpisodeType type = EpisodeType.EP1; type < EpisodeType.MAX; ++type)
         {
             List<QuestInfo> questList = MonoSingleton<QuestTableMgr>.instance.GetQuestListByEpisode((int)type);
             if (questList != null && questList.Count > 0)
             {
-                // Buttons sit at the index equal to the episode number minus 1. One is added only
-                // when that slot does not exist yet, so reopening the popup reuses the existing
-                // buttons. An episode with no quests gets no button. If such a gap comes before a
-                // later episode, the index would point past the end of the list.
-                if (m_EpisodeListItem.GetList().Count <= (int)type - 1)
+                // Buttons sit in episode order, one for each episode with quests; an episode with
+                // no quests gets no button. One is added only when that slot does not exist yet,
+                // so reopening the popup reuses the existing buttons.
+                if (m_EpisodeListItem.GetList().Count <= index)
                     m_EpisodeListItem.Add(sp_obj_EpisodeBtnHolder, "ListItemEpisodeBtn");
-                m_EpisodeListItem.GetList()[(int)type - 1].SetInfo(type, SetSelectEpisodeId);
+                m_EpisodeListItem.GetList()[index++].SetInfo(type, SetSelectEpisodeId);
             }
         }
         EpisodeBtnOnOff();
@@ -407,16 +408,14 @@ public class StageQuest : Stage, IListener
         // cells that already exist.
         scrollRect.ChangeTotalCount(list.Count);
         if (holder.transform.childCount == 0 && list.Count > 0)
-            scrollRect.Init(list.Count, InstantiateItemForDynamicScroll, setItemData);
+            scrollRect.Init(list.Count, () => InstantiateItemForDynamicScroll(holder), (obj, index) => setItemData(obj, index, holder));
         else
             scrollRect.RefreshScroll();
     }
 
     /// <summary>
-    /// Keeps a quest only if it has a table entry. For each open-limit entry of type QuestId, the
-    /// quest is added once per listed quest id the player has cleared. Every entry of any other
-    /// type adds it once. A quest with an empty ListOpenLimit is therefore dropped, and one that
-    /// meets several entries is added more than once.
+    /// Keeps a quest, once, if it has a table entry and the player has cleared every quest id
+    /// that its open-limit entries of type QuestId list. Entries of any other type do not hide it.
     /// </summary>
     private List<PlayerData.UserQuest> FilteringShowQuest(List<PlayerData.UserQuest> src)
     {
@@ -426,20 +425,21 @@ public class StageQuest : Stage, IListener
             QuestInfo questInfo = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(src[i].QuestId);
             if (questInfo != null)
             {
+                bool isShow = true;
                 for (int j = 0; j < questInfo.ListOpenLimit.Count; j++)
                 {
                     if (questInfo.ListOpenLimit[j].Type == QuestTableMgr.OpenLimitType.QuestId)
                     {
                         for (int k = 0; k < questInfo.ListOpenLimit[j].Value.Length; ++k)
                         {
-                            // Open 조건에 걸려있는 QuestId 값이 클랜 완료 상태일 경우
-                            if (MonoSingleton<PlayerData>.instance.IsClearQuest(questInfo.ListOpenLimit[j].Value[k]) == true)
-                                holder.Add(src[i]);
+                            // Open 조건에 걸려있는 QuestId 값이 클랜 완료 상태가 아닐 경우
+                            if (MonoSingleton<PlayerData>.instance.IsClearQuest(questInfo.ListOpenLimit[j].Value[k]) == false)
+                                isShow = false;
                         }
                     }
-                    else
-                        holder.Add(src[i]);
                 }
+                if (isShow)
+                    holder.Add(src[i]);
             }
         }
         return holder;
@@ -483,8 +483,7 @@ public class StageQuest : Stage, IListener
             bool isOpened = MonoSingleton<PlayerData>.instance.CheckOpenLimit(userQuest.QuestId);
             if (isOpened)
             {
-                // A quest id that is already in the map is logged and skipped. This happens when
-                // the filter adds the same quest more than once.
+                // A quest id that is already in the map is logged and skipped.
                 if (m_questList.ContainsKey(userQuest.QuestId))
                     CLog.Log("AddScrollItem, Overlap QuestID : " + userQuest.QuestId);
                 else
@@ -499,7 +498,7 @@ public class StageQuest : Stage, IListener
         // sorts earlier, so quests whose reward is not taken yet come before rewarded ones.
         if (item1.IsTakeReward < item2.IsTakeReward)
             return -1;
-        else if (item1.IsTakeReward == 0)
+        else if (item1.IsTakeReward == item2.IsTakeReward)
         {
             QuestInfo item1Info = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(item1.QuestId);
             QuestInfo item2Info = MonoSingleton<QuestTableMgr>.instance.GetQuestInfo(item2.QuestId);
@@ -517,11 +516,9 @@ public class StageQuest : Stage, IListener
             }
             if (item1CompleteFlag == item2CompleteFlag)
             {
-                // Ties on both keys fall back to the table Id in ascending order. Every path not
-                // handled above returns 1, so the comparer never returns 0, even when an item is
-                // compared with itself.
-                if (item1Info.Id < item2Info.Id)
-                    return -1;
+                // Ties on both keys fall back to the table Id in ascending order; the same quest
+                // gives 0.
+                return item1Info.Id.CompareTo(item2Info.Id);
             }
         }
 
@@ -887,9 +884,9 @@ public class StageQuest : Stage, IListener
                 {
                     for (EpisodeType epType = EpisodeType.EP1; epType < EpisodeType.MAX; epType++)
                     {
-                        if (m_EpisodeListItem.GetList().Count > (int)epType - 1)
+                        for (int j = 0; j < m_EpisodeListItem.GetList().Count; ++j)
                         {
-                            m_EpisodeListItem.GetList()[(int)epType - 1].SetAlarm(epType, active);
+                            m_EpisodeListItem.GetList()[j].SetAlarm(epType, active);
                         }
                     }
                 }
@@ -908,7 +905,7 @@ public class StageQuest : Stage, IListener
     }
 
     #region DynamicScroll
-    private RectTransform InstantiateItemForDynamicScroll()
+    private RectTransform InstantiateItemForDynamicScroll(GameObject holder)
     {
         RectTransform rect = null;
 
@@ -917,7 +914,7 @@ public class StageQuest : Stage, IListener
         ListItem infoItem = insetObject.GetComponent<ListItem>();
         infoItem.PreSetProperty();
 
-        Radical.SetParent(insetObject.transform, NowHolder);
+        Radical.SetParent(insetObject.transform, holder);
         insetObject.transform.localScale = new Vector3(1f, 1f, 1f);
 
         rect = insetObject.transform as RectTransform;
@@ -925,17 +922,17 @@ public class StageQuest : Stage, IListener
     }
 
     /// <summary>
-    /// Cell filler for the looping scroll. The quest type is taken from NowHolder's GameObject
-    /// name, so the holder objects must keep these exact names. An unmatched name falls back to
+    /// Cell filler for the looping scroll. The quest type is taken from the name of the scroll's
+    /// holder, so the holder objects must keep these exact names. An unmatched name falls back to
     /// Normal. The index is checked against the cached list because the cell count and the list can
     /// briefly differ.
     /// </summary>
-    private void setItemData(GameObject _obj, int _index)
+    private void setItemData(GameObject _obj, int _index, GameObject holder)
     {
         ListItemQuest infoItem = _obj.transform.GetComponent<ListItemQuest>();
         PlayerData.QuestType type = PlayerData.QuestType.Normal;
 
-        switch (NowHolder.name)
+        switch (holder.name)
         {
             case "sp_obj_DailyQuestHolder":
                 type = PlayerData.QuestType.Daily;

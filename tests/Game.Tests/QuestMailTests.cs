@@ -14,6 +14,9 @@ public class QuestMailTests
 		RunToTheEnd();
 		EngineConsole.Run(new StringReader("tap Button_Quest\nwait 2\n"));
 		Assert.Equal("1/1", QuestRow().sp_txt_QuestCount.text);
+		// the weekly tab, filled while the daily one shows, holds the weekly quest
+		StageQuest quests = UnityEngine.Object.FindObjectOfType<StageQuest>();
+		Assert.Equal("Weekly score", quests.sp_obj_WeeklyQuestHolder.GetComponentsInChildren<ListItemQuest>(true).Single().sp_txt_QuestName.text);
 
 		EngineConsole.Run(new StringReader("tap sp_btn_GetReward\nwait 1\n"));
 		Assert.Equal("StageQuestGetReward", StageMgr.instance.CurStageOrPopup);
@@ -70,6 +73,19 @@ public class QuestMailTests
 		EngineConsole.Run(new StringReader("tap Button_Mail\nwait 2\ntap sp_btn_CollectBtn\nwait 2\n"));
 		Assert.Empty(account.Mails);
 		Assert.Equal(medals + 5, PlayerData.instance.rankingReward);
+	}
+
+	[Fact]
+	public void CollectingAllCancelledAtTheDailyHeartCapLeavesEachMailAsItWas()
+	{
+		Account account = Boot("mail-cap");
+		account.SendMail("GM", "coins", 1, 100);
+		account.SendMail("GM", "coins", 1, 50);
+		account.SendMail("GM", "hearts", 10, ConfigTableMgr.instance.GetConfigData("MaxSocialpointDaily") + 1);
+
+		EngineConsole.Run(new StringReader("tap Button_Mail\nwait 2\ntap sp_btn_CollectBtn\nwait 1\ntap Button_Cancel\nwait 1\n"));
+		Assert.Equal(3, account.Mails.Count);
+		Assert.Equal(150, PlayerData.instance.GetMailList().Where(m => m.giftList[0].ItemId == 1).Sum(m => m.giftList[0].Number));
 	}
 
 	[Fact]
