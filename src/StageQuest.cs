@@ -882,12 +882,9 @@ public class StageQuest : Stage, IListener
                 sp_obj_EpisodeAlarm.SetActive(active);
                 if (GameDefine.Version_Client >= TangentDefineEnum.ClientVersion.Client_V4_3)
                 {
-                    for (EpisodeType epType = EpisodeType.EP1; epType < EpisodeType.MAX; epType++)
+                    foreach (ListItemEpisodeBtn episodeBtn in m_EpisodeListItem.GetList())
                     {
-                        for (int j = 0; j < m_EpisodeListItem.GetList().Count; ++j)
-                        {
-                            m_EpisodeListItem.GetList()[j].SetAlarm(epType, active);
-                        }
+                        episodeBtn.SetAlarm(episodeBtn.GetEpisodeType(), active);
                     }
                 }
                 break;
